@@ -1,0 +1,53 @@
+using System;
+using System.Net;
+using System.Runtime.InteropServices;
+
+namespace IxteLix.Net
+{
+    /// <summary>
+    ///     Used to communicate the information received from the Ping invocation if
+    ///     it succeeds, whether with the timeout of fails.  Like all good OO code, it
+    ///     is immutable.
+    /// </summary>
+    public class PingReply
+    {
+        private IPAddress address;
+        private byte[] buffer;
+        private IPStatus ipStatus;
+        private long rtt;
+        private PingOptions options;
+
+        public PingOptions Options => options;
+
+        public IPAddress Address => address;
+
+        public byte[] Buffer => buffer;
+
+        public long RoundTripTime => rtt;
+
+        public IPStatus Status => ipStatus;
+
+        /// <summary>
+        /// Built from a native echo reply. Round-trip time and data are copied only on Success.
+        /// Otherwise RoundTripTime stays 0 and Buffer is an empty array, never null.
+        /// </summary>
+        internal PingReply(IcmpEchoReply reply)
+        {
+            address = new IPAddress(reply.address);
+            ipStatus = (IPStatus)reply.status;
+            options = new PingOptions(reply);
+            if (ipStatus == IPStatus.Success)
+            {
+                rtt = reply.roundTripTime;
+                buffer = new byte[reply.dataSize];
+                // This copies dataSize bytes from unmanaged memory at reply.data, so that memory
+                // must still be valid while this constructor runs.
+                Marshal.Copy(reply.data, buffer, 0, (int)reply.dataSize);
+            }
+            else
+            {
+                buffer = new byte[0];
+            }
+        }
+    }
+}
