@@ -532,4 +532,35 @@ namespace IxteLix.CommonUtils
 
        
     }
+
+    /// <summary>
+    /// Hex text and byte conversions for the card readers' APDUs and replies.
+    /// </summary>
+    public sealed class ConvertHelper
+    {
+        /// <summary>
+        /// The first len bytes as upper-case hex, two characters a byte.
+        /// </summary>
+        public static string HexByteToStr(byte[] data, int len)
+        {
+            StringBuilder sb = new StringBuilder(len * 2);
+            for (int i = 0; i < len; i++)
+                sb.Append(data[i].ToString("X2"));
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// Hex text (spaces ignored) to bytes.
+        /// </summary>
+        public static byte[] StrToHexByte(string hex)
+        {
+            hex = hex.Replace(" ", "");
+            if (hex.Length % 2 != 0)
+                hex += " ";
+            byte[] data = new byte[hex.Length / 2];
+            for (int i = 0; i < data.Length; i++)
+                data[i] = Convert.ToByte(hex.Substring(i * 2, 2).Trim(), 16);
+            return data;
+        }
+    }
 }

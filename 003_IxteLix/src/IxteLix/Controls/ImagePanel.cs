@@ -60,12 +60,12 @@ namespace IxteLix.Controls
             this.LostFocus += new EventHandler(ImagePanel_LostFocus);
 
             Lab = new Label();
+            Lab.Font = new Font("宋体", 9f, FontStyle.Bold);
             Lab.Parent = this;
             Lab.Left = 0;
             Lab.Width = 60;            
             Lab.TextAlign = ContentAlignment.TopCenter;
             Lab.Text = "PanelPic";
-            Lab.Font = new Font("宋体", 9f, FontStyle.Bold);
 
             // Lays out the children once both exist. At 62 by 80 the picture becomes 62 by 62 and
             // the caption top is 65.
@@ -229,7 +229,7 @@ namespace IxteLix.Controls
         {
             get
             {
-                return this.Lab.Font;
+                return this.Lab == null ? base.Font : this.Lab.Font;
             }
             set
             {

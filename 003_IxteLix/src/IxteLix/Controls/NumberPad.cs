@@ -216,6 +216,7 @@ namespace IxteLix.Controls
             this.textNum.Name = "textNum";
             this.textNum.Size = new System.Drawing.Size(304, 39);
             this.textNum.TabIndex = 15;
+            this.textNum.TextChanged += new System.EventHandler(this.textNum_TextChanged);
             // 
             // btnAccept
             // 

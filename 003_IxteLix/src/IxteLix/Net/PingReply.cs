@@ -50,4 +50,47 @@ namespace IxteLix.Net
             }
         }
     }
+
+    /// <summary>
+    /// Status of a ping reply, as the native echo reply reports it (IP_STATUS codes).
+    /// </summary>
+    public enum IPStatus
+    {
+        Success = 0,
+        DestinationNetworkUnreachable = 11002,
+        DestinationHostUnreachable = 11003,
+        DestinationProtocolUnreachable = 11004,
+        DestinationPortUnreachable = 11005,
+        NoResources = 11006,
+        BadOption = 11007,
+        HardwareError = 11008,
+        PacketTooBig = 11009,
+        TimedOut = 11010,
+        BadRoute = 11012,
+        TtlExpired = 11013,
+        TtlReassemblyTimeExceeded = 11014,
+        ParameterProblem = 11015,
+        SourceQuench = 11016,
+        BadDestination = 11018,
+        Unknown = -1
+    }
+
+    /// <summary>
+    /// The IP options a reply came back with (time to live and the don't-fragment flag).
+    /// </summary>
+    public class PingOptions
+    {
+        private int ttl;
+        private bool dontFragment;
+
+        public int Ttl => ttl;
+
+        public bool DontFragment => dontFragment;
+
+        internal PingOptions(IcmpEchoReply reply)
+        {
+            ttl = reply.ttl;
+            dontFragment = (reply.flags & 2) != 0;
+        }
+    }
 }

@@ -23,4 +23,18 @@ namespace Microsoft.WindowsMobile
 
         }
     }
+
+    /// <summary>
+    /// A state that can start an application when it changes.
+    /// </summary>
+    public interface IApplicationLauncher
+    {
+        void DisableApplicationLauncher();
+        void EnableApplicationLauncher(string applicationLaunchId);
+        void EnableApplicationLauncher(string applicationLaunchId, string applicationFileName);
+        void EnableApplicationLauncher(string applicationLaunchId, string applicationFileName, string arguments);
+        string ApplicationArguments { get; }
+        string ApplicationLaunchId { get; }
+        string ApplicationToLaunch { get; }
+    }
 }

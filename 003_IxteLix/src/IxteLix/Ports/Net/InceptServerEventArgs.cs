@@ -45,4 +45,11 @@ namespace IxteLix.Ports.Net
 			}
 		}
 	}
+
+	/// <summary>
+	/// The TCP server that hands accepted connections on; the event arguments only carry it.
+	/// </summary>
+	public class TCPIPServer
+	{
+	}
 }

@@ -30,4 +30,14 @@ namespace Microsoft.WindowsMobile.Status
 			get { return newValue; }
 		}
 	}
+
+	/// <summary>
+	/// How the current value is compared with the comparison value to decide that a state changed.
+	/// </summary>
+	public enum StatusComparisonType
+	{
+		All, Equal, NotEqual, Greater, GreaterOrEqual, LessOrEqual, Less, Contains, StartsWith, EndsWith
+	}
+
+	public delegate void ChangeEventHandler(object sender, ChangeEventArgs args);
 }

@@ -1,0 +1,126 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using IxteLix.Controls;
+using IxteLix.Trace;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+    public class IxteLixControlsTests
+    {
+        static Bitmap Solid(Color c, int w = 40, int h = 20)
+        {
+            Bitmap b = new Bitmap(w, h);
+            using (Graphics g = Graphics.FromImage(b)) g.Clear(c);
+            return b;
+        }
+
+        static Bitmap Draw(Control c)
+        {
+            Bitmap b = new Bitmap(c.Width, c.Height);
+            c.DrawToBitmap(b, new Rectangle(0, 0, c.Width, c.Height));
+            return b;
+        }
+
+        [Fact]
+        public void L1_NumberPad_TypedTextIsTheValue()
+        {
+            using (NumberPad pad = new NumberPad())
+            {
+                pad.textNum.Text = "12.5";
+                Assert.Equal(12.5, pad.GetDouble());
+                Assert.Equal(12L, pad.GetLong());
+                TextBox output = new TextBox();
+                pad.SetOutputControl(output);
+                pad.textNum.Text = "";
+                foreach (string name in new[] { "btnNum7", "btnNum0", "btnBackspace", "btnNum3" })
+                    Click(pad, name);
+                Assert.Equal("73", pad.textNum.Text);
+                Assert.Equal(73L, pad.GetLong());
+                Click(pad, "btnAccept");
+                Assert.Equal("73", output.Text);
+            }
+        }
+
+        static void Click(Control owner, string button)
+        {
+            Button b = (Button)owner.GetType().GetField(button, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+            b.PerformClick();
+        }
+
+        [Fact]
+        public void L1_BButton_PaintsImagesAndRaisesClick()
+        {
+            using (Form f = new Form())
+            {
+                BButton button = new BButton();
+                button.Size = new Size(40, 20);
+                button.MouseUpImage = Solid(Color.Red);
+                button.MouseDownImage = Solid(Color.Blue);
+                f.Controls.Add(button);
+                f.Show();
+                Assert.Equal(Color.Red.ToArgb(), Draw(button).GetPixel(20, 10).ToArgb());
+                int clicks = 0;
+                button.Click += delegate { clicks++; };
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(button, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+                Assert.Equal(Color.Blue.ToArgb(), Draw(button).GetPixel(20, 10).ToArgb());
+                typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(button, new object[] { EventArgs.Empty });
+                Assert.Equal(1, clicks);
+            }
+        }
+
+        [Fact]
+        public void L1_ImagePanel_ShowsImageAndCaption()
+        {
+            using (Form f = new Form())
+            {
+                ImagePanel panel = new ImagePanel(f);
+                Bitmap image = Solid(Color.Green);
+                image.SetPixel(0, 0, Color.White);
+                panel.SetImage(image);
+                panel.Text = "卡片";
+                f.Show();
+                Assert.Same(image, panel.GetImage());
+                Assert.Equal("卡片", panel.Text);
+                Assert.Equal(panel.BackColor.ToArgb(), image.GetPixel(0, 0).ToArgb());
+                Assert.Equal(Color.Green.ToArgb(), image.GetPixel(10, 10).ToArgb());
+            }
+        }
+
+        [Fact]
+        public void L11_TcpTraceListener_ClientReceivesWhatIsWritten()
+        {
+            int port = TestEnv.FreePort();
+            TcpTraceListenerEx listener = new TcpTraceListenerEx(port);
+            try
+            {
+                TcpClient client = null;
+                for (int i = 0; client == null && i < 50; i++)
+                {
+                    try { client = new TcpClient("127.0.0.1", port); }
+                    catch (SocketException) { System.Threading.Thread.Sleep(100); }
+                }
+                System.Threading.Thread.Sleep(300);
+                listener.WriteLine("读卡 ok");
+                byte[] buf = new byte[64];
+                client.GetStream().ReadTimeout = 5000;
+                int n = client.GetStream().Read(buf, 0, buf.Length);
+                Assert.Equal("读卡 ok\r\n", Encoding.Unicode.GetString(buf, 0, n));
+                client.Close();
+            }
+            finally
+            {
+                listener.Close();
+            }
+        }
+    }
+}

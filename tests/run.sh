@@ -1,0 +1,18 @@
+#!/usr/bin/env bash
+# Builds the solution and runs every test under Mono, GUI tests under Xvfb.
+# Prints the runner's summary and a closing line "N passed, N failed".
+set -uo pipefail
+cd "$(dirname "$0")/.."
+dotnet build build.slnx -nologo -v q -clp:ErrorsOnly || exit 1
+packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
+runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+log=$(mktemp)
+MONO_IOMAP=all xvfb-run -a -s "-screen 0 1024x768x24" mono "$runner" out/Tests.dll -noshadow -parallel none "$@" 2>&1 | tee "$log"
+rc=${PIPESTATUS[0]}
+total=$(grep -o 'Total: [0-9]*' "$log" | tail -1 | grep -o '[0-9]*')
+failed=$(grep -o 'Failed: [0-9]*' "$log" | tail -1 | grep -o '[0-9]*')
+errors=$(grep -o 'Errors: [0-9]*' "$log" | tail -1 | grep -o '[0-9]*')
+skipped=$(grep -o 'Skipped: [0-9]*' "$log" | tail -1 | grep -o '[0-9]*')
+total=${total:-0}; failed=$(( ${failed:-0} + ${errors:-0} )); skipped=${skipped:-0}
+echo "$(( total - failed - skipped )) passed, $failed failed"
+[ "$rc" -eq 0 ] && [ "$total" -gt 0 ] && [ "$failed" -eq 0 ]
