@@ -8,7 +8,7 @@ namespace CommonInterface {
 	public partial class CommInterface
 	{
 		//------------------------------------验证用户是否合法----------------------------------
-		public static bool Common_ValidUser_galmevia(string url, string postuser, string postuser_cn, string postpwd, int useproxy, string proxyparam, out string result)
+		public static bool Common_ValidUser_fjnx(string url, string postuser, string postuser_cn, string postpwd, int useproxy, string proxyparam, out string result)
 		{
 			try
 			{
@@ -60,7 +60,7 @@ namespace CommonInterface {
 		}
 
 		//---------------------------------------------客户信息比对-------------------------
-		public static bool Common_CheckCustomInfo_galmevia(string url, string orgcode, string chkcardno, string chkname,
+		public static bool Common_CheckCustomInfo_fjnx(string url, string orgcode, string chkcardno, string chkname,
 			string mybusinesscode, string mymsgno, int useproxy, string proxyparam,
 			out string resultname, out string resultno, out string resultpolice, out string resultchkcode,
 			out string resultchkstr, out string htmlresult)
@@ -230,7 +230,7 @@ namespace CommonInterface {
 			}
 		}
 
-		private static bool GetPicPre_zalronia(string url, string picfilename, int useproxy, string proxyparam)
+		private static bool GetPicPre_xyyh(string url, string picfilename, int useproxy, string proxyparam)
 		{
 		    try
 		    {
@@ -272,7 +272,7 @@ namespace CommonInterface {
 		    }
 		}
 		
-		private static bool GetPic_zalronia(string url, string picparam, string picfilename, int useproxy, string proxyparam)
+		private static bool GetPic_xyyh(string url, string picparam, string picfilename, int useproxy, string proxyparam)
 		{
 		    try
 		    {
@@ -320,7 +320,7 @@ namespace CommonInterface {
 		    }
 		}
 
-		private static bool Common_ValidUser_zalronia(string url, string postuser, string postuser_cn, string postpwd, int useproxy, string proxyparam, out string result)
+		private static bool Common_ValidUser_xyyh(string url, string postuser, string postuser_cn, string postpwd, int useproxy, string proxyparam, out string result)
 		{
 		  string myparamstr = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Request sessionKey=\"D~3a~5cCICS~5cwebApp~5cjsp~5cindex~2exml\"><Command id=\"Command_submit\" action=\"logonCheck\"><Datasets><Dataset id=\"Dataset_Permission\" pageSize=\"10\" pageNo=\"1\" filter=\"\"><Fields><Field name=\"authCode\" dataType=\"string\"/></Fields></Dataset></Datasets><Records><Record dataset=\"Dataset_Permission\" state=\"0\"><Old>bz,</Old><New>bz,</New></Record><Record dataset=\"Dataset_Permission\" state=\"0\"><Old>bz,</Old><New>bz,</New></Record><Record dataset=\"Dataset_Permission\" state=\"0\"><Old>bz,</Old><New>bz,</New></Record><Record dataset=\"Dataset_Permission\" state=\"0\"><Old>bz,</Old><New>bz,</New></Record><Record dataset=\"Dataset_Permission\" state=\"0\"><Old>bz,</Old><New>bz,</New></Record><Record dataset=\"Dataset_Permission\" state=\"0\"><Old>bz,</Old><New>bz,</New></Record><Record dataset=\"Dataset_Permission\" state=\"0\"><Old>bz,</Old><New>bz,</New></Record><Record dataset=\"Dataset_Permission\" state=\"0\"><Old>bz,</Old><New>bz,</New></Record><Record dataset=\"Dataset_Permission\" state=\"0\"><Old>bz,</Old><New>bz,</New></Record><Record dataset=\"Dataset_Permission\" state=\"0\"><Old>bz,</Old><New>bz,</New></Record></Records><Table id=\"logon-table\"><Row>~20,</Row><Row>,</Row><Row>,</Row><Row>,</Row><Row>,</Row></Table><Input id=\"Editor_usercode\" value=\"" + postuser + "\" /><Input id=\"Editor_pwd\" value=\"" + postpwd + "\" /><SubmitForm><Table id=\"logon-table\"><Row>~20,</Row><Row>,</Row><Row>,</Row><Row>,</Row><Row>,</Row></Table><Input id=\"Editor_usercode\" value=\"" + postuser + "\" /><Input id=\"Editor_pwd\" value=\"" + postpwd + "\" /></SubmitForm></Command></Request>";
 
@@ -380,7 +380,7 @@ namespace CommonInterface {
 		  return false;
 		}
 
-		private static bool Common_Logout_zalronia(string url, string myusername, string mypassword, int useproxy, string proxyparam, out string result)
+		private static bool Common_Logout_xyyh(string url, string myusername, string mypassword, int useproxy, string proxyparam, out string result)
 		{
 		  string myparamstr = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Request sessionKey=\"D~3a~5cCICS~5cwebApp~5cjsp~5cmain~2exml\"><Command id=\"cmd_logout\" action=\"logout\"><Datasets></Datasets><Records></Records></Command></Request>";
 		  byte[] byteparam = Encoding.ASCII.GetBytes(myparamstr);
@@ -426,13 +426,13 @@ namespace CommonInterface {
 		  return true;
 		}
 
-		//函数名称：	ParseChkCode_zalronia
+		//函数名称：	ParseChkCode_jsyh
 		//功能说明：	分析返回核查结果的html，得到核查结果码
 		//参数：		htmlchkstr 核查结果的html
 		//返回值：		核查结果码
 		//注释 	：	返回值参见通讯接口说明
 
-		private static string ParseChkCode_zalronia(string htmlchkstr)
+		private static string ParseChkCode_jsyh(string htmlchkstr)
 		{
 			int startpos;
 			int startendpos;
@@ -453,12 +453,12 @@ namespace CommonInterface {
 			return resultchkstr;
 		}
 
-		//函数名称：	ParseChkStr_zalronia
+		//函数名称：	ParseChkStr_jsyh
 		//功能说明：	分析返回核查结果的html，得到核查结果描述信息语句
 		//参数：		htmlchkstr 核查结果的html
 		//返回值：		核查结果描述信息语句
 
-		private static string ParseChkStr_zalronia(string htmlchkstr)
+		private static string ParseChkStr_jsyh(string htmlchkstr)
 		{
 			int startpos;
 			int startendpos;
@@ -512,13 +512,13 @@ namespace CommonInterface {
 			return resultchkstr;
 		}
 
-		//函数名称：	ParsePolice_zalronia
+		//函数名称：	ParsePolice_jsyh
 		//功能说明：	分析返回核查结果的html，得到签发机关
 		//参数：		htmlchkstr 核查结果的html
 		//返回值：		签发机关
 
 		//"&#31614;&#21457;&#26426;" "关"
-		private static string ParsePolice_zalronia(string myparamstr, string htmlchkstr)
+		private static string ParsePolice_jsyh(string myparamstr, string htmlchkstr)
 		{
 			string htmlstr3 = htmlchkstr;
 			int startpos;
@@ -576,12 +576,12 @@ namespace CommonInterface {
 			return resultpolice;
 		}
 
-		//函数名称：	ParsePicPath_zalronia
+		//函数名称：	ParsePicPath_jsyh
 		//功能说明：	分析返回核查结果的html，得到图片所在目录名
 		//参数：		htmlchkstr 核查结果的html
 		//返回值：		图片所在目录名
 
-		private static string ParsePicPath_zalronia(string htmlchkstr)
+		private static string ParsePicPath_jsyh(string htmlchkstr)
 		{
 			int startpos;
 			int startendpos;
@@ -645,7 +645,7 @@ namespace CommonInterface {
 			return resultpolice;
 		}
 
-		private static bool Common_CheckCustomInfoPre_zalronia(string url, string orgcode, string chkcardno, string chkname, string mybusinesscode, string mymsgno, int useproxy, string proxyparam, out string resultname, out string resultno, out string resultpolice, out string resultchkcode, out string resultchkstr, out string htmlresult)
+		private static bool Common_CheckCustomInfoPre_xyyh(string url, string orgcode, string chkcardno, string chkname, string mybusinesscode, string mymsgno, int useproxy, string proxyparam, out string resultname, out string resultno, out string resultpolice, out string resultchkcode, out string resultchkstr, out string htmlresult)
 		{
 		    resultname = "";
 		    resultno = "";

@@ -10,7 +10,7 @@ namespace CommonInterface
     public partial class CommInterface
     {
 
-        private static bool Common_CheckCustomInfo_zalronia(string url,string orgcode,
+        private static bool Common_CheckCustomInfo_xyyh(string url,string orgcode,
                                               string chkcardno,
                                               string chkname,
                                               string mybusinesscode,
@@ -30,7 +30,7 @@ namespace CommonInterface
             resultpolice = "";
             htmlresult = "";
 
-            if (!CommInterface.Common_CheckCustomInfoPre_zalronia(url, orgcode, chkcardno, chkname,
+            if (!CommInterface.Common_CheckCustomInfoPre_xyyh(url, orgcode, chkcardno, chkname,
                                          mybusinesscode, mymsgno,
                                          useproxy, proxyparam,
                                          out resultname,
@@ -231,7 +231,7 @@ namespace CommonInterface
                 }
 
 
-                 if (GetPic_zalronia("http://" + url + "/webApp/servlet/showimage?photoid=" + photoidstr, "", "\\Flash Disk\\pic1.jpg", useproxy, proxyparam))
+                 if (GetPic_xyyh("http://" + url + "/webApp/servlet/showimage?photoid=" + photoidstr, "", "\\Flash Disk\\pic1.jpg", useproxy, proxyparam))
                 {
                     webimagelen = YA_JpegToBmp(webimage, webimagelen, webimage);
                     if (webimagelen > 0 && IsPlainFileName(chkcardno))
@@ -592,20 +592,7 @@ namespace CommonInterface
             return true;
 	 }
 
-        private static bool IsPlainFileName(string name)
-        {
-            if (name == null) return false;
-            try
-            {
-                return Path.GetFileName(name) == name;
-            }
-            catch (ArgumentException)
-            {
-                return false;
-            }
-        }
-
-        private static bool GetPic_gardezo(string url, string picfilename, int useproxy, string proxyparam)
+        private static bool GetPic_shpd(string url, string picfilename, int useproxy, string proxyparam)
         {
             try
             {
@@ -655,7 +642,7 @@ namespace CommonInterface
              }
         }
 
-        private static bool Common_ValidUser_gardezo(string url,
+        private static bool Common_ValidUser_shpd(string url,
                                                  string postuser,
                                                  string postuser_cn,
                                                  string postpwd,
@@ -777,7 +764,7 @@ namespace CommonInterface
             return false;
         }
 
-        private static bool Common_Logout_gardezo(string url,
+        private static bool Common_Logout_shpd(string url,
                                                 string myusername,
                                                 string mypassword,
                                                 int useproxy, string proxyparam,
@@ -834,7 +821,113 @@ namespace CommonInterface
             }
         }
 
-        static string ParseChkCode_gardezo(string htmlchkstr)
+        private static bool Common_CheckCustomInfo_shpd(string url, string orgcode,
+                                              string chkcardno,
+                                              string chkname,
+                                              string mybusinesscode,
+                                              string mymsgno,
+                                              int useproxy, string proxyparam,
+                                              out string resultname,
+                                              out string resultno,
+                                              out string resultpolice,
+                                              out string resultchkcode,
+                                              out string resultchkstr,
+                                              out string htmlresult)
+        {
+            resultname = "";
+            resultno = "";
+            resultchkcode = "";
+            resultchkstr = "";
+            resultpolice = "";
+            htmlresult = "";
+            try
+            {
+                webimagelen = 0;
+                byte[] destinationBytes = Encoding.GetEncoding(936).GetBytes(chkname);
+                string hexchkname = "";
+                for (int i = 0; i < destinationBytes.Length; ++i)
+                {
+                    if (destinationBytes[i] != 32)
+                        hexchkname += String.Format("%{0:X}", destinationBytes[i]);
+                }
+                string mycardno = chkcardno.Replace(" ", "");
+
+                string httpparam = "YEWULX=0" + mybusinesscode + "&KEHUXM=" + hexchkname + "&ZHJHAO=" + mycardno + "&query=%B2%E9%D1%AF";
+                byte[] postdatas = System.Text.Encoding.ASCII.GetBytes(httpparam);
+                Encoding encode = Encoding.GetEncoding("GB2312"); // utf-8 , gb2312
+
+                HttpWebRequest req = (HttpWebRequest)WebRequest.Create("http://" + url + "/icp/singlecheck_do.event");
+                if (useproxy > 0)
+                {
+                    WebProxy proxy = new WebProxy("http://" + proxyparam + "/", true);
+                    req.Proxy = proxy;
+                }
+                req.Timeout = 68000;
+                req.Method = "POST";
+                req.Headers = new WebHeaderCollection();
+                req.Headers.Add("Cookie", "openlist=; openIdx=0; openUrl=; " + Cookie);
+                req.ContentType = "application/x-www-form-urlencoded";
+                req.ContentLength = postdatas.Length;
+                using (Stream myRequestStream = req.GetRequestStream())
+                {
+                    myRequestStream.Write(postdatas, 0, postdatas.Length);
+                }
+
+                using (HttpWebResponse resp = (HttpWebResponse)req.GetResponse())
+                {
+                    using (Stream stream = resp.GetResponseStream())
+                    {
+                        StreamReader reader = new StreamReader(stream, encode);
+                        htmlresult = reader.ReadToEnd();
+                        stream.Close();
+                    }
+                }
+
+                resultname = chkname;
+                resultno = chkcardno;
+                resultchkcode = ParseChkCode_shpd(htmlresult);
+                resultchkstr = ParseChkStr_shpd(htmlresult);
+                if (resultchkcode.Length == 0) return false;
+                if (resultchkcode.Equals("00") || resultchkcode.Equals("01")) resultpolice = ParsePolice_shpd(mycardno, htmlresult);
+
+                // 如果存在照片，下载自动保存
+                if (resultchkcode.Equals("00"))
+                {
+                    string picpath = ParsePicPath_shpd(htmlresult);
+                    if (picpath.Length > 0 && GetPic_shpd("http://" + url + picpath, "\\Flash Disk\\pic1.jpg", useproxy, proxyparam))
+                    {
+                        webimagelen = YA_JpegToBmp(webimage, webimagelen, webimage);
+                        if (webimagelen > 0 && IsPlainFileName(chkcardno))
+                        {
+                            if (!Directory.Exists(gl_datasavepath + "\\data")) Directory.CreateDirectory(gl_datasavepath + "\\data");
+                            if (File.Exists(gl_datasavepath + "\\data\\" + chkcardno + ".jpg")) File.Delete(gl_datasavepath + "\\data\\" + chkcardno + ".jpg");
+                            try
+                            {
+                                FileStream fs = new FileStream(gl_datasavepath + "\\data\\" + chkcardno + ".jpg", System.IO.FileMode.Create);
+                                fs.Write(webimage, 0, webimagelen);
+                                fs.Close();
+                            }
+                            catch
+                            {
+                            }
+                        }
+                    }
+                }
+                return true;
+            }
+            catch (Exception ex)
+            {
+                resultname = ex.ToString();
+                resultno = "";
+                resultchkcode = "";
+                resultchkstr = "";
+                resultpolice = "";
+                htmlresult = "";
+                return false;
+            }
+        }
+
+        static string ParseChkCode_shpd(string htmlchkstr)
         {
            string retchkcode="";
 
@@ -855,7 +948,7 @@ namespace CommonInterface
             return retchkcode;
         }
 
-        static string ParseChkStr_gardezo(string htmlchkstr)
+        static string ParseChkStr_shpd(string htmlchkstr)
         {
             int starti0, starti1, starti2;
            
@@ -906,7 +999,7 @@ namespace CommonInterface
             return retchkstr;
         }
 
-        static string ParsePolice_gardezo(string myparamstr, string htmlchkstr)
+        static string ParsePolice_shpd(string myparamstr, string htmlchkstr)
         {
             int starti1,starti2,starti3,starti4,starti5,starti6;
 
@@ -991,7 +1084,7 @@ namespace CommonInterface
 
         }
 
-        static string ParsePicPath_gardezo(string htmlchkstr)
+        static string ParsePicPath_shpd(string htmlchkstr)
         {
             int starti0, starti1, starti2;
 

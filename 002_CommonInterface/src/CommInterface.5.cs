@@ -1,7 +1,7 @@
 /*
  * Signs in to an identity-check web service, submits a name and ID number, maps the reply to a
  * result code and text, reads the issuing office and saves the person's photo under the data
- * folder. There are three sets of routines, marked by the suffixes nordeto, cyvino and welroren,
+ * folder. There are three sets of routines, marked by the suffixes jsyh, jtyh and 11jsyh,
  * and each talks to its own paths on the server. All of them share static state in this partial
  * class: the session Cookie string, the stored login_* parameters, and the webimage buffer with
  * its webimagelen length. A sign-in must run first, because it fills Cookie, and every later
@@ -38,7 +38,7 @@ namespace CommonInterface
         /// <param name="resultchkstr">返回的结果描述</param>
         /// <param name="htmlresult">返回的HTM字符串</param>
         /// <returns></returns>
-        private static bool Common_CheckCustomInfo_nordeto(
+        private static bool Common_CheckCustomInfo_jsyh(
             string url,
             string orgcode,
             string chkcardno,
@@ -62,11 +62,11 @@ namespace CommonInterface
             // photo was not saved.
             string result = "";
             //建立连接
-            if (!Common_ValidUser_nordeto(login_url, login_postuser, login_postuser_cn, login_postpwd, login_useproxy, login_proxyparam, out result))
+            if (!Common_ValidUser_jsyh(login_url, login_postuser, login_postuser_cn, login_postpwd, login_useproxy, login_proxyparam, out result))
             {
                 // On a failed sign-in the reason goes into resultname and every other out value is
                 // empty, so callers have to read resultname to see why it failed.
-                resultname = "Common_ValidUser_nordeto 失败,tmpoutresult="+result;
+                resultname = "Common_ValidUser_jsyh 失败,tmpoutresult="+result;
                 resultno = "";
                 resultchkcode = "";
                 resultchkstr = "";
@@ -234,7 +234,7 @@ namespace CommonInterface
                 // Only resultchkstr and the codes come from the server's reply.
                 resultno = chkcardno;
                 resultname = chkname;
-                resultchkstr = ParseChkStr_nordeto(result);
+                resultchkstr = ParseChkStr_jsyh(result);
                 // The tests run in order and the first match wins, so a text with number, name,
                 // "且存" and photo gives "00" before the "01" test is tried. Each IndexOf must be
                 // above zero, so a keyword at the very start of the text does not count. Any text
@@ -251,14 +251,14 @@ namespace CommonInterface
                 resultpolice = "";
                 // The issuing office is only looked up when the number and the name matched, which
                 // are codes "00" and "01". Every other code leaves it empty.
-                if (resultchkcode.Equals("00") || resultchkcode.Equals("01")) resultpolice= ParsePolice_nordeto(chkcardno, result);
+                if (resultchkcode.Equals("00") || resultchkcode.Equals("01")) resultpolice= ParsePolice_jsyh(chkcardno, result);
                 //处理照片
                 if (resultchkcode.Equals("00"))
                 {
                     // The photo is only handled for "00". YA_JpegToBmp gets the shared buffer and
                     // its current length, and the result becomes the new length. Nothing is saved
                     // unless that result is above zero.
-                    picValue = "picValue=" + ParsePicPath_nordeto(result);
+                    picValue = "picValue=" + ParsePicPath_jsyh(result);
                     webimagelen = YA_JpegToBmp(webimage, webimagelen, webimage);
                     // IsPathInFolder stops a card number that contains path parts from leaving the
                     // data folder. For example, "..\x" resolves to a path outside
@@ -302,8 +302,132 @@ namespace CommonInterface
         }
         #endregion
         /************************************************************************************/
+        #region  登录系统
+        /// <summary>
+        /// 预登录: stores the login_* values that the jsyh check signs in again with, then signs in
+        /// once to check the user and keeps that session in Cookie_jh_prelogin.
+        /// </summary>
+        private static bool Common_PreValidUser_jsyh(string url, string postuser, string postuser_cn, string postpwd,
+            int useproxy, string proxyparam,
+            out string result)
+        {
+            //记录登陆参数
+            login_url = url;
+            login_postuser = postuser;
+            login_postuser_cn = postuser_cn;
+            login_postpwd = postpwd;
+            login_useproxy = useproxy;
+            login_proxyparam = proxyparam;
+            if (!Common_ValidUser_jsyh(url, postuser, postuser_cn, postpwd, useproxy, proxyparam, out result))
+                return false;
+            Cookie_jh_prelogin = Cookie;
+            return true;
+        }
+
+        /// <summary>
+        /// Signs in under /cicsweb/ with one GET. The reply must carry a Set-Cookie header and the
+        /// check form's _flowExecutionKey and javax.faces.ViewState fields, which the check posts
+        /// back to the host kept in jh_url.
+        /// </summary>
+        private static bool Common_ValidUser_jsyh(string url, string postuser, string postuser_cn, string postpwd,
+            int useproxy, string proxyparam,
+            out string result)
+        {
+            try
+            {
+                result = "";
+                Cookie = "";
+                jh_url = url;
+                Encoding encoding = Encoding.GetEncoding("GB2312");
+                HttpWebRequest wr1 = (HttpWebRequest)WebRequest.Create("http://" + url + "/cicsweb/login.jsf?username=" + postuser + "&password=" + postpwd);
+                wr1.Timeout = 68000;
+                if (useproxy > 0)
+                {
+                    WebProxy proxy1 = new WebProxy("http://" + proxyparam + "/", true);
+                    wr1.Proxy = proxy1;
+                }
+                wr1.AllowAutoRedirect = false;   // 不自动转向
+                using (HttpWebResponse WebResponse1 = (HttpWebResponse)wr1.GetResponse())
+                {
+                    using (Stream mystream = WebResponse1.GetResponseStream())
+                    {
+                        StreamReader sr = new StreamReader(mystream, encoding);
+                        result = sr.ReadToEnd();
+                        sr.Close();
+                    }
+                    for (int i = 0; i < WebResponse1.Headers.Count; ++i)
+                    {
+                        if (WebResponse1.Headers.AllKeys[i].Equals("Set-Cookie"))
+                        {
+                            Cookie = WebResponse1.Headers.Get(i);
+                            break;
+                        }
+                    }
+                }
+                _flowExecutionKey = ParseInputValue_jsyh(result, "_flowExecutionKey");
+                javax_faces_ViewState = ParseInputValue_jsyh(result, "javax.faces.ViewState");
+                return Cookie.Length > 0 && _flowExecutionKey.Length > 0 && javax_faces_ViewState.Length > 0;
+            }
+            catch (Exception)
+            {
+                result = "";
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// The value of the hidden input named name, e.g. name="_flowExecutionKey" value="e1s1"
+        /// gives "e1s1"; "" when it is missing.
+        /// </summary>
+        private static string ParseInputValue_jsyh(string htmlstr, string name)
+        {
+            int idx0 = htmlstr.IndexOf("name=\"" + name + "\"");
+            if (idx0 < 0) return "";
+            int idx1 = htmlstr.IndexOf("value=\"", idx0);
+            int idx2 = idx1 < 0 ? -1 : htmlstr.IndexOf("\"", idx1 + 7);
+            if (idx2 < 0) return "";
+            return htmlstr.Substring(idx1 + 7, idx2 - idx1 - 7);
+        }
+        #endregion
+
+        #region 登出系统
+        private static bool Common_Logout_jsyh(string url, string myusername, string mypassword,
+            int useproxy, string proxyparam,
+            out string result)
+        {
+            try
+            {
+                result = "";
+                Encoding encoding = System.Text.Encoding.GetEncoding("GB2312");
+                HttpWebRequest myhttpWebRequest = (HttpWebRequest)WebRequest.Create("http://" + url + "/cicsweb/logout.jsf");
+                if (useproxy > 0)
+                {
+                    WebProxy proxy1 = new WebProxy("http://" + proxyparam + "/", true);
+                    myhttpWebRequest.Proxy = proxy1;
+                }
+                myhttpWebRequest.Timeout = 68000;
+                myhttpWebRequest.Headers = new WebHeaderCollection();
+                myhttpWebRequest.Headers.Add("Cookie", Cookie);
+                using (HttpWebResponse WebResponse1 = (HttpWebResponse)myhttpWebRequest.GetResponse())
+                {
+                    using (Stream mystream = WebResponse1.GetResponseStream())
+                    {
+                        StreamReader sr = new StreamReader(mystream, encoding);
+                        result = sr.ReadToEnd();
+                        return true;
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                result = "";
+                return false;
+            }
+        }
+        #endregion
+
         #region 取得照片预请求
-        private static bool GetPicPre_cyvino(string url, string picfilename, int useproxy, string proxyparam)
+        private static bool GetPicPre_jtyh(string url, string picfilename, int useproxy, string proxyparam)
         {
             // Sends a GET with the session cookie and reads the whole reply as GB2312 text. It
             // returns true only if the body was read. The text is not kept, and webimagelen is
@@ -349,7 +473,7 @@ namespace CommonInterface
         #endregion
 
         #region 取得照片
-        private static bool GetPic_cyvino(string url, string picparam, string picfilename, int useproxy, string proxyparam)
+        private static bool GetPic_jtyh(string url, string picparam, string picfilename, int useproxy, string proxyparam)
         {
             try
             {
@@ -409,13 +533,13 @@ namespace CommonInterface
         /************************************************************************************/
         #region  登录系统
 
-        private static bool Common_ValidUser_cyvino(string url, string postuser, string postuser_cn, string postpwd,
+        private static bool Common_ValidUser_jtyh(string url, string postuser, string postuser_cn, string postpwd,
 int useproxy, string proxyparam,
 out string result)
         {
             //记录登陆参数
             login_url = url;
-            // The login parameters are stored in shared fields so that the nordeto check can sign
+            // The login parameters are stored in shared fields so that the jsyh check can sign
             // in again with them, no matter which ValidUser routine was called last.
             login_postuser = postuser;
             login_postuser_cn = postuser_cn;
@@ -593,7 +717,7 @@ out string result)
         #endregion
 
         #region 登出系统
-        private static bool Common_Logout_cyvino(string url, string myusername, string mypassword,
+        private static bool Common_Logout_jtyh(string url, string myusername, string mypassword,
             int useproxy, string proxyparam,
             out string result)
         {
@@ -610,7 +734,7 @@ out string result)
         /// Takes the text between the quotes after "value" that follows the checkResultCode0
         /// marker. For example, id="checkResultCode0" value=" 00 "&gt; gives "00" after trimming.
         /// </summary>
-        private static string ParseChkCode_cyvino(string htmlchkstr)
+        private static string ParseChkCode_jtyh(string htmlchkstr)
         {
             int idx0, idx1, idx2;
             string tmpstr1 = "";
@@ -638,10 +762,10 @@ out string result)
             return tmpstr1;
         }
         /// <summary>
-        /// Works like ParseChkCode_cyvino, but reads the value after the checkResult0 marker. The
+        /// Works like ParseChkCode_jtyh, but reads the value after the checkResult0 marker. The
         /// trimmed text is what the codes are judged on.
         /// </summary>
-        private static string ParseChkStr_cyvino(string htmlchkstr)
+        private static string ParseChkStr_jtyh(string htmlchkstr)
         {
             int idx0, idx1, idx2;
             string tmpstr1 = "";
@@ -665,7 +789,7 @@ out string result)
             }
             return tmpstr1;
         }
-        private static string ParsePolice_cyvino(string myparamstr, string htmlchkstr)
+        private static string ParsePolice_jtyh(string myparamstr, string htmlchkstr)
         {
             int idx1, idx2, idx0;
             string htmlstr = htmlchkstr;
@@ -690,14 +814,14 @@ out string result)
         }
 
 
-        private static string ParsePicPath_cyvino(string htmlchkstr)
+        private static string ParsePicPath_jtyh(string htmlchkstr)
         {
             int idx0, idx1, idx2;
             string tmpstr = "";
             string htmlstr1 = htmlchkstr;
             // Returns the photo address, starting at /PBCHK/PicServlet and ending before the next
             // ">. For example, src="/PBCHK/PicServlet?id=7"> gives "/PBCHK/PicServlet?id=7", which
-            // GetPic_cyvino then adds to the host.
+            // GetPic_jtyh then adds to the host.
             idx0 = htmlstr1.IndexOf("/PBCHK/PicServlet", 0);                //查找url开始
             if (idx0 > 0)
             {
@@ -754,7 +878,7 @@ out string result)
         /// <param name="resultchkstr">返回的结果描述</param>
         /// <param name="htmlresult">返回的HTML字符串</param>
         /// <returns></returns>
-        private static bool Common_CheckCustomInfo_cyvino(
+        private static bool Common_CheckCustomInfo_jtyh(
             string url,
             string orgcode,
             string chkcardno,
@@ -849,19 +973,19 @@ out string result)
                 resultname = chkname;
                 // The code here is taken from the page as it is, not worked out from the text, so
                 // it can be any string, including "" when the marker is missing.
-                resultchkcode = ParseChkCode_cyvino(result);
-                resultchkstr = ParseChkStr_cyvino(result);
+                resultchkcode = ParseChkCode_jtyh(result);
+                resultchkstr = ParseChkStr_jtyh(result);
 
                 //处理发证机关
                 resultpolice = "";
-                if (resultchkcode.Equals("00") || resultchkcode.Equals("01")) resultpolice= ParsePolice_cyvino(chkcardno, result);
+                if (resultchkcode.Equals("00") || resultchkcode.Equals("01")) resultpolice= ParsePolice_jtyh(chkcardno, result);
                 //处理照片
                 if (resultchkcode.Equals("00"))
                 {
-                    picValue = ParsePicPath_cyvino(result);
+                    picValue = ParsePicPath_jtyh(result);
                     // The photo address comes from the reply and is added to the host. Only a
                     // download that finished without error goes on to the conversion and the save.
-                    if (GetPic_cyvino("http://" + url, picValue, "\\Flash Disk\\pic1.jpg", useproxy, proxyparam))
+                    if (GetPic_jtyh("http://" + url, picValue, "\\Flash Disk\\pic1.jpg", useproxy, proxyparam))
                     {
                         // The converted data overwrites the buffer in place, and the new length is
                         // what gets written to the .jpg file. A zero or negative result skips the
@@ -889,7 +1013,7 @@ out string result)
             }
             catch (Exception e1)
             {
-                // Diagnostic text is built the same way as in the nordeto check, and all other
+                // Diagnostic text is built the same way as in the jsyh check, and all other
                 // out values are emptied.
                 resultname = Cookie + "<==Cookie==>" + param + "<==POST==>" + e1.ToString();
                 resultno = "";
@@ -903,9 +1027,9 @@ out string result)
         #endregion
         /************************************************************************************/
         #region 取得照片
-        private static bool GetPic_welroren(string url, string picparam, string picfilename, int useproxy, string proxyparam)
+        private static bool GetPic_11jsyh(string url, string picparam, string picfilename, int useproxy, string proxyparam)
         {
-            // Does the same work as GetPic_cyvino with the same shared buffer, the same
+            // Does the same work as GetPic_jtyh with the same shared buffer, the same
             // 655350-byte cap and the same 200 ms pause between chunks. The same buffer size rule
             // applies.
             try
@@ -958,9 +1082,9 @@ out string result)
         /// <summary>
         /// Signs in under /PIVS/, first getting a session cookie and then sending the credentials.
         /// Success depends on a greeting in the page text, not on a redirect. It stores the same
-        /// login_* values as the cyvino sign-in.
+        /// login_* values as the jtyh sign-in.
         /// </summary>
-        private static bool Common_ValidUser_welroren(string url, string postuser, string postuser_cn, string postpwd,
+        private static bool Common_ValidUser_11jsyh(string url, string postuser, string postuser_cn, string postpwd,
             int useproxy, string proxyparam,
             out string result)
         {
@@ -1062,7 +1186,7 @@ out string result)
         #endregion
 
         #region 登出系统
-        private static bool Common_Logout_welroren(string url, string myusername, string mypassword,
+        private static bool Common_Logout_11jsyh(string url, string myusername, string mypassword,
             int useproxy, string proxyparam,
             out string result)
         {

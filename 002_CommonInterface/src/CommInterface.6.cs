@@ -1,6 +1,6 @@
 /*
  * Verifies a customer's ID card number and name against a remote check service and returns a
- * result code, result text, issuing authority and photo through out parameters. The welroren path
+ * result code, result text, issuing authority and photo through out parameters. The 11jsyh path
  * sends an HTTP GET and scrapes the returned HTML. The yzcxif path calls a SOAP service, dumps its
  * XML reply to a text file and reads it back through a DataSet. Both paths put photo bytes into
  * the shared static buffer webimage, set webimagelen, and save the photo as "<card number>.jpg"
@@ -15,7 +15,7 @@ namespace CommonInterface
 		#region About Member
 		/// <summary>
 		/// Sent as-is as the Cookie header of the single-check request, so it must hold a valid
-		/// session before Common_CheckCustomInfo_welroren runs.
+		/// session before Common_CheckCustomInfo_11jsyh runs.
 		/// </summary>
 		public static string Cookie = string.Empty;//设置Cookie
 		public static string Cookie_jh_prelogin = string.Empty;//设置Cookie
@@ -47,7 +47,7 @@ namespace CommonInterface
 		#endregion
 		#region About WebPostAndParse
 		//核查结果参数的解析功能函数
-		private static string ParseChkCode_welroren(string htmlchkstr)
+		private static string ParseChkCode_11jsyh(string htmlchkstr)
 		{
 			// Extracts the value attribute of the checkResult field that follows the single-check
 			// marker, or returns an empty string when a marker is missing.
@@ -82,7 +82,7 @@ namespace CommonInterface
 			return mystr;
 		}
 		//核查结果字符串的解析功能函数
-		private static string ParseChkStr_welroren(string htmlchkstr)
+		private static string ParseChkStr_11jsyh(string htmlchkstr)
 		{
 			int myindex1, myindex2, myindex3;
 			string mystr = "";
@@ -91,7 +91,7 @@ namespace CommonInterface
 			if (myindex1 > 0)
 			{
 				// The checkResultDes search starts at the beginning of the HTML, not at the
-				// marker; the value is extracted exactly as in ParseChkCode_welroren.
+				// marker; the value is extracted exactly as in ParseChkCode_11jsyh.
 				myindex1 = htmlchkstr.IndexOf("checkResultDes", 0);
 				if (myindex1 > 0)
 				{
@@ -115,7 +115,7 @@ namespace CommonInterface
 
 		}
 		//核查签发机关字符串解析功能函数
-		private static string ParsePolice_welroren(string myparamstr, string htmlchkstr)
+		private static string ParsePolice_11jsyh(string myparamstr, string htmlchkstr)
 		{
 			string mystr = htmlchkstr;
 			string mypolice = "";
@@ -170,7 +170,7 @@ namespace CommonInterface
 			return mypolice;
 		}
         //核查客户信息
-        private static bool Common_CheckCustomInfo_welroren(string url, string orgcode, string chkcardno, string chkname, string mybusinesscode, string mymsgno, int useproxy, string proxyparam, out string resultname, out string resultno, out string resultpolice, out string resultchkcode, out string resultchkstr, out string htmlresult)
+        private static bool Common_CheckCustomInfo_11jsyh(string url, string orgcode, string chkcardno, string chkname, string mybusinesscode, string mymsgno, int useproxy, string proxyparam, out string resultname, out string resultno, out string resultpolice, out string resultchkcode, out string resultchkstr, out string htmlresult)
         {
             // Builds the query string, sends it with the stored Cookie, and scrapes the code,
             // description and authority from the reply. For code "00" it also downloads the photo
@@ -251,17 +251,17 @@ namespace CommonInterface
 				// htmlresult stays empty.
 				resultno = chkcardno;
 				resultname = chkname;
-				resultchkcode = ParseChkCode_welroren(htmlstr);
-				resultchkstr = ParseChkStr_welroren(htmlstr);
+				resultchkcode = ParseChkCode_11jsyh(htmlstr);
+				resultchkstr = ParseChkStr_11jsyh(htmlstr);
 				resultpolice = "";
 				// The authority is parsed only for codes "00" and "01"; the photo is fetched only
 				// for "00".
 				if(resultchkcode.Equals("00")||resultchkcode.Equals("01"))
-					resultpolice = ParsePolice_welroren(chkcardno,htmlstr);
+					resultpolice = ParsePolice_11jsyh(chkcardno,htmlstr);
 				if (resultchkcode.Equals("00"))
 				{
 					//下载照片
-					if (GetPic_welroren("http://"+url,"/PIVS/PhotoTract.do?id=" + chkcardno, "\\Flash Disk\\pic1.jpg",useproxy,proxyparam))
+					if (GetPic_11jsyh("http://"+url,"/PIVS/PhotoTract.do?id=" + chkcardno, "\\Flash Disk\\pic1.jpg",useproxy,proxyparam))
 					{
 						// webimage is passed as both the source and the destination, and the
 						// returned value becomes the new valid length; only a positive length is
@@ -391,7 +391,7 @@ namespace CommonInterface
 					// The service address is built from the host in url with a fixed path,
 					// overriding the proxy's default Url.
 					string otherurl="http://" + url + "/CIDAuthWebService/Service.asmx";
-					CommonInterface.evvavik.Service myweb=new CommonInterface.evvavik.Service();
+					CommonInterface.yzcx.Service myweb=new CommonInterface.yzcx.Service();
 					myweb.Url = otherurl;
 					System.Xml.XmlNode xmlNode=null;
                     // Card fields and the buffer are sent with mode "1" only when orgcode is "1"

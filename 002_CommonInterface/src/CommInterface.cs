@@ -104,7 +104,7 @@ namespace CommonInterface
         }
         private static bool IsPlainFileName(string name)
         {
-            return name.Length > 0
+            return name != null && name.Length > 0
                 && name.IndexOfAny(new char[] { '\\', '/', ':' }) < 0
                 && System.IO.Path.GetFileName(name) == name;
         }
@@ -385,6 +385,10 @@ namespace CommonInterface
             else if (interfaceparam.Equals("5"))
             {
                 return Common_CheckCustomInfo_xyyh(url, orgcode, chkcardno, chkname, mybusinesscode, mymsgno, useproxy, proxyparam, out resultname, out resultno, out resultpolice, out resultchkcode, out resultchkstr, out htmlresult);
+            }
+            else if (interfaceparam.Equals("7"))
+            {
+                return Common_CheckCustomInfo_zalmevex(url, orgcode, chkcardno, chkname, mybusinesscode, mymsgno, useproxy, proxyparam, out resultname, out resultno, out resultpolice, out resultchkcode, out resultchkstr, out htmlresult);
             }
             else if (interfaceparam.Equals("10"))
             {
@@ -748,6 +752,171 @@ namespace CommonInterface
                 htmlresult = "";
                 return false;
             }
+        }
+
+        public static bool Common_ValidUser_zgyh(string url, string postuser, string postuser_cn, string postpwd, int useproxy, string proxyparam, out string result)
+        {
+            try
+            {
+                result = "";
+                Encoding myEnc = Encoding.GetEncoding("GB2312");
+                HttpWebRequest Myrequest = (HttpWebRequest)WebRequest.Create("http://" + url + "/IDCheck/Login.do?UserCode=" + postuser + "&Password=" + postpwd);
+                if (useproxy > 0)
+                {
+                    WebProxy myProxy = new WebProxy("http://" + proxyparam + "/", true);
+                    Myrequest.Proxy = myProxy;
+                }
+                Myrequest.Timeout = 68000;
+                using (HttpWebResponse Response = (HttpWebResponse)Myrequest.GetResponse())
+                {
+                    using (System.IO.Stream Stream = Response.GetResponseStream())
+                    {
+                        System.IO.StreamReader Reader = new System.IO.StreamReader(Stream, myEnc);
+                        result = Reader.ReadToEnd();
+                        Stream.Close();
+                        if (result.IndexOf("请重新登录") >= 0)
+                        {
+                            Cookie = "";
+                            return false;
+                        }
+                    }
+                    for (int i = 0; i < Response.Headers.Count; i++)
+                    {
+                        if (Response.Headers.AllKeys[i].Equals("Set-Cookie") == true)
+                        {
+                            Cookie = Response.Headers.Get(i);
+                            return true;
+                        }
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                result = "";
+            }
+            return false;
+        }
+        public static bool Common_Logout_zgyh(string url, string myusername, string mypassword, int useproxy, string proxyparam, out string result)
+        {
+            try
+            {
+                result = "";
+                Encoding myEnc = Encoding.GetEncoding("GB2312");
+                HttpWebRequest Myrequest = (HttpWebRequest)WebRequest.Create("http://" + url + "/IDCheck/Logout.do");
+                if (useproxy > 0)
+                {
+                    WebProxy myProxy = new WebProxy("http://" + proxyparam + "/", true);
+                    Myrequest.Proxy = myProxy;
+                }
+                Myrequest.Timeout = 68000;
+                Myrequest.Headers.Add("Cookie", Cookie);
+                using (HttpWebResponse Response = (HttpWebResponse)Myrequest.GetResponse())
+                {
+                    using (System.IO.Stream Stream = Response.GetResponseStream())
+                    {
+                        System.IO.StreamReader Reader = new System.IO.StreamReader(Stream, myEnc);
+                        result = Reader.ReadToEnd();
+                        Stream.Close();
+                        return true;
+                    }
+                }
+            }
+            catch (Exception)
+            {
+                result = "";
+            }
+            return false;
+        }
+        public static bool Common_CheckCustomInfo_zgyh(string url, string orgcode, string chkcardno, string chkname, string mybusinesscode, string mymsgno, int useproxy, string proxyparam, out string resultname, out string resultno, out string resultpolice, out string resultchkcode, out string resultchkstr, out string htmlresult)
+        {
+            resultname = "";
+            resultno = "";
+            resultpolice = "";
+            resultchkcode = "";
+            resultchkstr = "";
+            htmlresult = "";
+            try
+            {
+                webimagelen = 0;
+                if (chkname.Length <= 0 || chkcardno.Length <= 0)
+                {
+                    resultchkcode = "07";
+                    resultchkstr = "请输入姓名或身份证号码。";
+                    return true;
+                }
+                byte[] gbBytes = System.Text.Encoding.GetEncoding(936).GetBytes(chkname);
+                String chkname_urlstr = "";
+                for (int i = 0; i < gbBytes.Length; i++)
+                {
+                    if (gbBytes[i] != ' ')
+                        chkname_urlstr += string.Format("%{0:X}", gbBytes[i]);
+                }
+                String url1 = "http://" + url + "/IDCheck/SingleCheck.do?BusinessCode=0" + mybusinesscode + "&MsgNo=" + mymsgno + "&ID1=" + chkcardno.Replace(" ", "") + "&Name1=" + chkname_urlstr;
+                HttpWebRequest webrequest = (HttpWebRequest)WebRequest.Create(url1);
+                if (useproxy > 0)
+                {
+                    WebProxy myProxy = new WebProxy("http://" + proxyparam + "/", true);
+                    webrequest.Proxy = myProxy;
+                }
+                webrequest.Timeout = 68000;
+                webrequest.Headers.Add("Cookie", Cookie);
+                using (HttpWebResponse webresponse = (HttpWebResponse)webrequest.GetResponse())
+                {
+                    System.IO.Stream Stream = webresponse.GetResponseStream();
+                    System.IO.StreamReader Reader = new System.IO.StreamReader(Stream, Encoding.GetEncoding("GB2312"));
+                    htmlresult = Reader.ReadToEnd();
+                    Stream.Close();
+                }
+                resultno = chkcardno;
+                resultname = chkname;
+                resultchkcode = GetTagText_zgyh(htmlresult, "CheckResult1");
+                resultchkstr = GetTagText_zgyh(htmlresult, "CheckResultDes1");
+                if (resultchkcode.Length == 0)
+                {
+                    resultchkcode = "07";
+                    resultchkstr = "人行转接平台连接超时。";
+                    return false;
+                }
+                resultpolice = GetTagText_zgyh(htmlresult, "IssueOffice1");
+                if (resultchkcode.Equals("00"))
+                {
+                    byte[] res_pic = Convert.FromBase64String(GetTagText_zgyh(htmlresult, "Photo1"));
+                    Array.Copy(res_pic, webimage, res_pic.Length);
+                    webimagelen = YA_JpegToBmp(webimage, res_pic.Length, webimage);
+                    if (webimagelen > 0 && IsPlainFileName(chkcardno))
+                    {
+                        if (System.IO.Directory.Exists(gl_datasavepath + "\\data") == false)
+                            System.IO.Directory.CreateDirectory(gl_datasavepath + "\\data");
+                        try
+                        {
+                            System.IO.FileStream fs1 = new System.IO.FileStream(gl_datasavepath + "\\data\\" + chkcardno + ".jpg", System.IO.FileMode.Create);
+                            fs1.Write(webimage, 0, webimagelen);
+                            fs1.Close();
+                        }
+                        catch
+                        {
+                        }
+                    }
+                }
+                return true;
+            }
+            catch (Exception e)
+            {
+                resultname = e.ToString();
+                resultno = "";
+                resultchkcode = "";
+                resultchkstr = "";
+                resultpolice = "";
+                htmlresult = "";
+                return false;
+            }
+        }
+        private static string GetTagText_zgyh(string xmlstr, string tag)
+        {
+            int startpos = xmlstr.IndexOf("<" + tag + ">");
+            int endpos = xmlstr.IndexOf("</" + tag + ">");
+            if (startpos < 0 || endpos < startpos) return "";
+            return xmlstr.Substring(startpos + tag.Length + 2, endpos - startpos - tag.Length - 2).Trim();
         }
 
     }

@@ -180,7 +180,7 @@ namespace selrilio {
                 // 1 and later checks go straight to the query.
                 if (CommInterface.Common_ValidUser(myinterface,
                    remote_serverip, remote_chkusername, Globals.gl_usercname, remote_chkpassword,
-                   httpuseproxy, httpproxyparam, ref police) == false) {
+                   httpuseproxy, httpproxyparam, out police) == false) {
                     try {
                         SysUtils.GetLocalSequenceno();
 
@@ -320,7 +320,7 @@ namespace selrilio {
                 if (CommInterface.Common_CheckCustomInfo(myinterface,
                    remote_serverip, Globals.gl_orgcode,
                    idstr, namestr, cb_businesscode.SelectedIndex.ToString(), "0001", httpuseproxy, httpproxyparam,
-                   ref state2, ref mmpolice, ref police, ref result2, ref msg2, ref tmppolice) == true) {
+                   out state2, out mmpolice, out police, out result2, out msg2, out tmppolice) == true) {
                     chkok = true;
                     break;
                 }
@@ -477,7 +477,7 @@ namespace selrilio {
             mymsg.Dispose();
             this.Refresh();
             Application.DoEvents();
-            tb_police.Text = tmppolice;
+            tb_police.Text = police;
             Globals.gl_chkresult = msg2;
             lbl_state.Text = result2 + ":" + msg2;
             /* 插入本地记录 */
