@@ -146,13 +146,13 @@ namespace CommonInterface {
 											if (resultchkstr.IndexOf("号码不存在") > 0)
 												resultchkcode = "03";
 											else
-												if (resultchkstr.IndexOf("其他错误") > 0)
+												if (resultchkstr.IndexOf("其他错误") >= 0)
 													resultchkcode = "04";
 												else
-													if (resultchkstr.IndexOf("输入的参数错误") > 0)
+													if (resultchkstr.IndexOf("输入的参数错误") >= 0)
 														resultchkcode = "05";
 													else
-														if (resultchkstr.IndexOf("认证码错误") > 0)
+														if (resultchkstr.IndexOf("认证码错误") >= 0)
 															resultchkcode = "06";
 														else
 															resultchkcode = "07";

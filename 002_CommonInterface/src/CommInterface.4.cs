@@ -29,6 +29,7 @@ namespace CommonInterface
             resultchkstr = "";
             resultpolice = "";
             htmlresult = "";
+            webimagelen = 0;
 
             if (!CommInterface.Common_CheckCustomInfoPre_xyyh(url, orgcode, chkcardno, chkname,
                                          mybusinesscode, mymsgno,
@@ -587,7 +588,6 @@ namespace CommonInterface
 
             resultname = "";
             resultno = "";
-            resultpolice = "";
             htmlresult = "";
             return true;
 	 }
@@ -984,7 +984,7 @@ namespace CommonInterface
                                     int code = Int32.Parse(decstr);
                                     mycode[0] = (byte)(code & 0xff);
                                     mycode[1] = (byte)((code >> 8) & 0xff);
-                                    retchkstr += Encoding.Unicode.GetString(mycode, 0, 3);
+                                    retchkstr += Encoding.Unicode.GetString(mycode, 0, 2);
                                 }
                                 catch
                                 {
@@ -1060,7 +1060,7 @@ namespace CommonInterface
                                                                     int code = Int32.Parse(decstr);
                                                                     mycode[0] = (byte)(code & 0xff);
                                                                     mycode[1] = (byte)((code >> 8) & 0xff);
-                                                                    respolice += Encoding.Unicode.GetString(mycode, 0, 3);
+                                                                    respolice += Encoding.Unicode.GetString(mycode, 0, 2);
                                                                 }
                                                                 catch
                                                                 {

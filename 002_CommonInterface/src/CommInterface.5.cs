@@ -236,16 +236,16 @@ namespace CommonInterface
                 resultname = chkname;
                 resultchkstr = ParseChkStr_jsyh(result);
                 // The tests run in order and the first match wins, so a text with number, name,
-                // "且存" and photo gives "00" before the "01" test is tried. Each IndexOf must be
-                // above zero, so a keyword at the very start of the text does not count. Any text
+                // "且存" and photo gives "00" before the "01" test is tried. The texts of 04 to 06
+                // start with their keyword, so those are found from index zero. Any text
                 // that matches no test, including an empty one, gives "07".
                 if ((resultchkstr.IndexOf("号码") > 0 && resultchkstr.IndexOf("姓名") > 0 && resultchkstr.IndexOf("且存") > 0) && resultchkstr.IndexOf("照片") > 0) resultchkcode = "00";
                 else if ((resultchkstr.IndexOf("号码") > 0 && resultchkstr.IndexOf("姓名") > 0 && resultchkstr.IndexOf("但不存在") > 0) && resultchkstr.IndexOf("照片") > 0) resultchkcode = "01";
                 else if ((resultchkstr.IndexOf("号码存在") > 0 && resultchkstr.IndexOf("但与") > 0 && resultchkstr.IndexOf("姓名") > 0) && resultchkstr.IndexOf("不匹配") > 0) resultchkcode = "02";
                 else if (resultchkstr.IndexOf("号码不存在") > 0) resultchkcode = "03";
-                else if (resultchkstr.IndexOf("其他错误") > 0) resultchkcode = "04";
-                else if (resultchkstr.IndexOf("输入的参数错误") > 0) resultchkcode = "05";
-                else if (resultchkstr.IndexOf("认证码错误") > 0) resultchkcode = "06";
+                else if (resultchkstr.IndexOf("其他错误") >= 0) resultchkcode = "04";
+                else if (resultchkstr.IndexOf("输入的参数错误") >= 0) resultchkcode = "05";
+                else if (resultchkstr.IndexOf("认证码错误") >= 0) resultchkcode = "06";
                 else resultchkcode = "07";
                 //处理发证机关
                 resultpolice = "";
@@ -847,8 +847,8 @@ out string result)
             {
                 // The separator that is added stops C:\d\data from matching a file in C:\d\data2.
                 // A path such as C:\d\data\..\x.jpg resolves to C:\d\x.jpg and is rejected.
-                string basedir = Path.GetFullPath(folder).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
-                string fullpath = Path.GetFullPath(filepath);
+                string basedir = Path.GetFullPath(folder.Replace('\\', '/')).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
+                string fullpath = Path.GetFullPath(filepath.Replace('\\', '/'));
                 return fullpath.StartsWith(basedir, StringComparison.OrdinalIgnoreCase);
             }
             catch

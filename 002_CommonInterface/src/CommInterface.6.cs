@@ -150,10 +150,10 @@ namespace CommonInterface
                 }
 				else
                 {
-                    myindex2 = mystr.IndexOf("</td>", myindex1);
+                    myindex2 = mystr.IndexOf("</td>", 0);
                     if (myindex2 - 1 > 0)
                     {
-                        mypolice = mystr.Substring(0, myindex2-1);
+                        mypolice = mystr.Substring(0, myindex2);
                         while (true)
                         {
                             myindex3 = mypolice.IndexOf("&nbsp;", 0);
@@ -317,6 +317,7 @@ namespace CommonInterface
 			string mybase64str = "";
 			try
 			{
+				webimagelen = 0;
 				if (interfaceparam.Equals("13"))
 				{
                     #region //升级
@@ -436,8 +437,7 @@ namespace CommonInterface
                             resultpolice=resultpolice.Substring(0, startp-4);
                             mybase64pic = System.Convert.FromBase64String(myxmldata.Tables[0].Rows[0]["pic"].ToString());
                             // The decoded photo replaces the buffer contents and webimagelen is
-                            // set to match; a copy failure leaves webimagelen at its previous
-                            // value.
+                            // set to match; a copy failure leaves webimagelen at zero.
                             System.Array.Copy(mybase64pic, webimage, mybase64pic.Length);
                             webimagelen = mybase64pic.Length;
                         }
