@@ -20,7 +20,7 @@ namespace CommonInterface
                     {
                         System.IO.MemoryStream ms = new System.IO.MemoryStream();
                         ms.Write(inbuff, 0, inlen);
-                        System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(ms);
+                        System.Drawing.Image bitmap = System.Drawing.Image.FromStream(ms, false, true);
                         bitmap.Dispose();
                         ms.Close();
                     }
