@@ -4,6 +4,17 @@
 set -uo pipefail
 cd "$(dirname "$0")/.."
 dotnet build build.slnx -nologo -v q -clp:ErrorsOnly || exit 1
+# CIDAuthDB for the business-stack tests, made anew each run (PostgreSQL is started by .ci/run);
+# the tests' registry key carries its user and password, cidauth/cidauth.
+(cd / && su postgres -c 'psql -qX -v ON_ERROR_STOP=1') <<'SQL' && PGPASSWORD=cidauth psql -qX \
+  -v ON_ERROR_STOP=1 -h 127.0.0.1 -U cidauth -d CIDAuthDB -f 006_IxteLixDataAccess/db/cidauthdb.sql \
+  || echo "CIDAuthDB not set up: is PostgreSQL running?"
+SET client_min_messages = warning;
+DROP DATABASE IF EXISTS "CIDAuthDB" WITH (FORCE);
+DROP ROLE IF EXISTS cidauth;
+CREATE ROLE cidauth LOGIN PASSWORD 'cidauth';
+CREATE DATABASE "CIDAuthDB" OWNER cidauth;
+SQL
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 log=$(mktemp)

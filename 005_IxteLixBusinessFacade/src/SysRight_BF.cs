@@ -25,7 +25,7 @@ namespace IxteLix.BusinessFacade
             {
                 SysRight_DA da = new SysRight_DA();
 
-                string strModuleRights = "";
+                string strModuleRights = ",";
                 DataTable dt = da.SelectSysUserModuleRight(userName);
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
@@ -102,7 +102,7 @@ namespace IxteLix.BusinessFacade
 		{
 			SysRight_DA da = new SysRight_DA();
 
-			string strResourceRights = "";
+			string strResourceRights = ",";
             DataTable dt = da.GetSysUserResourceRight(userName);
 			for(int i=0;i<dt.Rows.Count;i++)
 			{
