@@ -102,6 +102,7 @@ namespace IDCardProc
         public static extern int YA_RecogIdcardExALL(byte[] imgfile_name, ref IDCARD_ALL card, byte bSaveResultFile, int nHandPrint, int nContent, byte[] HeadImgFName, short nButtonType);
 
         //加入三代证，仪器扫描OCR识别后的信息为原始数据，为unicode格式
+        [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Unicode)]
         public struct IDCardInfo
         {
             /// <summary>
