@@ -279,20 +279,15 @@ public class DataControl
 
     public void WriteSingleResult(SingleResult sr)
     {
-        System.Data.SqlClient.SqlParameter parameter = new System.Data.SqlClient.SqlParameter();
-        parameter.ParameterName = "@Parmfan";
-        parameter.SqlDbType = System.Data.SqlDbType.Image;
-        parameter.Size = sr.pic.Length;
-        parameter.Value = sr.pic;
         string strSQL;
         strSQL = "insert into T_SINGLECHECK (CHECKID,CHECKTYPE,CHECKNAME,CHECKCARDID,CHECKTIME,CHECKDATE,CHECKRESULTID,CHECKRESULT,CHECKOPERATOR,CHECKINSTI,CHECKINISTI,CHECKPICT)"
             + "values(:CheckID,:CheckType,:CheckName,:CheckCardID,:CheckTime"
             + ",:CheckDate,:CheckResultID,:CheckResult,:CheckOperator"
-            + ",:CheckInsti,:CheckInisti,'" + parameter + "')";
+            + ",:CheckInsti,:CheckInisti,:CheckPict)";
         ExecuteSQL(strSQL, SQLParam("CheckID", sr.CHECKID), SQLParam("CheckType", sr.CHECKTYPE), SQLParam("CheckName", sr.CHECKNAME)
             , SQLParam("CheckCardID", sr.CHECKCARDID), SQLParam("CheckTime", sr.CHECKTIME), SQLParam("CheckDate", sr.CHECKDATE)
             , SQLParam("CheckResultID", sr.CHECKRESULTID), SQLParam("CheckResult", sr.CHECKRESULT), SQLParam("CheckOperator", sr.CHECKOPERATOR)
-            , SQLParam("CheckInsti", sr.CHECKINSTI), SQLParam("CheckInisti", sr.CHECKINISTI));
+            , SQLParam("CheckInsti", sr.CHECKINSTI), SQLParam("CheckInisti", sr.CHECKINISTI), SQLParam("CheckPict", sr.pic));
     }
 
     //核查批量记录入库
@@ -306,10 +301,10 @@ public class DataControl
         string strSQL;
         strSQL = "INSERT INTO SUBT_BATCHCHECK (IDENID, FARMERID, FARMERCODE, FARMERNAME, CITID, CHECKINSIT,CHECKPUBLIC,CHECKRESULTID,CHECKRESULT) "
             + "VALUES (:IdenID,:FarmerId,:FarmerCode,:FarmerName,"
-             + ":CitId,:CheckInsit,'" + CheckPublic + "',:CheckResultID"
+             + ":CitId,:CheckInsit,:CheckPublic,:CheckResultID"
              + ",:CheckResult)";
         ExecuteSQL(strSQL, SQLParam("IdenID", IdenID), SQLParam("FarmerId", FarmerId), SQLParam("FarmerCode", FarmerCode)
-            , SQLParam("FarmerName", FarmerName), SQLParam("CitId", CitId), SQLParam("CheckInsit", CheckInsit)
+            , SQLParam("FarmerName", FarmerName), SQLParam("CitId", CitId), SQLParam("CheckInsit", CheckInsit), SQLParam("CheckPublic", CheckPublic)
             , SQLParam("CheckResultID", CheckResultID), SQLParam("CheckResult", CheckResult));
         DSConn.Dispose();
 

@@ -89,7 +89,7 @@ public class Service : System.Web.Services.WebService
     private bool GetPic(string pictname, string cook, out byte[] output)
     {
         string resultpost;
-        resultpost = "";
+        resultpost = Server.MapPath("~/App_Data/" + pictname);
 
         try
         {//通过post调用服务器，获得核查照片
@@ -98,13 +98,13 @@ public class Service : System.Web.Services.WebService
             request.Headers.Add("Cookie", cook);
             using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
             {
-                int PicSize = 65535;
-                output = new Byte[PicSize];
-                response.GetResponseStream().Read(output, 0, PicSize);
+                MemoryStream ms = new MemoryStream();
+                response.GetResponseStream().CopyTo(ms);
+                output = ms.ToArray();
                 //记录照片到服务器目录                
                 if (File.Exists(resultpost)) File.Delete(resultpost);
                 FileStream FS = new FileStream(resultpost, FileMode.Create);
-                FS.Write(output, 0, PicSize);
+                FS.Write(output, 0, output.Length);
                 FS.Close();
                 return true;
             }
@@ -145,12 +145,12 @@ public class Service : System.Web.Services.WebService
             startpos = instr.IndexOf("<td>", pa);
             endpos1 = instr.IndexOf("\n", startpos);
             endpos = instr.IndexOf("<", endpos1);
-            cInfo.cResult = instr.Substring(endpos1, endpos);
+            cInfo.cResult = instr.Substring(endpos1, endpos - endpos1).Trim();
 
             //处理照片
             pa = instr.IndexOf("src=", endpos);
             startpos = instr.IndexOf(" ", pa);
-            picname = instr.Substring(pa, startpos);
+            picname = instr.Substring(pa + 4, startpos - pa - 4).Trim('"', '\'');
             if (!GetPic(picname, cook, out cInfo.pic))
                 return cInfo;
 
@@ -159,21 +159,21 @@ public class Service : System.Web.Services.WebService
             endpos = instr.IndexOf("<td", pa);
             pa = instr.IndexOf(">", endpos);
             endpos1 = instr.IndexOf("<input", pa);
-            cInfo.name = instr.Substring(pa, endpos1);
+            cInfo.name = instr.Substring(pa + 1, endpos1 - pa - 1).Trim();
 
             //处理签发机关
             pa = instr.IndexOf("签发机关", endpos1);
             endpos = instr.IndexOf("<td", pa);
             endpos1 = instr.IndexOf(">", endpos);
-            pa = instr.IndexOf("<", endpos);
-            cInfo.cinsit = instr.Substring(endpos1, pa);
+            pa = instr.IndexOf("<", endpos1);
+            cInfo.cinsit = instr.Substring(endpos1 + 1, pa - endpos1 - 1).Trim();
 
             //处理身份证号
             pa = instr.IndexOf("身份证号码", pa);
             endpos = instr.IndexOf("<td", pa);
             pa = instr.IndexOf(">", endpos);
             startpos = instr.IndexOf("<input", endpos);
-            cInfo.cardId = instr.Substring(pa, startpos);
+            cInfo.cardId = instr.Substring(pa + 1, startpos - pa - 1).Trim();
 
             return cInfo;
         }
@@ -192,6 +192,7 @@ public class Service : System.Web.Services.WebService
         Stream str = m_resp.GetResponseStream();
         Encoding enc = Encoding.GetEncoding("GB2312");
         StreamReader sr = new StreamReader(str, enc);
+        m_resp.Close();
         for (int i = 0; i < m_resp.Headers.Count; i++)
         {
             if (m_resp.Headers.AllKeys[i].Equals("Set-Cookie"))
@@ -479,6 +480,7 @@ public class Service : System.Web.Services.WebService
         DataControl dataNeed = new DataControl();
 
         string cook = (string)Session[SamID];
+        DataControl.IniSystem();
         string[] strGetServerPara = dataNeed.GetServerPara();
         MemoryStream pinball = new MemoryStream();
         XmlTextWriter Writer = new XmlTextWriter(pinball, Encoding.Default);
@@ -493,16 +495,17 @@ public class Service : System.Web.Services.WebService
         cInfo = PaseResult(result, cook);
 
         Writer.WriteStartDocument();
+        Writer.WriteStartElement("CheckInfo");
         Writer.WriteElementString("核查结果", cInfo.cResult);
         Writer.WriteElementString("姓名", cInfo.name);
         Writer.WriteElementString("身份证号", cInfo.cardId);
         Writer.WriteElementString("签发机关", cInfo.cinsit);
-        Writer.WriteElementString("照片", System.Text.Encoding.Default.GetString(cInfo.pic));
+        Writer.WriteElementString("照片", Convert.ToBase64String(cInfo.pic));
         Writer.WriteEndDocument();
         Writer.Flush();
         pinball.Position = 0;
         Writer.Close();
-        result = System.Text.Encoding.Default.GetString(pinball.GetBuffer());
+        result = System.Text.Encoding.Default.GetString(pinball.ToArray()).TrimStart('\uFEFF');
 
 
         oResult.LoadXml(result);
@@ -581,7 +584,8 @@ public class Service : System.Web.Services.WebService
 
         DataControl dataNeed = new DataControl();
 
-        string cook = (string)Session[BatchID];
+        string cook = (string)Session[sbase.SClientID];
+        DataControl.IniSystem();
         string[] strGetServerPara = dataNeed.GetServerPara();
         MemoryStream pinball = new MemoryStream();
         XmlTextWriter Writer = new XmlTextWriter(pinball, Encoding.Default);
@@ -595,17 +599,18 @@ public class Service : System.Web.Services.WebService
         //解析核查结果
         cInfo = PaseResult(result, cook);
         Writer.WriteStartDocument();
+        Writer.WriteStartElement("CheckInfo");
         Writer.WriteElementString("核查结果", cInfo.cResult);
         Writer.WriteElementString("姓名", cInfo.name);
         Writer.WriteElementString("身份证号", cInfo.cardId);
         Writer.WriteElementString("签发机关", cInfo.cinsit);
-        Writer.WriteElementString("照片", System.Text.Encoding.Default.GetString(cInfo.pic));
+        Writer.WriteElementString("照片", Convert.ToBase64String(cInfo.pic));
         CheckResultID = GetResultCode(cInfo.cResult);
             Writer.WriteEndDocument();
             Writer.Flush();
             pinball.Position = 0;
             Writer.Close();
-            result = System.Text.Encoding.Default.GetString(pinball.GetBuffer());
+            result = System.Text.Encoding.Default.GetString(pinball.ToArray()).TrimStart('\uFEFF');
 
             oResult.LoadXml(result);
          
@@ -644,12 +649,12 @@ public class Service : System.Web.Services.WebService
         strSQL = "INSERT INTO T_IDENAUTH ( IDENNAME, IDENCARDID, IDENNATION, IDENSEX, IDENBIRTHDATE,IDENADDRESS,IDENOFFICE,IDENVIALDATE,IDENNEWADDRESS,IDENPUBLIC) "
             + "VALUES (:IdenName,:IdenCardID,:IdenNation,:IdenSex,"
              + ":IdenBirthDate,:IdenAddress,:IdenOffice,:IdenVialDate"
-             + ",:IdenNewAddress,'" + IdenPublic + "')";
+             + ",:IdenNewAddress,:IdenPublic)";
         DataControl.ExecuteSQL(strSQL, DataControl.SQLParam("IdenName", IdenName), DataControl.SQLParam("IdenCardID", IdenCardID)
             , DataControl.SQLParam("IdenNation", IdenNation), DataControl.SQLParam("IdenSex", IdenSex)
             , DataControl.SQLParam("IdenBirthDate", IdenBirthDate), DataControl.SQLParam("IdenAddress", IdenAddress)
             , DataControl.SQLParam("IdenOffice", IdenOffice), DataControl.SQLParam("IdenVialDate", IdenVialDate)
-            , DataControl.SQLParam("IdenNewAddress", IdenNewAddress));
+            , DataControl.SQLParam("IdenNewAddress", IdenNewAddress), DataControl.SQLParam("IdenPublic", IdenPublic));
         DataControl.DSConn.Dispose();
 
         return true;
