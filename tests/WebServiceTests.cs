@@ -151,21 +151,24 @@ namespace Tests
             Assert.Equal("true", host.Call("Service.asmx", "DeviceLogin", Login(Sam, Org), new CookieContainer()).Value);
             Assert.Equal(logs, host.Query("SELECT * FROM T_OPERATELOG").Length);
 
-            // Refused: unknown device, unknown organisation; each logged at the database's SYSDATE.
-            host.Query("DROP VIEW DUAL; CREATE VIEW DUAL AS SELECT '2001-02-03 04:05:06' AS SYSDATE");
+            // Refused: unknown device, unknown organisation, a branch the centre refuses; each logged
+            // at the database's SYSDATE.
+            host.Query("DROP VIEW DUAL; CREATE VIEW DUAL AS SELECT '2001-02-03 04:05:06' AS SYSDATE;"
+                + "INSERT OR IGNORE INTO T_ORGANIZATION VALUES ('0003', 'not a centre branch')");
             try
             {
                 Assert.Equal("false", host.Call("Service.asmx", "DeviceLogin", Login("UNKNOWN-SAM", Org), new CookieContainer()).Value);
                 Assert.Equal("false", host.Call("Service.asmx", "DeviceLogin", Login(Sam, "9999"), new CookieContainer()).Value);
+                Assert.Equal("false", host.Call("Service.asmx", "DeviceLogin", Login(Sam, "0003"), new CookieContainer()).Value);
             }
             finally
             {
                 host.Query("DROP VIEW DUAL; CREATE VIEW DUAL AS SELECT datetime('now', 'localtime') AS SYSDATE");
             }
             object[][] rows = host.Query("SELECT * FROM T_OPERATELOG WHERE OPERATEDATE LIKE '%2001%' ORDER BY ORGANIID");
-            Assert.Equal(2, rows.Length);
+            Assert.Equal(3, rows.Length);
             Assert.Equal(new object[] { DBNull.Value, Org, "op1", new DateTime(2001, 2, 3, 4, 5, 6).ToString(), "终端登陆" }, rows[0].Take(5));
-            Assert.Equal("9999", rows[1][1]);
+            Assert.Equal(new[] { "0003", "9999" }, rows.Skip(1).Select(r => (string)r[1]));
             Assert.Equal("127.000.000.001", rows[0][6]);
         }
 
