@@ -66,8 +66,8 @@ namespace System.Data.OracleClient
 
     public sealed class OracleParameter
     {
-        public string ParameterName;
-        public object Value;
+        internal string ParameterName;
+        internal object Value;
 
         public OracleParameter(string name, object value)
         {
@@ -90,7 +90,7 @@ namespace System.Data.OracleClient
     public sealed class OracleCommand : IDisposable
     {
         public string CommandText;
-        public OracleConnection Connection;
+        internal OracleConnection Connection;
         public OracleParameterCollection Parameters = new OracleParameterCollection();
 
         public OracleCommand(string commandText, OracleConnection connection)
