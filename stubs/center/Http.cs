@@ -1,6 +1,6 @@
 // Stand-in for the identity check centres (see Center.cs): the HTTP side. One listener serves, by
 // path, every HTTP family of CommonInterface (/picp, /picpBase, /id, /webApp, /icp + /xlib, /PBCHK,
-// /PIVS, /cicsweb), the SOAP service /CIDAuthWebService/Service.asmx (http://tempuri.org/) and the
+// /PIVS, /cicsweb, /IDCheck), the SOAP service /CIDAuthWebService/Service.asmx (http://tempuri.org/) and the
 // upstream /idquery/ site of 001's Service. Pages are GB2312 (GBK) as their callers read them; the
 // session is the cookie JSESSIONID that a login sets with one Set-Cookie header.
 using System;
@@ -188,6 +188,7 @@ namespace CenterStandIn
             if (p.StartsWith("/PBCHK/")) return Pbchk(r, s);
             if (p.StartsWith("/PIVS/")) return Pivs(r, s);
             if (p.StartsWith("/cicsweb/")) return Cicsweb(r, s);
+            if (p.StartsWith("/IDCheck/")) return IdCheck(r, s);
             if (p.StartsWith("/CIDAuthWebService/Service.asmx")) return Soap(r);
             if (p.StartsWith("/idquery/")) return IdQuery(r, s);
             return Jpeg(null);
@@ -247,6 +248,24 @@ namespace CenterStandIn
             if (r.Path.StartsWith("/id/photos/"))
                 return Jpeg(SessionPhoto(s, Path.GetFileNameWithoutExtension(r.Path)));
             return Jpeg(null);
+        }
+
+        // ---- /IDCheck (interface 14): login, logout, check answered in tags with the photo in base64 ----
+        Response IdCheck(Request r, Session s)
+        {
+            if (r.Path == "/IDCheck/Login.do")
+                return Login(r["UserCode"], r["Password"]) ? Page("<html><body>登录成功</body></html>", NewSession(r["UserCode"]))
+                    : Page("<html><body>用户名或密码错误，请重新登录</body></html>");
+            if (r.Path == "/IDCheck/Logout.do")
+            {
+                EndSession(s);
+                return Page("<html><body>已退出</body></html>");
+            }
+            if (r.Path != "/IDCheck/SingleCheck.do") return Jpeg(null);
+            Person p;
+            string code = SessionCheck(s, r["ID1"], r["Name1"], out p);
+            return Page("<?xml version=\"1.0\" encoding=\"GBK\"?><Result><CheckResult1>" + code + "</CheckResult1><CheckResultDes1>" + Text(code)
+                + "</CheckResultDes1><IssueOffice1>" + Office(code, p) + "</IssueOffice1><Photo1>" + (code == "00" ? Convert.ToBase64String(Photo(p)) : "") + "</Photo1></Result>");
         }
 
         // ---- /webApp (zalronia): dataengine XML commands, result page with <New> fields, photo ----
