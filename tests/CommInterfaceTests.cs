@@ -72,6 +72,12 @@ namespace Tests
             Assert.Equal(photo, CommInterface.Common_PicData().Take(photo.Length).ToArray());
             Assert.Equal(photo, File.ReadAllBytes(Path.Combine(dir, "data", Id + ".jpg")));
 
+            // a match without a photo: the office, and no photo left over from the person before
+            Assert.True(Check(iface, url, "110101199002020020", "李四", out police, out code));
+            Assert.Equal("01", code);
+            Assert.Equal(Office, police.Trim());
+            Assert.Equal(0, CommInterface.Common_PicLen());
+
             Assert.True(Check(iface, url, "110101190001010000", "无名", out police, out code));
             Assert.Equal("03", code);
 
@@ -83,6 +89,17 @@ namespace Tests
             Assert.True(CommInterface.Common_Logout(iface, url, User, Pwd, 0, "", out result));
         }
 
+
+        // Interface 4 maps the result text to a code: a text that starts with its keyword
+        // (认证码错误, a check without a session) gives its code.
+        [Fact]
+        public void C2_ResultTextAtStart()
+        {
+            string police, code;
+            CommInterface.Cookie = "";
+            Assert.True(Check("4", center.Url, Id, Name, out police, out code));
+            Assert.Equal("06", code);
+        }
     }
 
     /// <summary>
