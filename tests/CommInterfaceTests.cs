@@ -47,8 +47,9 @@ namespace Tests
         }
 
         // C1-C4 and C7 for one interface: login with a wrong and a good password, a check of a
-        // matching person (00, office, photo in webimage and saved under gl_datasavepath\data) and
-        // of an unknown number (03), logout, and the password change where the interface has one.
+        // matching person (00, office, photo in webimage and saved under gl_datasavepath\data), of
+        // one without a photo (01) and of an unknown number (03), logout, and the password change
+        // where the interface has one.
         [Theory]
         [InlineData("0")] [InlineData("1")] [InlineData("2")] [InlineData("3")] [InlineData("4")]
         [InlineData("5")] [InlineData("7")] [InlineData("10")] [InlineData("11")] [InlineData("12")]
