@@ -2,9 +2,18 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
+using System.Net.NetworkInformation;
+using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
 using IxteLix.CommonUtils;
+using IxteLix.Interopt;
+using IxteLix.Ports.Net;
 using IxteLix.Reader;
+using Microsoft.Win32;
 using Xunit;
 
 namespace Tests
@@ -139,6 +148,240 @@ namespace Tests
             // An unplugged reader does not open.
             File.WriteAllText(Path("idcard/unplugged"), "");
             Assert.False(IDCardReader.OpenReader(1));
+        }
+
+        string State(string name)
+        {
+            return File.ReadAllText(Path(name)).Trim();
+        }
+
+        [Fact]
+        public void L2_CommonUtils_ScreenSystemAndDialUp()
+        {
+            CommonUtils.ShowSip(1);
+            Assert.Equal("1 1", State("system/sip"));
+            CommonUtils.HideSip();
+            Assert.Equal("0", State("system/sip"));
+            CommonUtils.ShowCursor(false);
+            Assert.Equal("0", State("system/cursor"));
+            Assert.True(CommonUtils.InstallHotKey());
+            Assert.Equal("1", State("system/kbhook"));
+            CommonUtils.UnInstallHotKey();
+            Assert.Equal("0", State("system/kbhook"));
+            CommonUtils.FullScreens(true);
+            Assert.Equal("1", State("system/fullscreen"));
+            Assert.True(CommonUtils.ScreenRotation(90));
+            Assert.Equal("90", State("system/rotation"));
+            Assert.True(CommonUtils.DoPatch());
+            CommonUtils.Reboot();
+            Assert.Equal("0", State("system/reboot"));
+            Registry.LocalMachine.CreateSubKey(@"HARDWARE\DEVICEMAP\TOUCH").Close();
+            Assert.True(CommonUtils.TouchCalibrate());
+            Assert.Equal("1", State("system/calibrate"));
+
+            Assert.True(CommonUtils.SetLocalTime(2024, 2, 29, 23, 59, 58));
+            Assert.Equal("2024-02-29 23:59:58", State("system/clock"));
+            Assert.False(CommonUtils.SetLocalTime(2023, 2, 29, 12, 0, 0));
+
+            string id = new[] { "/etc/machine-id", "/var/lib/dbus/machine-id" }.Where(File.Exists).Select(File.ReadAllText).FirstOrDefault();
+            Assert.Equal(id == null ? "" : id.Substring(4, 8).ToUpper(), CommonUtils.GetMichineNo());
+            string mac = CommonUtils.GetMichineEthMAC();
+            Assert.Contains(mac.ToLower(), Directory.GetDirectories("/sys/class/net").Select(d => File.ReadAllText(d + "/address").Trim()));
+
+            // No modem: the dial-up calls fail.
+            Assert.False(CommonUtils.NewRasDial("*99#", "user", "pw"));
+            Assert.False(CommonUtils.NewRasDial2("*99#", "user", "pw"));
+            Assert.False(CommonUtils.RasDial(IntPtr.Zero, "*99#", "user", "pw"));
+            Assert.Equal(0, CommonUtils.GetConnectCount());
+            CommonUtils.ColseRas();
+
+            // The beeper (GPIO 32, active low) sounds, then stops by itself.
+            Beep.BeepOne();
+            Assert.Equal("0", State("gpio/32"));
+            for (int i = 0; i < 40 && State("gpio/32") != "1"; i++) Thread.Sleep(50);
+            Assert.Equal("1", State("gpio/32"));
+        }
+
+        static byte[] Hex(string s)
+        {
+            return ConvertHelper.StrToHexByte(s);
+        }
+
+        [Fact]
+        public void L6_UHFReaders_ReadAndWriteTags()
+        {
+            Directory.CreateDirectory(Path("uhf4421"));
+            File.WriteAllText(Path("uhf4421/tag.txt"), "epc=112233445566778899AABBCC\ntid=E2003412013CF8000123ABCD\nuser=00000000000000000000000000000000\n");
+            Assert.True(UHFReader4421.PowerOn());
+            Assert.Equal("1", State("gpio/13"));
+            byte[] id = new byte[12];
+            int len = 0;
+            Assert.False(UHFReader4421.ReadTagID(ref id, ref len));
+            Assert.True(UHFReader4421.InitReader());
+            Assert.True(UHFReader4421.ReadTagID(ref id, ref len));
+            Assert.Equal(12, len);
+            Assert.Equal(Hex("112233445566778899AABBCC"), id);
+            byte[] tid = new byte[8];
+            Assert.True(UHFReader4421.ReadTagGen2(UHFReader4421.Class1Gen2Bank.TID, 2, 4, ref tid));
+            Assert.Equal(Hex("013CF8000123ABCD"), tid);
+            byte[] pc = new byte[2];
+            Assert.True(UHFReader4421.ReadTagGen2(UHFReader4421.Class1Gen2Bank.EPC, 1, 1, ref pc));
+            Assert.Equal(new byte[] { 0x30, 0x00 }, pc);
+            byte[] data = Hex("ABCD1234");
+            Assert.True(UHFReader4421.WriteTagGen2(UHFReader4421.Class1Gen2Bank.USER, 6, 2, ref data));
+            byte[] back = new byte[4];
+            Assert.True(UHFReader4421.ReadTagGen2(UHFReader4421.Class1Gen2Bank.USER, 6, 2, ref back));
+            Assert.Equal(data, back);
+            // The TID is read-only; the user memory ends at word 8.
+            Assert.False(UHFReader4421.WriteTagGen2(UHFReader4421.Class1Gen2Bank.TID, 0, 2, ref data));
+            Assert.False(UHFReader4421.ReadTagGen2(UHFReader4421.Class1Gen2Bank.USER, 7, 2, ref back));
+            UHFReader4421.CloseReader();
+            Assert.False(UHFReader4421.ReadTagID(ref id, ref len));
+
+            Directory.CreateDirectory(Path("uhfm9"));
+            File.WriteAllText(Path("uhfm9/tag.txt"), "epc=000000000000000000000001\ntid=E2801105\n");
+            Assert.True(UHFReaderM9.InitReader());
+            byte[] epc = Hex("300833B2DDD9014000000000");
+            Assert.True(UHFReaderM9.WriteTagGen2(UHFReaderM9.Class1Gen2Bank.EPC, 2, 6, ref epc));
+            Assert.True(UHFReaderM9.ReadTagID(ref id, ref len));
+            Assert.Equal(epc, id);
+            Assert.True(UHFReaderM9.ReadTagGen2(UHFReaderM9.Class1Gen2Bank.TID, 0, 2, ref back));
+            Assert.Equal(Hex("E2801105"), back);
+            // No tag in the field.
+            File.Delete(Path("uhfm9/tag.txt"));
+            Assert.False(UHFReaderM9.ReadTagID(ref id, ref len));
+            Assert.False(UHFReaderM9.ReadTagGen2(UHFReaderM9.Class1Gen2Bank.TID, 0, 2, ref back));
+            UHFReaderM9.CloseReader();
+        }
+
+        [Fact]
+        public void L8_Camera_CapturesThePlacedScene()
+        {
+            Directory.CreateDirectory(Path("camera"));
+            using (Bitmap scene = TestEnv.Picture(80, 60))
+                scene.Save(Path("camera/scene.jpg"), ImageFormat.Jpeg);
+            // Not started: nothing works.
+            Assert.False(Camera.Capture(Path("shot.bmp")));
+            Camera.ImageParam info = new Camera.ImageParam();
+            Assert.False(Camera.GetImageInfo(ref info));
+
+            Assert.True(Camera.Start());
+            ushort version = 0;
+            Assert.True(Camera.GetVersion(ref version));
+            Assert.NotEqual(0, version);
+            byte reg = 0;
+            Assert.True(Camera.SetRegister(0x12, 0x80));
+            Assert.True(Camera.GetRegister(0x12, ref reg));
+            Assert.Equal(0x80, reg);
+            Assert.True(Camera.GetImageInfo(ref info));
+            Assert.Equal(new uint[] { 80, 60, 24 }, new[] { info.dwWidth, info.dwHeight, info.dwBpp });
+            Assert.True(Camera.SetFlashlight(true));
+            Assert.Equal("1", State("camera/flashlight"));
+
+            // The right half of the scene (blue), at half its size.
+            Assert.False(Camera.SetImageRect(new Camera.ImageRect { left = 40, top = 0, right = 120, bottom = 60 }));
+            Assert.True(Camera.SetImageRect(new Camera.ImageRect { left = 40, top = 0, right = 80, bottom = 60 }));
+            Camera.ImageRect rect = new Camera.ImageRect();
+            Assert.True(Camera.GetImageRect(ref rect));
+            Assert.Equal(40u, rect.left);
+            Assert.True(Camera.SetImageInfo(new Camera.ImageParam { dwWidth = 20, dwHeight = 30, dwBpp = 24 }));
+            IntPtr buf = Marshal.AllocHGlobal(20 * 30 * 3);
+            try
+            {
+                Assert.False(Camera.GetImage(buf, 100));
+                Assert.True(Camera.GetImage(buf, 20 * 30 * 3));
+                byte[] px = new byte[3];
+                Marshal.Copy(buf + (15 * 20 + 10) * 3, px, 0, 3);
+                Assert.True(px[0] > 200 && px[2] < 60);
+            }
+            finally
+            {
+                Marshal.FreeHGlobal(buf);
+            }
+            Assert.True(Camera.Capture(Path("shot.bmp")));
+            using (Bitmap shot = new Bitmap(Path("shot.bmp")))
+            {
+                Assert.Equal(new Size(20, 30), shot.Size);
+                Assert.True(shot.GetPixel(10, 15).B > 200);
+            }
+            Assert.True(Camera.Stop());
+            Assert.False(Camera.Capture(Path("shot2.bmp")));
+        }
+
+        [Fact]
+        public void L9_Wininet_SettingsAndConnectedState()
+        {
+            Registry.LocalMachine.DeleteSubKeyTree(@"Comm\JZ47MAC", false);
+            // No settings key: reads give nothing and writes are dropped.
+            Wininet.IPAddress = "192.168.1.20";
+            Assert.Equal("", Wininet.IPAddress);
+            Assert.Equal(-1, Wininet.EnableDHCP);
+
+            Registry.LocalMachine.CreateSubKey(@"Comm\JZ47MAC\Parms\TcpIp").Close();
+            Registry.CurrentUser.CreateSubKey(@"Software\Microsoft\Internet Explorer\Main").Close();
+            Wininet.MACAddress = "02FC00000001";
+            Wininet.IPAddress = "192.168.1.20";
+            Wininet.SubnetMask = "255.255.255.0";
+            Wininet.DefaultGateWay = "192.168.1.1";
+            Wininet.NetworkDNS1 = "192.168.1.2";
+            Wininet.NetworkDNS2 = "192.168.1.3";
+            Wininet.EnableDHCP = 1;
+            Wininet.HomePage = "http://127.0.0.1/";
+            Assert.Equal("02FC00000001", Wininet.MACAddress);
+            Assert.Equal("192.168.1.20", Wininet.IPAddress);
+            Assert.Equal("255.255.255.0", Wininet.SubnetMask);
+            Assert.Equal("192.168.1.1", Wininet.DefaultGateWay);
+            Assert.Equal("192.168.1.2", Wininet.NetworkDNS1);
+            Assert.Equal("192.168.1.3", Wininet.NetworkDNS2);
+            Assert.Equal(1, Wininet.EnableDHCP);
+            Assert.Equal("http://127.0.0.1/", Wininet.HomePage);
+
+            bool up = NetworkInterface.GetAllNetworkInterfaces().Any(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback
+                && n.OperationalStatus == OperationalStatus.Up
+                && n.GetIPProperties().UnicastAddresses.Any(a => a.Address.AddressFamily == AddressFamily.InterNetwork));
+            Assert.Equal(up, Wininet.IsConnected());
+        }
+
+        [Fact]
+        public void L10_RASManager_CreateDialAndHangUp()
+        {
+            API.RASDEVINFO[] devices;
+            Assert.Equal(0u, RASManager.GetRASDevices(out devices));
+            Assert.Equal("Cellular Line", devices.Single().name);
+
+            Assert.Equal(0, API.RasValidateEntryName(null, "GPRS"));
+            Assert.True(RASManager.CreateRasEntry("GPRS", "cmnet"));
+            Assert.Equal(183, API.RasValidateEntryName(null, "GPRS"));
+            Assert.Equal(123, API.RasValidateEntryName(null, "a/b"));
+            using (RegistryKey key = Registry.LocalMachine.OpenSubKey(@"Comm\ConnMgr\Providers\{7C4B7A38-5FF7-4bc1-80F6-5DA7870BB1AA}\Connections\GPRS"))
+                Assert.Matches("^\\{[0-9A-F]{8}-([0-9A-F]{4}-){3}[0-9A-F]{12}\\}$", (string)key.GetValue("ConnectionGUID"));
+            API.RASENTRYNAME[] entries;
+            Assert.Equal(0u, RASManager.GetRASEntries(out entries));
+            Assert.Contains("GPRS", entries.Select(e => e.szEntryName));
+
+            API.RASDIALPARAMS p = new API.RASDIALPARAMS { entryName = "GPRS", userName = "card", password = "pw" };
+            p.size = (uint)Marshal.SizeOf(p);
+            Assert.Equal(0u, API.RasSetEntryDialParams(null, ref p, false));
+            API.RASDIALPARAMS got = new API.RASDIALPARAMS();
+            Assert.Equal(0u, RASManager.GetEntryDialParams("GPRS", ref got));
+            Assert.Equal("card", got.userName);
+
+            Assert.Equal(0u, RASManager.DialUp("GPRS"));
+            Assert.Equal("GPRS card", File.ReadAllLines(Path("ras/dials.txt")).Last());
+            API.RASCONNSTATE state = API.RASCONNSTATE.RASCS_OpenPort;
+            Assert.Equal(0u, RASManager.GetStatus(ref state));
+            Assert.Equal(API.RASCONNSTATE.RASCS_Connected, state);
+            Assert.Equal(1u, RASManager.DialUp("GPRS"));
+            API.RASCONN[] conns;
+            Assert.Equal(0u, RASManager.GetRASConnections(out conns));
+            Assert.Equal("GPRS", conns.Single().entryName);
+            Assert.Equal(0u, RASManager.HangUp());
+            Assert.Equal(0u, RASManager.GetRASConnections(out conns));
+            Assert.Null(conns);
+            Assert.Equal(1u, RASManager.GetStatus(ref state));
+
+            // An entry that is not in the phone book is not dialled.
+            Assert.Equal(623u, RASManager.DialUp("NoSuchEntry"));
         }
     }
 }

@@ -4,7 +4,8 @@
  * ask for is recorded, one file each, in $STANDIN_DIR/system: sip ("1 <index>" or "0"), cursor,
  * kbhook, fullscreen (1 or 0), clock (the time asked), rotation, calibrate, patch, reboot (the
  * mode). The clock is not set on this machine. There is no modem: the dial-up calls fail. The
- * machine number is /etc/machine-id; the MAC is that of the first network interface that is up.
+ * machine number is /etc/machine-id (or D-Bus's); the MAC is that of the first network interface
+ * that is up.
  * BmpToJpeg and JpegToBmp convert with libjpeg and return 0 on success. */
 #include <net/if.h>
 #include <ctype.h>
@@ -55,6 +56,7 @@ int GetMichineNo(char *sMichineNo, int nLen)
 {
 	char id[64];
 	FILE *f = fopen("/etc/machine-id", "r");
+	if (!f) f = fopen("/var/lib/dbus/machine-id", "r");
 	if (!f) return 0;
 	int ok = fgets(id, sizeof id, f) != NULL;
 	fclose(f);
@@ -72,13 +74,12 @@ int GetMichineEthMAC(char *sEthMAC, int nLen)
 	for (i = ifs; i && i->if_index && !ok; i++) {
 		char path[300], mac[64];
 		unsigned flags = 0;
-		long n;
 		snprintf(path, sizeof path, "/sys/class/net/%s/flags", i->if_name);
-		unsigned char *t = read_file(path, &n);
-		if (t) { flags = strtoul((char *)t, NULL, 16); free(t); }
+		FILE *f = fopen(path, "r");
+		if (f) { if (fscanf(f, "%x", &flags) != 1) flags = 0; fclose(f); }
 		if (!(flags & IFF_UP) || (flags & IFF_LOOPBACK)) continue;
 		snprintf(path, sizeof path, "/sys/class/net/%s/address", i->if_name);
-		FILE *f = fopen(path, "r");
+		f = fopen(path, "r");
 		if (!f) continue;
 		if (fgets(mac, sizeof mac, f) && strlen(mac) >= 17 && strncmp(mac, "00:00:00:00:00:00", 17) != 0) {
 			mac[17] = 0;

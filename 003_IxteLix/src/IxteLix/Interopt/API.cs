@@ -614,8 +614,8 @@ namespace IxteLix.Interopt
             /// </summary>
             public static byte[] ToBytes(RASDIALPARAMS value)
             {
-                // The offsets written below run 4, 25, 154, 203, 460, 717 and 733, and the two
-                // trailing bytes end at 735. A size below 735 therefore makes a later write throw.
+                // The offsets written below run 4, 46, 304, 402, 916, 1430 and 1462, and the two
+                // trailing bytes end at 1464. A size below 1464 therefore makes a later write throw.
                 byte[] retValue = new byte[value.size];
                 using (MemoryStream memoryStream = new MemoryStream(retValue))
                 {
@@ -631,10 +631,10 @@ namespace IxteLix.Interopt
                     {
                         stmWriter.Write(Encoding.Unicode.GetBytes(value.entryName));
                     }
-                    // Each step equals that field's SizeConst: 21 here (RAS_MaxEntryName + 1),
-                    // then 129, 49, 257, 257 and 16. Changing a RASConst value means changing the
-                    // matching step here as well.
-                    indx += 21;
+                    // Each step equals that field's SizeConst in bytes: 21 characters here
+                    // (RAS_MaxEntryName + 1), then 129, 49, 257, 257 and 16, two bytes each.
+                    // Changing a RASConst value means changing the matching step here as well.
+                    indx += 21 * 2;
                     // Seeking from the start makes each field begin at its own fixed offset,
                     // whatever the previous string wrote.
                     stmWriter.Seek(indx, SeekOrigin.Begin);
@@ -642,31 +642,31 @@ namespace IxteLix.Interopt
                     {
                         stmWriter.Write(Encoding.Unicode.GetBytes(value.phoneNumber));
                     }
-                    indx += 129;
+                    indx += 129 * 2;
                     stmWriter.Seek(indx, SeekOrigin.Begin);
                     if (value.callbackNumber != null)
                     {
                         stmWriter.Write(Encoding.Unicode.GetBytes(value.callbackNumber));
                     }
-                    indx += 49;
+                    indx += 49 * 2;
                     stmWriter.Seek(indx, SeekOrigin.Begin);
                     if (value.userName != null)
                     {
                         stmWriter.Write(Encoding.Unicode.GetBytes(value.userName));
                     }
-                    indx += 257;
+                    indx += 257 * 2;
                     stmWriter.Seek(indx, SeekOrigin.Begin);
                     if (value.password != null)
                     {
                         stmWriter.Write(Encoding.Unicode.GetBytes(value.password));
                     }
-                    indx += 257;
+                    indx += 257 * 2;
                     stmWriter.Seek(indx, SeekOrigin.Begin);
                     if (value.domain != null)
                     {
                         stmWriter.Write(Encoding.Unicode.GetBytes(value.domain));
                     }
-                    indx += 16;
+                    indx += 16 * 2;
                     stmWriter.Seek(indx, SeekOrigin.Begin);
                     // The two single-byte members follow directly after the domain slot, with no
                     // padding added.

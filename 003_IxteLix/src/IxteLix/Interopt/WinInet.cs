@@ -265,14 +265,13 @@ namespace IxteLix.Interopt
         /// </summary>
         public static string NetworkDNS2
         {
-            // Reads and writes the same "DNS" value as NetworkDNS1.
             get
             {
-                return GetRegStringKey("DNS");
+                return GetRegStringKey("DNS2");
             }
             set
             {
-                SetRegStringKey("DNS", value);
+                SetRegStringKey("DNS2", value);
             }
         }
         /// <summary>
@@ -310,10 +309,8 @@ namespace IxteLix.Interopt
         public static bool IsConnected()
         {
             int state = 0;
-            // state is a bit mask. Only the exact value OFFLINE alone counts as offline; the API's
-            // boolean result is ignored.
-            Wininet.InternetGetConnectedState(out state, 0);
-            if (state == (int)ConnectedState.INTERNET_CONNECTION_OFFLINE)
+            // state is a bit mask. Offline is a failed call or the exact value OFFLINE alone.
+            if (!Wininet.InternetGetConnectedState(out state, 0) || state == (int)ConnectedState.INTERNET_CONNECTION_OFFLINE)
                 return false;
 
             return true;
