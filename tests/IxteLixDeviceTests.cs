@@ -27,6 +27,7 @@ namespace Tests
 
         public void Dispose()
         {
+            Environment.SetEnvironmentVariable("STANDIN_DIR", null);
             Directory.Delete(dir, true);
         }
 
