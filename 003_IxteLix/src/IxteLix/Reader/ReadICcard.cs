@@ -36,9 +36,9 @@ namespace IxteLix.Reader
                 case 1:
                     SerialPort1.PortName = "COM1"; break;
                 case 2:
-                    SerialPort1.PortName = "COM2:"; break;
+                    SerialPort1.PortName = "COM2"; break;
                 case 3:
-                    SerialPort1.PortName = "COM3:"; break;
+                    SerialPort1.PortName = "COM3"; break;
                 case 4:
                     SerialPort1.PortName = "COM4"; break;
                 case 5:
@@ -131,9 +131,9 @@ namespace IxteLix.Reader
                 case 1:
                     SerialPort1.PortName = "COM1"; break;
                 case 2:
-                    SerialPort1.PortName = "COM2:"; break;
+                    SerialPort1.PortName = "COM2"; break;
                 case 3:
-                    SerialPort1.PortName = "COM3:"; break;
+                    SerialPort1.PortName = "COM3"; break;
                 case 4:
                     SerialPort1.PortName = "COM4"; break;
                 case 5:
@@ -220,9 +220,9 @@ namespace IxteLix.Reader
                 case 1:
                     SerialPort1.PortName = "COM1"; break;
                 case 2:
-                    SerialPort1.PortName = "COM2:"; break;
+                    SerialPort1.PortName = "COM2"; break;
                 case 3:
-                    SerialPort1.PortName = "COM3:"; break;
+                    SerialPort1.PortName = "COM3"; break;
                 case 4:
                     SerialPort1.PortName = "COM4"; break;
             }
@@ -600,9 +600,9 @@ namespace IxteLix.Reader
                 case 1:
                     SerialPort1.PortName = "COM1"; break;
                 case 2:
-                    SerialPort1.PortName = "COM2:"; break;
+                    SerialPort1.PortName = "COM2"; break;
                 case 3:
-                    SerialPort1.PortName = "COM3:"; break;
+                    SerialPort1.PortName = "COM3"; break;
                 case 4:
                     SerialPort1.PortName = "COM4"; break;
                 default:
@@ -912,13 +912,13 @@ namespace IxteLix.Reader
                 switch (Port)
                 {
                     case 1:
-                        SerialPort1.PortName = "COM1:"; break;
+                        SerialPort1.PortName = "COM1"; break;
                     case 2:
-                        SerialPort1.PortName = "COM2:"; break;
+                        SerialPort1.PortName = "COM2"; break;
                     case 3:
-                        SerialPort1.PortName = "COM3:"; break;
+                        SerialPort1.PortName = "COM3"; break;
                     case 4:
-                        SerialPort1.PortName = "COM4:"; break;
+                        SerialPort1.PortName = "COM4"; break;
                     default:
 
                         break;
@@ -964,13 +964,13 @@ namespace IxteLix.Reader
             switch (Port)
             {
                 case 1:
-                    SerialPort1.PortName = "COM1:"; break;
+                    SerialPort1.PortName = "COM1"; break;
                 case 2:
-                    SerialPort1.PortName = "COM2:"; break;
+                    SerialPort1.PortName = "COM2"; break;
                 case 3:
-                    SerialPort1.PortName = "COM3:"; break;
+                    SerialPort1.PortName = "COM3"; break;
                 case 4:
-                    SerialPort1.PortName = "COM4:"; break;
+                    SerialPort1.PortName = "COM4"; break;
                 default:
 
                     break;
@@ -1054,7 +1054,7 @@ namespace IxteLix.Reader
                     tt = data1.Substring(0, CardOperate.nSendPacketLen);
                     data1 = data1.Substring(CardOperate.nSendPacketLen);
                     CardOperate.COMM_UpdateBinary(ref tt, iPos);
-                    iPos += (ushort)CardOperate.nSendPacketLen;
+                    iPos += (ushort)Encoding.GetEncoding(936).GetByteCount(tt);
                     j = serialsend(SerialPort1);
                     if (j != 1)
                     {
@@ -1112,7 +1112,7 @@ namespace IxteLix.Reader
                 case 2:
                     SerialPort1.PortName = "COM2"; break;
                 case 3:
-                    SerialPort1.PortName = "COM3:"; break;
+                    SerialPort1.PortName = "COM3"; break;
                 case 4:
                     SerialPort1.PortName = "COM4"; break;
                 default:
@@ -1317,7 +1317,7 @@ namespace IxteLix.Reader
                 case 2:
                     SerialPort1.PortName = "COM2"; break;
                 case 3:
-                    SerialPort1.PortName = "COM3:"; break;
+                    SerialPort1.PortName = "COM3"; break;
                 case 4:
                     SerialPort1.PortName = "COM4"; break;
                 default:
@@ -1477,7 +1477,7 @@ namespace IxteLix.Reader
                 case 2:
                     SerialPort1.PortName = "COM2"; break;
                 case 3:
-                    SerialPort1.PortName = "COM3:"; break;
+                    SerialPort1.PortName = "COM3"; break;
                 case 4:
                     SerialPort1.PortName = "COM4"; break;
                 default:
@@ -1564,7 +1564,7 @@ namespace IxteLix.Reader
                 case 2:
                     SerialPort1.PortName = "COM2"; break;
                 case 3:
-                    SerialPort1.PortName = "COM3:"; break;
+                    SerialPort1.PortName = "COM3"; break;
                 case 4:
                     SerialPort1.PortName = "COM4"; break;
                 default:
@@ -1657,7 +1657,7 @@ namespace IxteLix.Reader
                 case 2:
                     SerialPort1.PortName = "COM2"; break;
                 case 3:
-                    SerialPort1.PortName = "COM3:"; break;
+                    SerialPort1.PortName = "COM3"; break;
                 case 4:
                     SerialPort1.PortName = "COM4"; break;
                 default:
@@ -1753,7 +1753,7 @@ namespace IxteLix.Reader
                 case 2:
                     SerialPort1.PortName = "COM2"; break;
                 case 3:
-                    SerialPort1.PortName = "COM3:"; break;
+                    SerialPort1.PortName = "COM3"; break;
                 case 4:
                     SerialPort1.PortName = "COM4"; break;
                 default:
@@ -2103,9 +2103,9 @@ namespace IxteLix.Reader
                 case 1:
                     SerialPort1.PortName = "COM1"; break;
                 case 2:
-                    SerialPort1.PortName = "COM2:"; break;
+                    SerialPort1.PortName = "COM2"; break;
                 case 3:
-                    SerialPort1.PortName = "COM3:"; break;
+                    SerialPort1.PortName = "COM3"; break;
                 case 4:
                     SerialPort1.PortName = "COM4"; break;
                 default:
@@ -2120,6 +2120,9 @@ namespace IxteLix.Reader
                 System.Text.Encoding unicode = System.Text.Encoding.Unicode;
                 System.Text.Encoding gb = System.Text.Encoding.GetEncoding(936);
                 System.Text.StringBuilder sb = new StringBuilder();
+                // One GB decoder for all pieces, so a character split between two reads decodes.
+                System.Text.Decoder dec = gb.GetDecoder();
+                char[] chars = new char[254];
                 int total_count = Count;
                 int count = CardOperate.nSendPacketLen;
                 ushort pos = Pos;
@@ -2142,10 +2145,7 @@ namespace IxteLix.Reader
                     {
                         buff[j] = CardOperate.ApduRecvDateBuff[j + 5];
                     }
-                    byte[] aData = System.Text.Encoding.Convert(gb, unicode, buff);
-                    // count * 2 UTF-16 bytes give count characters. This assumes each GB byte
-                    // decodes to one character.
-                    sb.Append(System.Text.Encoding.Unicode.GetString(aData, 0, count * 2));
+                    sb.Append(chars, 0, dec.GetChars(buff, 0, count, chars, 0));
                     total_count -= count;
                     pos += (ushort)count;
                 }
@@ -2160,8 +2160,7 @@ namespace IxteLix.Reader
                 {
                     buff[j] = CardOperate.ApduRecvDateBuff[j + 5];
                 }
-                byte[] aaData = System.Text.Encoding.Convert(gb, unicode, buff);
-                sb.Append(System.Text.Encoding.Unicode.GetString(aaData, 0, total_count * 2));
+                sb.Append(chars, 0, dec.GetChars(buff, 0, total_count, chars, 0));
                 reqData1 = sb.ToString();
             }
             catch (Exception ex)
@@ -2194,7 +2193,7 @@ namespace IxteLix.Reader
                 case 2:
                     SerialPort1.PortName = "COM2"; break;
                 case 3:
-                    SerialPort1.PortName = "COM3:"; break;
+                    SerialPort1.PortName = "COM3"; break;
                 case 4:
                     SerialPort1.PortName = "COM4"; break;
             }
@@ -2228,6 +2227,10 @@ namespace IxteLix.Reader
                 System.Text.Encoding unicode = System.Text.Encoding.Unicode;
                 System.Text.Encoding gb = System.Text.Encoding.GetEncoding(936);
                 System.Text.StringBuilder sb = new StringBuilder();
+                // The pieces go through one GB decoder, so a character split between two reads
+                // still decodes.
+                System.Text.Decoder dec = gb.GetDecoder();
+                char[] chars = new char[254];
                 CardOperate.COMM_ReadBinary(0, 100);
                 int dres = serialReadWrite(SerialPort1);
                 if (dres != 1)
@@ -2241,9 +2244,7 @@ namespace IxteLix.Reader
                 {
                     buff[i] = CardOperate.ApduRecvDateBuff[i + 5];
                 }
-                byte[] aData = System.Text.Encoding.Convert(gb, unicode, buff);
-                // 200 UTF-16 bytes are 100 characters, matching the 100 bytes just read.
-                sb.Append(System.Text.Encoding.Unicode.GetString(aData, 0, 200));
+                sb.Append(chars, 0, dec.GetChars(buff, 0, 100, chars, 0));
 
                 CardOperate.COMM_ReadBinary(100, 100);
                 dres = serialReadWrite(SerialPort1);
@@ -2258,8 +2259,7 @@ namespace IxteLix.Reader
                 {
                     buff[i] = CardOperate.ApduRecvDateBuff[i + 5];
                 }
-                aData = System.Text.Encoding.Convert(gb, unicode, buff);
-                sb.Append(System.Text.Encoding.Unicode.GetString(aData, 0, 200));
+                sb.Append(chars, 0, dec.GetChars(buff, 0, 100, chars, 0));
 
                 CardOperate.COMM_ReadBinary(200, 200);
                 dres = serialReadWrite(SerialPort1);
@@ -2274,8 +2274,7 @@ namespace IxteLix.Reader
                 {
                     buff[i] = CardOperate.ApduRecvDateBuff[i + 5];
                 }
-                aData = System.Text.Encoding.Convert(gb, unicode, buff);
-                sb.Append(System.Text.Encoding.Unicode.GetString(aData, 0, 400));
+                sb.Append(chars, 0, dec.GetChars(buff, 0, 200, chars, 0));
 
                 CardOperate.COMM_ReadBinary(400, 200);
                 dres = serialReadWrite(SerialPort1);
@@ -2290,8 +2289,7 @@ namespace IxteLix.Reader
                 {
                     buff[i] = CardOperate.ApduRecvDateBuff[i + 5];
                 }
-                aData = System.Text.Encoding.Convert(gb, unicode, buff);
-                sb.Append(System.Text.Encoding.Unicode.GetString(aData, 0, 400));
+                sb.Append(chars, 0, dec.GetChars(buff, 0, 200, chars, 0));
 
                 CardOperate.COMM_ReadBinary(600, 200);
                 dres = serialReadWrite(SerialPort1);
@@ -2306,8 +2304,7 @@ namespace IxteLix.Reader
                 {
                     buff[i] = CardOperate.ApduRecvDateBuff[i + 5];
                 }
-                aData = System.Text.Encoding.Convert(gb, unicode, buff);
-                sb.Append(System.Text.Encoding.Unicode.GetString(aData, 0, 400));
+                sb.Append(chars, 0, dec.GetChars(buff, 0, 200, chars, 0));
 
                 CardOperate.COMM_ReadBinary(800, 200);
                 dres = serialReadWrite(SerialPort1);
@@ -2322,8 +2319,7 @@ namespace IxteLix.Reader
                 {
                     buff[i] = CardOperate.ApduRecvDateBuff[i + 5];
                 }
-                aData = System.Text.Encoding.Convert(gb, unicode, buff);
-                sb.Append(System.Text.Encoding.Unicode.GetString(aData, 0, 400));
+                sb.Append(chars, 0, dec.GetChars(buff, 0, 200, chars, 0));
 
 
                 CardOperate.COMM_ReadBinary(1000, 200);
@@ -2339,8 +2335,7 @@ namespace IxteLix.Reader
                 {
                     buff[i] = CardOperate.ApduRecvDateBuff[i + 5];
                 }
-                aData = System.Text.Encoding.Convert(gb, unicode, buff);
-                sb.Append(System.Text.Encoding.Unicode.GetString(aData, 0, 400));
+                sb.Append(chars, 0, dec.GetChars(buff, 0, 200, chars, 0));
 
                 CardOperate.COMM_ReadBinary(1200, 200);
                 dres = serialReadWrite(SerialPort1);
@@ -2355,8 +2350,7 @@ namespace IxteLix.Reader
                 {
                     buff[i] = CardOperate.ApduRecvDateBuff[i + 5];
                 }
-                aData = System.Text.Encoding.Convert(gb, unicode, buff);
-                sb.Append(System.Text.Encoding.Unicode.GetString(aData, 0, 400));
+                sb.Append(chars, 0, dec.GetChars(buff, 0, 200, chars, 0));
 
                 CardOperate.COMM_ReadBinary(1400, 200);
                 dres = serialReadWrite(SerialPort1);
@@ -2371,8 +2365,7 @@ namespace IxteLix.Reader
                 {
                     buff[i] = CardOperate.ApduRecvDateBuff[i + 5];
                 }
-                aData = System.Text.Encoding.Convert(gb, unicode, buff);
-                sb.Append(System.Text.Encoding.Unicode.GetString(aData, 0, 400));
+                sb.Append(chars, 0, dec.GetChars(buff, 0, 200, chars, 0));
 
 
                 if (SerialPort1.IsOpen)
@@ -2413,7 +2406,7 @@ namespace IxteLix.Reader
                 case 2:
                     SerialPort1.PortName = "COM2"; break;
                 case 3:
-                    SerialPort1.PortName = "COM3:"; break;
+                    SerialPort1.PortName = "COM3"; break;
                 case 4:
                     SerialPort1.PortName = "COM4"; break;
                 default:
@@ -2497,7 +2490,7 @@ namespace IxteLix.Reader
                     // The "dd" prefix makes a tag at the very start sit at index 2. This keeps the
                     // IndexOf(...) > 0 tests below true for a tag at the start.
                     reqData1 = "dd" + reqData1;
-                    if (reqData1.IndexOf("<changsuo>") > 0)
+                    if (reqData1.IndexOf("<changsuo>") > 0 && reqData1.IndexOf("</kahao>") > 0)
                     {
                         posanwei = reqData1.IndexOf("<changsuo>");
                         int k;
@@ -2507,7 +2500,7 @@ namespace IxteLix.Reader
                         reqData1 = reqData1.Substring(posanwei + 10, k - (posanwei + 10));
                         reqData1 = "<changsuo>" + reqData1 + "</kahao>";
                     }
-                    if (reqData1.IndexOf("<kahao>") > 0)
+                    if (reqData1.IndexOf("<kahao>") > 0 && reqData1.IndexOf("</kahao>") > 0)
                     {
                         posanwei = reqData1.IndexOf("<kahao>");
                         int k;
@@ -2628,7 +2621,7 @@ namespace IxteLix.Reader
                 case 2:
                     SerialPort1.PortName = "COM2"; break;
                 case 3:
-                    SerialPort1.PortName = "COM3:"; break;
+                    SerialPort1.PortName = "COM3"; break;
                 case 4:
                     SerialPort1.PortName = "COM4"; break;
                 default:
@@ -2740,7 +2733,7 @@ namespace IxteLix.Reader
                 case 2:
                     SerialPort1.PortName = "COM2"; break;
                 case 3:
-                    SerialPort1.PortName = "COM3:"; break;
+                    SerialPort1.PortName = "COM3"; break;
                 case 4:
                     SerialPort1.PortName = "COM4"; break;
                 default:
@@ -2817,7 +2810,7 @@ namespace IxteLix.Reader
                 case 2:
                     SerialPort1.PortName = "COM2"; break;
                 case 3:
-                    SerialPort1.PortName = "COM3:"; break;
+                    SerialPort1.PortName = "COM3"; break;
                 case 4:
                     SerialPort1.PortName = "COM4"; break;
                 default:

@@ -85,7 +85,7 @@ namespace IxteLix.Reader
             byte[] carddata = ConvertHelper.StrToHexByte(apducom);
 
             apduresp = "";
-            if (nSmartCardSlot == 0)
+            if (nSmartCardSlot > 2)
                 return false;
 
             // A command shorter than 5 bytes is rejected before anything is sent to the card.
