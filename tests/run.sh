@@ -1,5 +1,6 @@
 #!/usr/bin/env bash
 # Builds the solution and runs every test under Mono, GUI tests under Xvfb.
+# libptyserial.so (stubs/native/ptyserial.c) lets SerialPort open the socat pseudo-terminals.
 # Prints the runner's summary and a closing line "N passed, N failed".
 set -uo pipefail
 cd "$(dirname "$0")/.."
@@ -7,7 +8,7 @@ dotnet build build.slnx -nologo -v q -clp:ErrorsOnly || exit 1
 packages=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')
 runner="$packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 log=$(mktemp)
-MONO_IOMAP=all xvfb-run -a -s "-screen 0 1024x768x24" mono "$runner" out/Tests.dll -noshadow -parallel none "$@" 2>&1 | tee "$log"
+MONO_IOMAP=all LD_PRELOAD="$PWD/out/libptyserial.so" xvfb-run -a -s "-screen 0 1024x768x24" mono "$runner" out/Tests.dll -noshadow -parallel none "$@" 2>&1 | tee "$log"
 rc=${PIPESTATUS[0]}
 total=$(grep -o 'Total: [0-9]*' "$log" | tail -1 | grep -o '[0-9]*')
 failed=$(grep -o 'Failed: [0-9]*' "$log" | tail -1 | grep -o '[0-9]*')
