@@ -119,6 +119,21 @@ namespace Tests
         }
 
         [Fact]
+        public void L4_ReadICcard_ReadWriteData()
+        {
+            using (new CardRig())
+            {
+                Assert.True(ReadICcard.FormatICcard(2));
+                // No end tag yet: no card number, and no exception.
+                Assert.True(ReadICcard.WriteData(2, "<changsuo>场所B"));
+                Assert.Equal("", ReadICcard.ReadWriteData(2, "<x>2</x>"));
+                Assert.True(ReadICcard.WriteData(2, "<changsuo>场所A</changsuo><kahao>0012</kahao>"));
+                Assert.Equal("0012", ReadICcard.ReadWriteData(2, "<x>1</x>"));
+                Assert.StartsWith("<changsuo>场所A</changsuo><kahao>0012</kahao><x>1</x>\0", ReadICcard.ReadData(2));
+            }
+        }
+
+        [Fact]
         public void L4_ReadICcard_AuthenticationFails()
         {
             using (new CardRig())

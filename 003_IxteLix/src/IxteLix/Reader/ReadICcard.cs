@@ -1041,8 +1041,8 @@ namespace IxteLix.Reader
                     MessageBox.Show("提示8：CardOperate.COMM_SelectEFFile:" + sLastErrorMsg);
                     return res;
                 }
-                // iPos is the byte offset on the card for each piece, and it advances by one
-                // packet length per piece. As a ushort it wraps above 65535.
+                // iPos is the byte offset on the card for each piece, and it advances by the
+                // piece's GB byte count. As a ushort it wraps above 65535.
                 iPos = 0;
                 // The loop uses a strict greater-than. Input that is an exact multiple of the
                 // packet length therefore leaves its last full packet to the final write below.
