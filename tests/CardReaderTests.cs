@@ -155,9 +155,7 @@ namespace Tests
         [Fact]
         public void L5_SmartCardReader_ResetAndTransmitOnEachSlot()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "standin-" + Guid.NewGuid().ToString("N"));
-            string old = Environment.GetEnvironmentVariable("STANDIN_DIR");
-            Environment.SetEnvironmentVariable("STANDIN_DIR", dir);
+            string dir = TestEnv.StandInDir();
             try
             {
                 for (int slot = 1; slot <= 3; slot++)
@@ -188,7 +186,6 @@ namespace Tests
             }
             finally
             {
-                Environment.SetEnvironmentVariable("STANDIN_DIR", old);
                 Directory.Delete(dir, true);
             }
         }

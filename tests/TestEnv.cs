@@ -1,3 +1,7 @@
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
 
@@ -15,6 +19,72 @@ namespace Tests
             int port = ((IPEndPoint)l.LocalEndpoint).Port;
             l.Stop();
             return port;
+        }
+
+        /// <summary>
+        /// A fresh state folder of the native device stand-ins, set as STANDIN_DIR.
+        /// </summary>
+        public static string StandInDir()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "standin-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            Environment.SetEnvironmentVariable("STANDIN_DIR", dir);
+            return dir;
+        }
+
+        /// <summary>
+        /// A picture red on its left half and blue on its right half.
+        /// </summary>
+        public static Bitmap Picture(int w, int h)
+        {
+            Bitmap b = new Bitmap(w, h, PixelFormat.Format24bppRgb);
+            using (Graphics g = Graphics.FromImage(b))
+            {
+                g.Clear(Color.Red);
+                g.FillRectangle(Brushes.Blue, w / 2, 0, w - w / 2, h);
+            }
+            return b;
+        }
+
+        /// <summary>
+        /// Places an ID card on the reader stand-in: its fields and a photo.
+        /// </summary>
+        public static void PlaceCard(string dir, string name, string sex, string nation, string birth, string address,
+            string idno, string police, string start, string end)
+        {
+            Directory.CreateDirectory(Path.Combine(dir, "idcard"));
+            File.WriteAllText(Path.Combine(dir, "idcard/fields.txt"), "name=" + name + "\nsex=" + sex + "\nnation=" + nation +
+                "\nbirth=" + birth + "\naddress=" + address + "\nidno=" + idno + "\npolice=" + police +
+                "\nstart=" + start + "\nend=" + end + "\n");
+            using (Bitmap photo = Picture(102, 126))
+                photo.Save(Path.Combine(dir, "idcard/photo.jpg"), ImageFormat.Jpeg);
+        }
+    }
+
+    /// <summary>
+    /// The identity check centre stand-in (stubs/center) in this process, on free 127.0.0.1 ports,
+    /// with its shipped data (out/center-data/center.txt). Use: using (Center c = Center.Start()) ...
+    /// and give the CommonInterface calls c.Url (HTTP and SOAP), c.Url1 (interface 1), c.Url2
+    /// (interface 2) or c.Url7 (the '|' protocol); 001's T_SETTING host is c.Url too.
+    /// </summary>
+    public sealed class Center : IDisposable
+    {
+        public CenterStandIn.Server Server;
+        public string Url { get { return "127.0.0.1:" + Server.HttpPort; } }
+        public string Url1 { get { return "127.0.0.1:" + Server.Tcp1Port; } }
+        public string Url2 { get { return "127.0.0.1:" + Server.Tcp2Port; } }
+        public string Url7 { get { return "127.0.0.1:" + Server.Tcp7Port; } }
+
+        public static Center Start()
+        {
+            CenterStandIn.Server s = new CenterStandIn.Server(CenterStandIn.Server.DefaultData());
+            s.Start(0, 0, 0, 0);
+            return new Center { Server = s };
+        }
+
+        public void Dispose()
+        {
+            Server.Stop();
         }
     }
 }

@@ -10,10 +10,7 @@
  * Results: sccwarmrest true when a card answered; sccsenddata 1 when the command was taken;
  * sccrecvrespon the byte count of the answer; -1 no card in the slot, -2 nothing to receive.
  */
-#include <stdio.h>
-#include <stdlib.h>
-#include <string.h>
-#include <sys/stat.h>
+#include "standin.h"
 
 #define SLOTS 3
 
@@ -25,13 +22,12 @@ static char selected[SLOTS][5];
 /* The card's folder, or a file in it, into path; 0 when the slot holds no card. */
 static int card_path(unsigned idx, const char *file, char *path, size_t n)
 {
-	const char *dir = getenv("STANDIN_DIR");
 	struct stat st;
 	char d[512];
 
 	if (idx >= SLOTS)
 		return 0;
-	snprintf(d, sizeof d, "%s/smartcard/%u", dir && *dir ? dir : "/tmp/standin", idx + 1);
+	snprintf(d, sizeof d, "%s/smartcard/%u", standin_dir(), idx + 1);
 	if (stat(d, &st) != 0 || !S_ISDIR(st.st_mode))
 		return 0;
 	snprintf(path, n, "%s/%s", d, file);
@@ -118,30 +114,25 @@ int sccsenddata(unsigned idx, const unsigned char *apdu, int len)
 			fclose(f);
 		answer(idx, data, le, 0x9000);
 	} else if (apdu[1] == 0xB0) {           /* READ BINARY of the selected EF */
-		long off = ((apdu[2] & 0x7F) << 8) | apdu[3], size;
-		int n;
+		long off = ((apdu[2] & 0x7F) << 8) | apdu[3], size, n;
+		unsigned char *ef;
 		if (len != 5) {
 			answer(idx, NULL, 0, 0x6700);
 			return 1;
 		}
 		card_path(idx, selected[idx], path, sizeof path);
-		if (strcmp(selected[idx], "3F00") == 0 || (f = fopen(path, "rb")) == NULL) {
+		if (strcmp(selected[idx], "3F00") == 0 || (ef = read_file(path, &size)) == NULL) {
 			answer(idx, NULL, 0, 0x6986);
-			return 1;
-		}
-		fseek(f, 0, SEEK_END);
-		size = ftell(f);
-		if (off > size) {
-			fclose(f);
-			answer(idx, NULL, 0, 0x6B00);
 			return 1;
 		}
 		if (le == 0)
 			le = 256;
-		fseek(f, off, SEEK_SET);
-		n = fread(data, 1, le, f);
-		fclose(f);
-		answer(idx, data, n, n < le ? 0x6282 : 0x9000);
+		n = off > size ? -1 : size - off < le ? size - off : le;
+		if (n >= 0)
+			answer(idx, ef + off, n, n < le ? 0x6282 : 0x9000);
+		else
+			answer(idx, NULL, 0, 0x6B00);
+		free(ef);
 	} else {
 		answer(idx, NULL, 0, 0x6D00);
 	}
