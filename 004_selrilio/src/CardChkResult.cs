@@ -9,7 +9,7 @@ using System.IO;
 using System.Threading;
 using System.Net.Sockets;
 using System.Reflection;
-using InteroptDll;
+using InteroptDll = IxteLix.CommonUtils;
 
 
 namespace selrilio
@@ -546,17 +546,17 @@ namespace selrilio
             // The card type 3 branches apply only when card1.jpg exists next to the executable.
             // Otherwise type 3 falls through to the generic final branch.
             if (!checkBox1.Checked && myform4.getcardtype() == 3 &&
-                File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\card1.jpg"))
+                File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\card1.jpg"))
             {
                 Bitmap ss = null;
                 byte[] tmppicbuf = null;
                 int tmppiclen = 0;
 
-                if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\card1.jpg"))
+                if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\card1.jpg"))
                 {
                     try
                     {
-                        FileStream fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\card1.jpg", FileMode.Open);
+                        FileStream fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\card1.jpg", FileMode.Open);
                         if (fs.Length > 0)
                         {
                             tmppicbuf = new byte[fs.Length];
@@ -575,7 +575,7 @@ namespace selrilio
 
                     // card1back.jpg must exist; the Bitmap constructor throws if it is missing,
                     // and nothing here catches it.
-                    img = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\card1back.jpg");
+                    img = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\card1back.jpg");
                     g = Graphics.FromImage(img);
                     if (ss != null)
                     {
@@ -605,17 +605,17 @@ namespace selrilio
                 }
             }
             else if (checkBox1.Checked && myform4.getcardtype() == 3 &&
-                File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\card1.jpg"))
+                File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\card1.jpg"))
             {
                 Bitmap ss = null;
                 byte[] tmppicbuf = null;
                 int tmppiclen = 0;
              
-                if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\card1.jpg"))
+                if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\card1.jpg"))
                 {
                     try
                     {
-                        FileStream fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\card1.jpg", FileMode.Open);
+                        FileStream fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\card1.jpg", FileMode.Open);
                         if (fs.Length > 0)
                         {
                             tmppicbuf = new byte[fs.Length];
@@ -632,7 +632,7 @@ namespace selrilio
                     catch { }
 
 
-                    img = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\CARD1CHKNULL.JPG");
+                    img = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\CARD1CHKNULL.JPG");
                     g = Graphics.FromImage(img);
                     if (ss != null)
                     {
@@ -703,9 +703,9 @@ namespace selrilio
                 if (tmpaddr.IndexOf("内蒙") == 0 ||
                     tmpaddr.IndexOf("呼和浩特") == 0)
                 {
-                        if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\card2chknull_nmgjh.jpg"))
+                        if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\card2chknull_nmgjh.jpg"))
                         {
-                            img = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\card2chknull_nmgjh.jpg");                    
+                            img = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\card2chknull_nmgjh.jpg");                    
                         }
                         else
                         {
@@ -715,9 +715,9 @@ namespace selrilio
                 }
                 else
                 {
-                        if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\card2chknull_gdjh.jpg"))
+                        if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\card2chknull_gdjh.jpg"))
                         {
-                            img = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\card2chknull_gdjh.jpg");                    
+                            img = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\card2chknull_gdjh.jpg");                    
                        
                         }
                         else
@@ -742,13 +742,13 @@ namespace selrilio
                 }
                 try
                 {
-                    if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\tmpimg.jpg"))
+                    if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\tmpimg.jpg"))
                     {
                         byte[] tmppicbuf = null;
                         int tmppiclen = 0;
                         try
                         {
-                            FileStream fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\tmpimg.jpg", FileMode.Open);
+                            FileStream fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\tmpimg.jpg", FileMode.Open);
                             if (fs.Length > 0)
                             {
                                 tmppicbuf = new byte[fs.Length];
@@ -1072,19 +1072,19 @@ namespace selrilio
                 Bitmap ss = null;
                 if (!checkBox1.Checked)
                 {
-                    img = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\cardnull.jpg");
+                    img = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\cardnull.jpg");
 
                 }
                 else
                 {
-                    img = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\onechkresultmin.JPG");
+                    img = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\onechkresultmin.JPG");
                 }
                 g = Graphics.FromImage(img);
 
                 if (!checkBox1.Checked)
                 {
                     if (myform4.getcardtype() == 1 || 
-                        (myform4.getcardtype() == 3 && !File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\card1.jpg")))
+                        (myform4.getcardtype() == 3 && !File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\card1.jpg")))
                     {
                         try
                         {
@@ -1109,11 +1109,11 @@ namespace selrilio
 
                         try
                         {
-                            if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\tmpimg.jpg"))
+                            if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\tmpimg.jpg"))
                             {
                                 try
                                 {
-                                    FileStream fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\tmpimg.jpg", FileMode.Open);
+                                    FileStream fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\tmpimg.jpg", FileMode.Open);
                                     if (fs.Length > 0)
                                     {
                                         tmppicbuf = new byte[fs.Length];

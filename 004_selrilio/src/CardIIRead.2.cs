@@ -3,8 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.IO.Ports;
-using InteroptDll;
-using yacorelib;
+using InteroptDll = IxteLix.CommonUtils;
 using System.Data.SqlServerCe;
 using System.Net;
 using System.Net.Sockets;
@@ -18,15 +17,9 @@ namespace selrilio
         System.Net.IPAddress myIP = System.Net.IPAddress.Parse("127.0.0.1");
 
         /// <summary>
-        /// Receive buffers are sized up front: 10480 bytes for a temporary chunk and 604800 bytes
-        /// for the assembled data.
-        /// </summary>
-        private byte[] _socketgettmp_bytes = new byte[10480];
-        /// <summary>
         /// This must match the length of _socketget_bytes.
         /// </summary>
         private int socketget_len = 604800;
-        private byte[] _socketget_bytes = new byte[604800];
         /// <summary>
         /// This holds base64 image characters; the property getter rebuilds it at 204800 characters
         /// if it is null.
@@ -38,6 +31,30 @@ namespace selrilio
         int localreadcardtimeout = 20;
         string httpproxyparam = "";
         string prtserverip = "";
+
+        TcpClient client;
+        CardChkResult chkresultdlg;
+        Bitmap doublebuffpic;
+        System.Threading.Thread _thread;
+        System.Threading.Thread _thread_net;
+        UInt32 readerled = 0;
+        int readtimeout = 0;
+        int serialreader = 0;
+        int localexecchk = 0;
+        int httpuseproxy = 0;
+        int prtserverport = 9080;
+        int remote_serverport = 0;
+        int scanviable = 0;
+        string remote_serverip = "";
+        string remote_chkusername = "";
+        string remote_chkpassword = "";
+        string localserialport = "";
+        string interfaceconstr = "";
+        string localsamid = "";
+        string myPolice = "";
+        public string myinterface = "";
+        Font drawFont1 = new Font("宋体", 12f, FontStyle.Bold);
+        Brush brush1 = new SolidBrush(Color.Red);
 
         public byte[] samidbuff = new byte[100];
         public byte[] samidlen = new byte[1];
@@ -350,6 +367,26 @@ namespace selrilio
         }
 
         private void label5_ParentChanged(object sender, EventArgs e)
+        {
+
+        }
+
+        private void tabPage1_Click(object sender, EventArgs e)
+        {
+
+        }
+
+        private void tb_name_TextChanged_1(object sender, EventArgs e)
+        {
+
+        }
+
+        private void tb_2idno_TextChanged(object sender, EventArgs e)
+        {
+
+        }
+
+        private void cb_businesscode_SelectedIndexChanged(object sender, EventArgs e)
         {
 
         }

@@ -6,7 +6,7 @@ using System.IO;
 using System.Reflection;
 using System.Data;
 using System.Text;
-using InteroptDll;
+using InteroptDll = IxteLix.CommonUtils;
 using System.Data.SqlServerCe;
 using WinFormHelper;
 namespace selrilio
@@ -221,13 +221,13 @@ public partial class CardIIRead : System.Windows.Forms.Form
 								pictureBox1.Image=null;							
 							}
 							Bitmap tmpbitmap1=null;
-							if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\CardShowNull-3.bmp"))
+							if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+"\\CardShowNull-3.bmp"))
 							{
 								byte[] bytebuff=null;
 								int bytelen=0;
 								try
 								{
-									FileStream fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\CardShowNull-3.bmp", FileMode.Open);
+									FileStream fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+"\\CardShowNull-3.bmp", FileMode.Open);
 									if(fs.Length>0)
 									{
 										bytebuff=new byte[fs.Length];
@@ -513,13 +513,13 @@ public partial class CardIIRead : System.Windows.Forms.Form
 									Application.DoEvents();
 								}
 							}
-							if(File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\tmpimg.jpg"))
+							if(File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+"\\tmpimg.jpg"))
 							{
 								byte[] bytebuff=null;
 								int bytelen=0;
 								try
 								{
-									FileStream fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\tmpimg.jpg", FileMode.Open);
+									FileStream fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+"\\tmpimg.jpg", FileMode.Open);
 									if(fs.Length>0)
 									{
 										bytebuff=new byte[fs.Length];
@@ -544,20 +544,20 @@ public partial class CardIIRead : System.Windows.Forms.Form
 							}	
 							try
 							{
-								if (!Directory.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\data")) //如果不存在
+								if (!Directory.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+"\\data")) //如果不存在
 								{
-									Directory.CreateDirectory(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\data"); //创建新路径
+									Directory.CreateDirectory(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+"\\data"); //创建新路径
 								}
 								// The data file is named after the card number, so a repeat read
 								// of the same card replaces the earlier file. It holds the
 								// unedited raw buffer, idcardlen[0] bytes long.
-								if(File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\data\\"+tb_2idno.Text+".bin"))
+								if(File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+"\\data\\"+tb_2idno.Text+".bin"))
 								{
-									File.Delete(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\data\\"+tb_2idno.Text+".bin");
+									File.Delete(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+"\\data\\"+tb_2idno.Text+".bin");
 								}
 								try
 								{
-									FileStream fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\data\\"+tb_2idno.Text+".bin", FileMode.Create);
+									FileStream fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+"\\data\\"+tb_2idno.Text+".bin", FileMode.Create);
 									//通过FileStream 对象的 Write方法写入数据
 									fs.Write(idcardinfobuff.databuff,0,(int)idcardlen[0]);
 									fs.Close();
@@ -654,13 +654,13 @@ public partial class CardIIRead : System.Windows.Forms.Form
 								pictureBox3.Image.Dispose();
 								pictureBox3.Image=null;							
 							}
-							if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\CardShowNull-3.bmp"))
+							if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+"\\CardShowNull-3.bmp"))
 							{
 								byte[] bytebuff=null;
 								int bytelen=0;
 								try
 								{
-									FileStream fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\CardShowNull-3.bmp", FileMode.Open);
+									FileStream fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+"\\CardShowNull-3.bmp", FileMode.Open);
 									if(fs.Length>0)
 									{
 										bytebuff=new byte[fs.Length];
@@ -729,13 +729,13 @@ public partial class CardIIRead : System.Windows.Forms.Form
 							pictureBox3.Image.Dispose();
 							pictureBox3.Image=null;							
 						}
-						if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\CardShowNull-3.bmp"))
+						if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+"\\CardShowNull-3.bmp"))
 						{
 							byte[] bytebuff=null;
 							int bytelen=0;
 							try
 							{
-								FileStream fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\CardShowNull-3.bmp", FileMode.Open);
+								FileStream fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location)+"\\CardShowNull-3.bmp", FileMode.Open);
 								if(fs.Length>0)
 								{
 									bytebuff=new byte[fs.Length];

@@ -13,7 +13,7 @@ using System.Web.Services.Protocols;
 using System.Xml.Serialization;
 using System.Web;
 using System.Reflection;
-using InteroptDll;
+using IxteLix.CommonUtils;
 
 namespace selrilio
 {
@@ -149,7 +149,7 @@ namespace selrilio
             try
             {
                 CommonUtils.HideSip();
-                String AppPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+                String AppPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 // The same placeholder bitmap is loaded twice: once for display, and once as a
                 // separate Bitmap kept in doublebuffpic.
                 if (File.Exists(AppPath + "\\" + "CardShowNull" + "-3" + ".bmp"))

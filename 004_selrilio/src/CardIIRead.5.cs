@@ -11,8 +11,7 @@ using System.Threading;
 using System.IO.Ports;
 using System.Data.SqlServerCe;
 using CommonInterface;
-using InteroptDll;
-using yahttp4cs;
+using IxteLix.CommonUtils;
 
 namespace selrilio {
     public partial class CardIIRead : Form {

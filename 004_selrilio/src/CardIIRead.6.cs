@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Net.Sockets;
-using calvotor.unipay;
 using System.IO;
 namespace selrilio
 {
@@ -49,12 +48,12 @@ namespace selrilio
 					pictureBox1.Image=null;
 				}
 			
-				if(File.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\decodepic.bmp")==true)
+				if(File.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location)+"\\decodepic.bmp")==true)
 				{
 					// The photo bytes are copied into memory and the file is closed before
 					// decoding. The Bitmap then holds no handle on decodepic.bmp, so the next read
 					// can write that file again.
-					FileStream	file=new FileStream(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\decodepic.bmp",FileMode.Open);
+					FileStream	file=new FileStream(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location)+"\\decodepic.bmp",FileMode.Open);
 
 					if(file.Length>0)
 					{
@@ -169,7 +168,7 @@ namespace selrilio
 				this.pictureBox3.Image=null;
 			}
 
-			if(File.Exists (System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\CardShowNull-3.bmp")==true)
+			if(File.Exists (System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location)+"\\CardShowNull-3.bmp")==true)
 			{
 				FileStream	file;
 				byte[] buffer = null;
@@ -178,7 +177,7 @@ namespace selrilio
 				{
 					// The image is decoded from a memory copy so CardShowNull-3.bmp is not kept
 					// open by the Bitmap.
-					file=new FileStream(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\CardShowNull-3.bmp",FileMode.Open);
+					file=new FileStream(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location)+"\\CardShowNull-3.bmp",FileMode.Open);
 					if(file.Length>0)
 					{
 						buffer= new byte[file.Length];
@@ -286,15 +285,15 @@ namespace selrilio
 				// All others use gdjh. The same test picks the coordinates further down.
 				if(mycorpaddr.IndexOf ("内蒙")==0 || mycorpaddr.IndexOf ("呼和浩特")==0)
 				{
-					if(File.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\card2chknull_nmgjh.jpg") ==true)
-						chkback1=new Bitmap (System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\card2chknull_nmgjh.jpg");
+					if(File.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location)+"\\card2chknull_nmgjh.jpg") ==true)
+						chkback1=new Bitmap (System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location)+"\\card2chknull_nmgjh.jpg");
 					else
 						return false;
 				}
 				else
 				{
-					if(File.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\card2chknull_gdjh.jpg") ==true)
-						chkback1=new Bitmap (System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\card2chknull_gdjh.jpg");
+					if(File.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location)+"\\card2chknull_gdjh.jpg") ==true)
+						chkback1=new Bitmap (System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location)+"\\card2chknull_gdjh.jpg");
 					else
 						return false;
 				}
@@ -668,14 +667,13 @@ namespace selrilio
 				chk1Graph.DrawString (chkresult_idno,new Font("宋体",9,FontStyle.Regular),new SolidBrush(Color.Black),240,
 					284+32);
 
-				int gg;
 				string chkppkkbb;
 				chkppkkbb=this.chkresult_chkstr;
 				// Only the text before the first ';' is printed. A ';' at index 0 keeps the whole
 				// string.
 				if(chkppkkbb.IndexOf (";")>0)
 				{
-					gg=chkppkkbb.IndexOf (";");
+					int gg=chkppkkbb.IndexOf (";");
 					chkppkkbb=chkppkkbb.Substring (0,gg);
 					chk1Graph.DrawString (chkppkkbb,new Font("宋体",9,FontStyle.Regular),new SolidBrush(Color.Black),240,
 						284+32+31);

@@ -3,26 +3,72 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.IO;
 using IDCardProc;
-using WinHelper;
-using PerUtils;
-using InteroptDll;
-using ProtocalControl;
+using InteroptDll = IxteLix.CommonUtils;
 using Microsoft.WindowsCE.Forms;
 using System.Security.Cryptography;
 using System.Xml.Serialization;
-using MyComponents;
 
 namespace selrilio
 {
     public partial class CardIIRead : Form
     {
         private System.IO.Ports.SerialPort serialPort2;
-        bool openthread_net = false;
 
-        private static IDCardProc.IDCardReader.IDCardInfo idcardinfo;
+        /// <summary>
+        /// Host link: the terminal answers a PC on serialPort1 as an ID card reader does. Frames
+        /// are AA AA AA 96 69, a two-byte big-endian length, then command, parameter and an XOR
+        /// check byte. 20 01 (find card) and 20 02 (select card) succeed while a card read here has
+        /// not yet been sent; 30 01 (read) answers with the card frame idcardbuff and marks it
+        /// sent (serialreader). Anything else, or no card, gets the reader's failure status.
+        /// Runs until openthread is cleared or the port closes.
+        /// </summary>
+        private void serialproc()
+        {
+            byte[] bytebuffer = new byte[2048];
+            try
+            {
+                while (openthread)
+                {
+                    int pos = 0;
+                    byte[] header = { 0xAA, 0xAA, 0xAA, 0x96, 0x69 };
+                    while (pos < 5)
+                    {
+                        serialPort1.Read(bytebuffer, pos, 1);
+                        if (bytebuffer[pos] == header[pos]) pos++;
+                        else pos = (bytebuffer[pos] == 0xAA) ? 1 : 0;
+                    }
+                    for (pos = 5; pos < 7; ) pos += serialPort1.Read(bytebuffer, pos, 7 - pos);
+                    int len = (bytebuffer[5] << 8) | bytebuffer[6];
+                    if (len < 3 || len > bytebuffer.Length - 7)
+                        continue;
+                    for (pos = 7; pos < 7 + len; ) pos += serialPort1.Read(bytebuffer, pos, 7 + len - pos);
+                    bool hascard = idcardlen[0] > 0 && serialreader == 0;
+                    byte cmd = bytebuffer[7], para = bytebuffer[8];
+                    if (cmd == 0x30 && para == 0x01 && hascard)
+                    {
+                        serialPort1.Write(idcardbuff, 0, idcardlen[0]);
+                        serialreader = 1;
+                        continue;
+                    }
+                    byte sw3;
+                    if (cmd == 0x20 && para == 0x01) sw3 = (byte)(hascard ? 0x9F : 0x80);
+                    else if (cmd == 0x20 && para == 0x02) sw3 = (byte)(hascard ? 0x90 : 0x81);
+                    else if (cmd == 0x30) sw3 = 0x41;
+                    else sw3 = 0x21;
+                    // Found: 4 zero bytes follow the status; selected: 8.
+                    int extra = (sw3 == 0x9F) ? 4 : ((sw3 == 0x90) ? 8 : 0);
+                    byte[] answer = new byte[11 + extra];
+                    answer[0] = 0xAA; answer[1] = 0xAA; answer[2] = 0xAA; answer[3] = 0x96; answer[4] = 0x69;
+                    answer[6] = (byte)(4 + extra); answer[9] = sw3;
+                    for (int i = 5; i < answer.Length - 1; i++) answer[answer.Length - 1] ^= answer[i];
+                    serialPort1.Write(answer, 0, answer.Length);
+                }
+            }
+            catch (Exception e1)
+            {
 
-        private byte[] idcardbuff {get;set;}
-        private ushort[] idcardlen {get;set;}
+            }
+        }
 
         /// <summary>
         /// Reader loop: hunts byte by byte for the header AA AA AA 96 69, reads a two-byte
@@ -109,14 +155,14 @@ namespace selrilio
                                                 // Any earlier bitmap is removed first, so a leftover
                                                 // file from a previous card is not shown if decoding
                                                 // fails.
-                                                if (System.IO.File.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\decodepic.bmp"))
+                                                if (System.IO.File.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\decodepic.bmp"))
                                                 {
-                                                    System.IO.File.Delete(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\decodepic.bmp");
+                                                    System.IO.File.Delete(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\decodepic.bmp");
                                                 }
                                               
                                                 // The decoder gets the whole frame including the 7
                                                 // header bytes, so the count passed is len + 7.
-                                                if (IDCardProc.IDCardReader.ExtrcaToPic(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\decodepic.bmp", ref idcardinfo, bytebuffer, len + 7) == true)
+                                                if (IDCardProc.IDCardReader.ExtrcaToPic(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\decodepic.bmp", ref idcardinfo, bytebuffer, len + 7) == true)
                                                 {
                                                     // idcardlen[0] and idcardbuff keep the complete raw
                                                     // frame, header included, and are only updated when

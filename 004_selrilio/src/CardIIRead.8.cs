@@ -5,14 +5,22 @@ using System.Net.Sockets;
 using System.Windows.Forms;
 using System.Threading;
 using System.Data.SqlServerCe;
-using weldelia_desktop;
 using System.Drawing;
 using System.Reflection;
-using InteroptDll;
+using IxteLix.CommonUtils;
 using CommonInterface;
 
 namespace selrilio {
     public partial class CardIIRead : System.Windows.Forms.Form {
+        /// <summary>
+        /// 打印身份证复印件: the check result dialog draws and prints it from this window's fields.
+        /// </summary>
+        public void printidchkpic(int prttype, string tmpsvrip, int tmpsvrport)
+        {
+            chkresultdlg.myform4 = this;
+            chkresultdlg.printidchkpic(prttype, tmpsvrip, tmpsvrport);
+        }
+
 		/// <summary>
         /// 打印身份证和检查结果
         /// </summary>
@@ -24,11 +32,11 @@ namespace selrilio {
             Bitmap tmppicture = null;
             // The photo is optional; if tmpimg.jpg is missing, empty or not a readable image, the
             // card is printed without it and any error is swallowed.
-            if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\tmpimg.jpg"))
+            if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\tmpimg.jpg"))
             {
                 try
                 {
-                    FileStream fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\tmpimg.jpg", FileMode.Open);
+                    FileStream fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\tmpimg.jpg", FileMode.Open);
                     if (fs.Length > 0)
                     {
                         byte[] bytepic = new byte[fs.Length];
@@ -48,7 +56,7 @@ namespace selrilio {
                 }
             }
 
-            Bitmap newimagepic = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\cardnull.jpg");
+            Bitmap newimagepic = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\cardnull.jpg");
             Graphics bmpphoto = Graphics.FromImage(newimagepic);
             if (tmppicture != null)
             {
@@ -364,11 +372,11 @@ namespace selrilio {
             Bitmap tmppicture = null;
             // The one-card photo is optional; a missing, empty or unreadable card1.jpg leaves only
             // the template and the check status on the page.
-            if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\card1.jpg"))
+            if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\card1.jpg"))
             {
                 try
                 {
-                    FileStream fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\card1.jpg", FileMode.Open);
+                    FileStream fs = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\card1.jpg", FileMode.Open);
                     if (fs.Length > 0)
                     {
                         byte[] bytepic = new byte[fs.Length];
@@ -385,7 +393,7 @@ namespace selrilio {
                 {
                 }
             }
-            Bitmap newimagepic = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\card1back.jpg");
+            Bitmap newimagepic = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\card1back.jpg");
             Graphics bmpphoto = Graphics.FromImage(newimagepic);
             if (tmppicture != null)
             {
@@ -555,6 +563,33 @@ namespace selrilio {
         }
 
         /// <summary>
+        /// 数字键盘: the digit buttons and X type their text into the ID number on tab 0; "<-"
+        /// removes its last character; 清除 clears the tab's entry and photo.
+        /// </summary>
+        private void button11_Click(object sender, EventArgs e)
+        {
+            tb_idno.Text = tb_idno.Text + ((Button)sender).Text;
+        }
+
+        private void button12_Click_2(object sender, EventArgs e)
+        {
+            if (tb_idno.Text.Length > 0)
+                tb_idno.Text = tb_idno.Text.Substring(0, tb_idno.Text.Length - 1);
+        }
+
+        private void tb_clear_Click(object sender, EventArgs e)
+        {
+            tb_name.Text = "";
+            tb_idno.Text = "";
+            tb_police.Text = "";
+            if (pictureBox2.Image != null)
+            {
+                pictureBox2.Image.Dispose();
+                pictureBox2.Image = null;
+            }
+        }
+
+        /// <summary>
         /// 1-5.打印检查结果图片
         /// </summary>
         /// <param name="prttype"></param>
@@ -579,7 +614,7 @@ namespace selrilio {
             {
             }
             Bitmap newimagepic = null;
-            newimagepic = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\onechkresultmin.JPG");
+            newimagepic = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\onechkresultmin.JPG");
             Graphics bmpphoto = Graphics.FromImage(newimagepic);
             if (tmppicture != null)
             {
@@ -717,7 +752,7 @@ namespace selrilio {
         /// <param name="tmpsvrip"></param>
         /// <param name="tmpsvrport"></param>
         public void prtchkzmpic(int prttype, string tmpsvrip, int tmpsvrport) {
-            Bitmap tmpimage = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\chkresult.bmp");
+            Bitmap tmpimage = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\chkresult.bmp");
             Graphics bmpphoto = Graphics.FromImage(tmpimage);
             bmpphoto.DrawString(getcardname(), new System.Drawing.Font("宋体", 12, FontStyle.Regular),
                 new SolidBrush(Color.Black), 176, 130);

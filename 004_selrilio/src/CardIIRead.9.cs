@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Data;
 using System.Windows.Forms;
-using InteroptDll;
+using IxteLix.CommonUtils;
 using System.Drawing.Imaging;
 using System.IO.Ports;
 using IDCardProc;
@@ -616,7 +616,7 @@ namespace selrilio
                   // ocr.txt and headimg1.jpg are read from the program directory, but the deletes
                   // above use \Flash Disk. The two paths match only when the program runs from
                   // there.
-                  System.IO.FileStream file = new System.IO.FileStream(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\ocr.txt",System.IO.FileMode.Open);
+                  System.IO.FileStream file = new System.IO.FileStream(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location)+"\\ocr.txt",System.IO.FileMode.Open);
                   file.Read(tx, 0, 1024+32+16);
                   file.Close();
                   System.Text.Encoding utf16=System.Text.Encoding.Unicode;
@@ -632,13 +632,13 @@ namespace selrilio
                      pictureBox2.Image.Dispose();
                      pictureBox2.Image = null;
                   }
-			      if(System.IO.File.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\headimg1.jpg"))
+			      if(System.IO.File.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location)+"\\headimg1.jpg"))
 			      {
 				      byte[] temp = null;
 				      int tempLen = 0;
 				      try
 				      {
-				         System.IO.FileStream file1 = new System.IO.FileStream(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\headimg1.jpg", System.IO.FileMode.Open);
+				         System.IO.FileStream file1 = new System.IO.FileStream(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\headimg1.jpg", System.IO.FileMode.Open);
 				         if (file1.Length > 0)
 				         {
 					         // The portrait is copied into memory, so the file handle can be
@@ -808,7 +808,7 @@ namespace selrilio
 		          this.pictureBox3.Image.Dispose();
 		          this.pictureBox3.Image = null;
 		       }
-		       if(System.IO.File.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\CardShowNull-3.bmp"))
+		       if(System.IO.File.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location)+"\\CardShowNull-3.bmp"))
 		       {
 		           System.IO.FileStream stream;
 		           byte[] temp = null;
@@ -816,7 +816,7 @@ namespace selrilio
 		           try
 		           {
                        stream = new System.IO.FileStream(
-                             System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\CardShowNull-3.bmp"
+                             System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\CardShowNull-3.bmp"
                              , System.IO.FileMode.Open
                             );
                        if(stream.Length>0)
@@ -858,7 +858,7 @@ namespace selrilio
 		          this.pictureBox3.Image.Dispose();
 		          this.pictureBox3.Image = null;
 		       }
-		       if(System.IO.File.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase)+"\\CardShowNull-3.bmp"))
+		       if(System.IO.File.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location)+"\\CardShowNull-3.bmp"))
 		       {
 		           System.IO.FileStream stream;
 		           byte[] temp = null;
@@ -866,7 +866,7 @@ namespace selrilio
 		           try
 		           {
                        stream = new System.IO.FileStream(
-                             System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\CardShowNull-3.bmp"
+                             System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\CardShowNull-3.bmp"
                              , System.IO.FileMode.Open
                             );
                        if(stream.Length>0)

@@ -9,6 +9,79 @@ namespace selrilio
 {
 public partial class CardIIRead : Form
 {
+    private System.ComponentModel.IContainer components = null;
+    private MainMenu mainMenu1;
+    private TabControl tabControl1;
+    private TabPage tabPage1;
+    private TabPage tabPage2;
+    private Button button1;
+    private Button button2;
+    private Button button3;
+    private Button button4;
+    private Button button5;
+    private Button button6;
+    private Button button7;
+    private Button button8;
+    private Button button9;
+    private Button button10;
+    private Button button11;
+    private Button button12;
+    private Button button13;
+    private Button button14;
+    private Button button15;
+    private Button button16;
+    private Button button17;
+    private Button button18;
+    private Button button19;
+    private Button button20;
+    private Button btn_ocr;
+    private CheckBox chkbox_Calibrate;
+    private Button tb_clear;
+    private Label label1;
+    private Label label2;
+    private Label label3;
+    private Label label4;
+    private Label label5;
+    private Label label6;
+    private Label label7;
+    private Label label8;
+    private Label label9;
+    private Label label10;
+    private PictureBox pictureBox1;
+    private PictureBox pictureBox2;
+    private PictureBox pictureBox3;
+    private TextBox tb_name;
+    private TextBox tb_idno;
+    private TextBox tb_2name;
+    private TextBox tb_2sex;
+    private TextBox tb_2nation;
+    private TextBox tb_2birthday;
+    private TextBox tb_2address;
+    private TextBox tb_2idno;
+    private TextBox tb_2validate;
+    private TextBox tb_2police;
+    private TextBox tb_2newaddr;
+    private Button btn_prtcard;
+    private Button btn_OneChk;
+    private Button btn_OneExactChk;
+    private CheckBox checkBox1;
+    private Label lbl_state;
+    private System.Windows.Forms.Timer timer1;
+    private System.Windows.Forms.Timer timer2;
+    private SerialPort serialPort1;
+    private ComboBox cb_businesscode;
+    private Button chkresultprt;
+    private Panel panel1;
+
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing && (components != null))
+        {
+            components.Dispose();
+        }
+        base.Dispose(disposing);
+    }
+
     /// <summary>
     /// Digit buttons 1–9, 0 and X all share button11_Click.
     /// </summary>
@@ -659,6 +732,10 @@ public partial class CardIIRead : Form
             _head_byte = value;
         }
     }
+    /// <summary>
+    /// The photo bytes of the last check reply, read by OneExactChkResult.
+    /// </summary>
+    public byte[] image_byte;
     private char[] _imagetmp_byte;
     private char[] imagetmp_byte
     {

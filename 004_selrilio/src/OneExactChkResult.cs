@@ -55,7 +55,7 @@ namespace selrilio
 		/// This must be assigned before the form is shown, because Load reads myinterface,
 		/// head_byte and image_byte from it without a null check.
 		/// </summary>
-		public NetIDChk myform4;
+		public CardIIRead myform4;
 		/// <summary> 
 		/// 必需的设计器变量。
 		/// </summary>

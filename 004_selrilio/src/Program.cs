@@ -6,7 +6,7 @@ using System.Security;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
 
-using WinFormHelper.OpenNETCF.Components.Win32;
+using InteroptDll = IxteLix.CommonUtils;
 using WinFormHelper.OpenNETCF.GestureCF;
 namespace selrilio
 {
@@ -70,7 +70,7 @@ namespace selrilio
                     Globals.gl_SelectBusiness = (System.Int32)rk.GetValue("SelectBusiness", (System.Int32)(-1));
                     Globals.gl_PoliceCut = (System.Int32)rk.GetValue("PoliceCut", (System.Int32)(-1));
                     Globals.gl_PoliceCount = (System.Int32)rk.GetValue("PoliceCount", (System.Int32)(-1));
-                    Globals.gl_NodeSvrAddr = (System.String)rk.GetValue("NodeSvrAddr");
+                    Globals.gl_NodeSvrAddr = (System.String)rk.GetValue("NodeSvrAddr", "");
                     Globals.gl_AutoChkPrint = (System.Int32)rk.GetValue("AutoChkPrint", (System.Int32)(-1));
                     Globals.gl_autologouttotaltimeout = (System.Int32)rk.GetValue("AutoLogoutTimeout", (System.Int32)0);
                     Globals.gl_updatehttpaddr = (System.String)rk.GetValue("UpdateHttpAddr", "");
@@ -288,6 +288,7 @@ namespace selrilio
             if (instance == null)
             {
                 _mgf = new MouseGestureFilter();
+                _mgf.MouseGesture += new MouseGestureEventHandler(MyMouseGestureEventHandler);
                 GestureCFContext.StartMouseFun(_mgf);
 
                 if (System.IO.File.Exists(Globals.DatabaseFileName))
@@ -447,9 +448,9 @@ namespace selrilio
                                 byte[] filebuf = new byte[bufsize];
                                 try
                                 {
-                                    if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\downloadfile"))
+                                    if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\downloadfile"))
                                     {
-                                        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\downloadfile");
+                                        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\downloadfile");
                                     }
                                 }
                                 catch (Exception)
@@ -459,7 +460,7 @@ namespace selrilio
                                     System.Threading.Thread.Sleep(2500);
                                     return;
                                 }
-                                System.IO.FileStream fs = new System.IO.FileStream(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\downloadfile\\" + filename.Trim(), System.IO.FileMode.Create);
+                                System.IO.FileStream fs = new System.IO.FileStream(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\downloadfile\\" + filename.Trim(), System.IO.FileMode.Create);
                                 int readsize = 0;
                                 while (true)
                                 {
@@ -482,9 +483,9 @@ namespace selrilio
 
                                 try
                                 {
-                                    if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\updatefile"))
+                                    if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\updatefile"))
                                     {
-                                        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\updatefile");
+                                        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\updatefile");
                                     }
                                 }
                                 catch (Exception)
@@ -496,9 +497,9 @@ namespace selrilio
                                 }
                                 try
                                 {
-                                    if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\bak"))
+                                    if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\bak"))
                                     {
-                                        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\bak");
+                                        System.IO.Directory.CreateDirectory(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\bak");
                                     }
                                 }
                                 catch (Exception)
@@ -508,7 +509,7 @@ namespace selrilio
                                     System.Threading.Thread.Sleep(2500);
                                     return;
                                 }
-                                System.IO.File.Copy("\\Flash Disk\\downloadfile\\" + filename.Trim(), "\\Flash Disk\\updatefile\\" + filename.Trim());
+                                System.IO.File.Copy(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\downloadfile\\" + filename.Trim(), System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\updatefile\\" + filename.Trim());
 
                             }
 

@@ -1,4 +1,4 @@
-extern alias DBLibDLL;
+using InteroptDll = IxteLix.CommonUtils;
 
 using System;
 using System.Windows.Forms;
@@ -168,17 +168,17 @@ namespace selrilio
 
         private void button3_Click(object sender, EventArgs e)
         {
-            DBLibDLL.InteroptDll.CommonUtils.ShowSip(0);
+            InteroptDll.CommonUtils.ShowSip(0);
         }
 
         private void button4_Click(object sender, EventArgs e)
         {
-            DBLibDLL.InteroptDll.CommonUtils.ShowSip(1);
+            InteroptDll.CommonUtils.ShowSip(1);
         }
 
         private void button5_Click(object sender, EventArgs e)
         {
-            DBLibDLL.InteroptDll.CommonUtils.HideSip();
+            InteroptDll.CommonUtils.HideSip();
         }
 
         private void label6_ParentChanged(object sender, EventArgs e)
@@ -192,7 +192,7 @@ namespace selrilio
             IDCardProc.IDCardReader.IDCardInfoBuffer m_Buffer = new IDCardProc.IDCardReader.IDCardInfoBuffer();
             // The card photo is written to tmpimg.jpg beside the executing assembly. Every read
             // overwrites the same file.
-            if (IDCardProc.IDCardReader.ReadCardInfoToBuffer(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\" + "tmpimg.jpg", ref m_IdInfo, ref m_Buffer) == true)
+            if (IDCardProc.IDCardReader.ReadCardInfoToBuffer(Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\" + "tmpimg.jpg", ref m_IdInfo, ref m_Buffer) == true)
             {
 
                 if (Globals.gl_ReadCardBeep == 1)
@@ -201,18 +201,18 @@ namespace selrilio
                     // gl_readerport is 1, so the pin is always restored to its idle level
                     // afterwards.
                     if (Globals.gl_readerport == 1)
-                    { DBLibDLL.InteroptDll.CommonUtils.ClearGpio(88); }
+                    { InteroptDll.CommonUtils.ClearGpio(88); }
                     else
-                    { DBLibDLL.InteroptDll.CommonUtils.SetGpio(88); }
+                    { InteroptDll.CommonUtils.SetGpio(88); }
                 }
 
                 Thread.Sleep(250);
                 if (Globals.gl_ReadCardBeep == 1)
                 {
                     if (Globals.gl_readerport == 1)
-                    { DBLibDLL.InteroptDll.CommonUtils.SetGpio(88); }
+                    { InteroptDll.CommonUtils.SetGpio(88); }
                     else
-                    { DBLibDLL.InteroptDll.CommonUtils.ClearGpio(88); }
+                    { InteroptDll.CommonUtils.ClearGpio(88); }
                 }
 
                 SqlCeCommand gl_scmd = Globals.gl_conn.CreateCommand();

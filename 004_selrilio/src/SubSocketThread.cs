@@ -40,9 +40,9 @@ namespace selrilio
                     // that sends nothing leaves no file.
                     if (totalCount == 0)
                     {
-                        if (!Directory.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\print"))
+                        if (!Directory.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\print"))
                         {
-                            Directory.CreateDirectory(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\print");
+                            Directory.CreateDirectory(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\print");
                         }
                         // The name uses the time down to 1/10000 s and is retried until no such
                         // file exists, so two sessions never share a file.
@@ -52,10 +52,10 @@ namespace selrilio
                             {
                                 // The time is read again for the FileStream, so the created name
                                 // can differ from the one checked.
-                                if (!System.IO.File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\print\" + string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now) + ".bin"))
+                                if (!System.IO.File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\print\" + string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now) + ".bin"))
                                 {
 
-                                    crtfile = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + @"\print\" + string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now) + ".bin", FileMode.Create);
+                                    crtfile = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\print\" + string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now) + ".bin", FileMode.Create);
                                     break;
                                 }
                             }

@@ -51,9 +51,9 @@ namespace selrilio
                     if (ibs == 0)
                     {
                         //先判断目录是否存在
-                        if (!Directory.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\print"))
+                        if (!Directory.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\print"))
                         {
-                            Directory.CreateDirectory(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\print");
+                            Directory.CreateDirectory(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\print");
                         }
                         //生成全文件名，避免重名
                         while (true)
@@ -63,11 +63,11 @@ namespace selrilio
                                 // The name is built from the current time down to ten-thousandths
                                 // of a second, so the loop retries until the clock gives a name
                                 // not yet used.
-                                if (!File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\print\\" + string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now) + ".bin"))
+                                if (!File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\print\\" + string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now) + ".bin"))
                                 {
                                     // DateTime.Now is read again here, so the created name can
                                     // differ from the one just checked.
-                                    msFile = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase) + "\\print\\" + string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now) + ".bin", FileMode.Create);
+                                    msFile = new FileStream(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\print\\" + string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now) + ".bin", FileMode.Create);
                                     break;
                                 }
                             }
