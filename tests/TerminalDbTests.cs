@@ -19,7 +19,7 @@ namespace Tests
                 SqlCeCommand cmd = conn.CreateCommand();
                 cmd.CommandText = "insert into idcarddata (usercode,name,idno,querydate,querytime,sequenceno,resultcode,idtype,newaddr,nodesequenceno,businesscode) " +
                     "values(@usercode,@name,@idno,@querydate,@querytime,@sequenceno," + "901204" + ",'2',@newaddr,@nodesequenceno,@businesscode)";
-                cmd.Parameters.AddWithValue("@usercode", "0001");
+                cmd.Parameters.AddWithValue("@usercode", "test01");
                 cmd.Parameters.AddWithValue("@name", "张三");
                 cmd.Parameters.AddWithValue("@idno", "110101199003070012");
                 cmd.Parameters.AddWithValue("@querydate", string.Format("{0:yyyyMMdd}", DateTime.Now));
@@ -32,7 +32,7 @@ namespace Tests
                 cmd.Dispose();
 
                 string today = string.Format("{0:yyyyMMdd}", DateTime.Now);
-                string where_str = " where  sequenceno='7'  and (querydate>='" + today + "' and querydate<='" + today + "')  and name like '%张%'  and idno like '%0012%'  and usercode='0001' ";
+                string where_str = " where  sequenceno='7'  and (querydate>='" + today + "' and querydate<='" + today + "')  and name like '%张%'  and idno like '%0012%'  and usercode='test01' ";
                 SqlCeCommand q = conn.CreateCommand();
                 q.CommandText = "SELECT * FROM idcarddata" + where_str;
                 SqlCeResultSet rs = q.ExecuteResultSet(ResultSetOptions.Scrollable);
