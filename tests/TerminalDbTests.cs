@@ -15,23 +15,18 @@ namespace Tests
             c.GetType().GetProperty(member).SetValue(c, value);
         }
 
-        static void Insert(SqlCeConnection conn, string seq, string name, string idno, string date)
+        // A card read on the 二代证 tab (CardIIRead.timer1_Tick) writes its record with the
+        // code's insert.
+        static void ReadCard(string name, string sex, string idno)
         {
-            // CardIIRead.3.cs's insert of a read card, as the code gives it.
-            SqlCeCommand cmd = conn.CreateCommand();
-            cmd.CommandText = "insert into idcarddata (usercode,name,idno,querydate,querytime,sequenceno,resultcode,idtype,newaddr,nodesequenceno,businesscode) " +
-                "values(@usercode,@name,@idno,@querydate,@querytime,@sequenceno," + "901204" + ",'2',@newaddr,@nodesequenceno,@businesscode)";
-            cmd.Parameters.AddWithValue("@usercode", "test01");
-            cmd.Parameters.AddWithValue("@name", name);
-            cmd.Parameters.AddWithValue("@idno", idno);
-            cmd.Parameters.AddWithValue("@querydate", date);
-            cmd.Parameters.AddWithValue("@querytime", "120000");
-            cmd.Parameters.AddWithValue("@sequenceno", seq);
-            cmd.Parameters.AddWithValue("@newaddr", "");
-            cmd.Parameters.AddWithValue("@nodesequenceno", "");
-            cmd.Parameters.AddWithValue("@businesscode", "1");
-            Assert.Equal(1, cmd.ExecuteNonQuery());
-            cmd.Dispose();
+            TestEnv.FlashDisk();
+            TestEnv.PlaceCard(TestEnv.StandInDir(), name, sex, "01", "19800101", "北京市东城区示例大街1号", idno,
+                "北京市公安局东城分局", "20100101", "20300101");
+            CardIIRead f = new CardIIRead();
+            typeof(CardIIRead).GetField("chkresultdlg", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, new CardChkResult());
+            typeof(CardIIRead).GetMethod("timer1_Tick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(f, new object[] { null, EventArgs.Empty });
+            f.Dispose();
         }
 
         // The shipped schema takes the card insert, and the filter that QueryParamInput's OK
@@ -41,18 +36,20 @@ namespace Tests
         {
             SqlCeConnection conn = new SqlCeConnection(@"data source = " + TestEnv.MakeTerminalDb());
             conn.Open();
+            Globals.gl_conn = conn;
+            Globals.gl_usercode = "test01";
             try
             {
                 string today = string.Format("{0:yyyyMMdd}", DateTime.Now);
-                Insert(conn, "7", "张三", "110101198001010010", today);
-                Insert(conn, "8", "李四", "110101199002020020", today);
-                Insert(conn, "7", "张三", "110101198001010010", "20200101");
+                ReadCard("张三", "1", "110101198001010010");
+                ReadCard("李四", "2", "110101199002020020");
+                ReadCard("张三", "1", "110101198001010010");
 
                 QueryParamInput q = new QueryParamInput();
                 q.mydatamanager = new DataManager();
                 foreach (string ckb in new[] { "ckb_01", "ckb_02", "ckb_03", "ckb_04", "ckb_05" })
                     Set(q, ckb, "Checked", true);
-                Set(q, "tb_sequenceno", "Text", "7");
+                Set(q, "tb_sequenceno", "Text", "3");
                 Set(q, "dtp_BeginChkDate", "Value", DateTime.Now);
                 Set(q, "dtp_EndChkDate", "Value", DateTime.Now);
                 Set(q, "tb_name", "Text", "张");
@@ -66,7 +63,7 @@ namespace Tests
                 cmd.CommandText = "SELECT * FROM idcarddata" + q.mydatamanager.mywherestr;
                 SqlCeResultSet rs = cmd.ExecuteResultSet(ResultSetOptions.Scrollable);
                 Assert.True(rs.Read());
-                Assert.Equal(today, rs["querydate"].ToString());
+                Assert.Equal("3", rs["sequenceno"].ToString());
                 Assert.Equal("901204", rs["resultcode"].ToString());
                 Assert.Equal("2", rs["idtype"].ToString());
                 Assert.False(rs.Read());

@@ -44,6 +44,17 @@ namespace Tests
         }
 
         /// <summary>
+        /// The device's folder /Flash Disk, with /flash disk and /FLASH DISK linked to it, as the
+        /// start script makes them (native stand-ins write the code's \flash disk\ paths there).
+        /// </summary>
+        public static void FlashDisk()
+        {
+            Directory.CreateDirectory("/Flash Disk");
+            foreach (string link in new[] { "/flash disk", "/FLASH DISK" })
+                Process.Start(new ProcessStartInfo("ln", "-sfn \"/Flash Disk\" \"" + link + "\"") { UseShellExecute = false }).WaitForExit();
+        }
+
+        /// <summary>
         /// A fresh state folder of the native device stand-ins, set as STANDIN_DIR.
         /// </summary>
         public static string StandInDir()
