@@ -1,7 +1,6 @@
 using System;
 using System.Data.SqlServerCe;
 using System.Reflection;
-using System.Windows.Forms;
 using selrilio;
 using Xunit;
 
@@ -40,7 +39,6 @@ namespace Tests
             Globals.gl_usercode = "test01";
             try
             {
-                string today = string.Format("{0:yyyyMMdd}", DateTime.Now);
                 ReadCard("张三", "1", "110101198001010010");
                 ReadCard("李四", "2", "110101199002020020");
                 ReadCard("张三", "1", "110101198001010010");
