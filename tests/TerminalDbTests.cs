@@ -1,47 +1,72 @@
 using System;
 using System.Data.SqlServerCe;
+using System.Reflection;
+using selrilio;
 using Xunit;
 
 namespace Tests
 {
     public class TerminalDbTests
     {
-        // Until 004 builds, the SQL below is the text the terminal gives: CardIIRead.3.cs's
-        // insert of a read card and the filter QueryParamInput.btn_ok_Click builds.
+        static void Set(object form, string field, string member, object value)
+        {
+            object c = form.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+            c.GetType().GetProperty(member).SetValue(c, value);
+        }
+
+        // A card read on the 二代证 tab (CardIIRead.timer1_Tick) writes its record with the
+        // code's insert.
+        static void ReadCard(string name, string sex, string idno)
+        {
+            TestEnv.FlashDisk();
+            TestEnv.PlaceCard(TestEnv.StandInDir(), name, sex, "01", "19800101", "北京市东城区示例大街1号", idno,
+                "北京市公安局东城分局", "20100101", "20300101");
+            CardIIRead f = new CardIIRead();
+            typeof(CardIIRead).GetField("chkresultdlg", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, new CardChkResult());
+            typeof(CardIIRead).GetMethod("timer1_Tick", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(f, new object[] { null, EventArgs.Empty });
+            f.Dispose();
+        }
+
+        // The shipped schema takes the card insert, and the filter that QueryParamInput's OK
+        // builds from every field runs on it and picks the matching record.
         [Fact]
         public void Schema_FitsCardInsertAndQueryFilter()
         {
-            string file = TestEnv.MakeTerminalDb();
-            SqlCeConnection conn = new SqlCeConnection(@"data source = " + file);
+            SqlCeConnection conn = new SqlCeConnection(@"data source = " + TestEnv.MakeTerminalDb());
             conn.Open();
+            Globals.gl_conn = conn;
+            Globals.gl_usercode = "test01";
             try
             {
-                SqlCeCommand cmd = conn.CreateCommand();
-                cmd.CommandText = "insert into idcarddata (usercode,name,idno,querydate,querytime,sequenceno,resultcode,idtype,newaddr,nodesequenceno,businesscode) " +
-                    "values(@usercode,@name,@idno,@querydate,@querytime,@sequenceno," + "901204" + ",'2',@newaddr,@nodesequenceno,@businesscode)";
-                cmd.Parameters.AddWithValue("@usercode", "0001");
-                cmd.Parameters.AddWithValue("@name", "张三");
-                cmd.Parameters.AddWithValue("@idno", "110101199003070012");
-                cmd.Parameters.AddWithValue("@querydate", string.Format("{0:yyyyMMdd}", DateTime.Now));
-                cmd.Parameters.AddWithValue("@querytime", string.Format("{0:HHmmss}", DateTime.Now));
-                cmd.Parameters.AddWithValue("@sequenceno", "7");
-                cmd.Parameters.AddWithValue("@newaddr", "");
-                cmd.Parameters.AddWithValue("@nodesequenceno", "");
-                cmd.Parameters.AddWithValue("@businesscode", "1");
-                Assert.Equal(1, cmd.ExecuteNonQuery());
-                cmd.Dispose();
+                ReadCard("张三", "1", "110101198001010010");
+                ReadCard("李四", "2", "110101199002020020");
+                ReadCard("张三", "1", "110101198001010010");
 
-                string today = string.Format("{0:yyyyMMdd}", DateTime.Now);
-                string where_str = " where  sequenceno='7'  and (querydate>='" + today + "' and querydate<='" + today + "')  and name like '%张%'  and idno like '%0012%'  and usercode='0001' ";
-                SqlCeCommand q = conn.CreateCommand();
-                q.CommandText = "SELECT * FROM idcarddata" + where_str;
-                SqlCeResultSet rs = q.ExecuteResultSet(ResultSetOptions.Scrollable);
+                QueryParamInput q = new QueryParamInput();
+                q.mydatamanager = new DataManager();
+                foreach (string ckb in new[] { "ckb_01", "ckb_02", "ckb_03", "ckb_04", "ckb_05" })
+                    Set(q, ckb, "Checked", true);
+                Set(q, "tb_sequenceno", "Text", "3");
+                Set(q, "dtp_BeginChkDate", "Value", DateTime.Now);
+                Set(q, "dtp_EndChkDate", "Value", DateTime.Now);
+                Set(q, "tb_name", "Text", "张");
+                Set(q, "tb_idno", "Text", "0010");
+                Set(q, "tb_usercode", "Text", "test01");
+                typeof(QueryParamInput).GetMethod("btn_ok_Click", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(q, new object[] { null, EventArgs.Empty });
+                Assert.Equal(1, q.mydatamanager.execquery);
+
+                SqlCeCommand cmd = conn.CreateCommand();
+                cmd.CommandText = "SELECT * FROM idcarddata" + q.mydatamanager.mywherestr;
+                SqlCeResultSet rs = cmd.ExecuteResultSet(ResultSetOptions.Scrollable);
                 Assert.True(rs.Read());
+                Assert.Equal("3", rs["sequenceno"].ToString());
                 Assert.Equal("901204", rs["resultcode"].ToString());
                 Assert.Equal("2", rs["idtype"].ToString());
                 Assert.False(rs.Read());
                 rs.Dispose();
-                q.Dispose();
+                cmd.Dispose();
             }
             finally
             {
