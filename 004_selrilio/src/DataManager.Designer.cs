@@ -5,14 +5,12 @@ namespace selrilio
         private System.Windows.Forms.ListView lv_records;
         private System.Windows.Forms.Button btn_query;
         private System.Windows.Forms.Button btn_close;
-        private System.Windows.Forms.Label lbl_count;
 
         private void InitializeComponent()
         {
             this.lv_records = new System.Windows.Forms.ListView();
             this.btn_query = new System.Windows.Forms.Button();
             this.btn_close = new System.Windows.Forms.Button();
-            this.lbl_count = new System.Windows.Forms.Label();
             this.SuspendLayout();
             // 
             // lv_records
@@ -49,17 +47,10 @@ namespace selrilio
             this.btn_close.Text = "关闭";
             this.btn_close.Click += new System.EventHandler(this.btn_close_Click);
             // 
-            // lbl_count
-            // 
-            this.lbl_count.Location = new System.Drawing.Point(4, 216);
-            this.lbl_count.Name = "lbl_count";
-            this.lbl_count.Size = new System.Drawing.Size(140, 20);
-            // 
             // DataManager
             // 
             this.ClientSize = new System.Drawing.Size(320, 240);
             this.ControlBox = false;
-            this.Controls.Add(this.lbl_count);
             this.Controls.Add(this.btn_close);
             this.Controls.Add(this.btn_query);
             this.Controls.Add(this.lv_records);

@@ -49,7 +49,6 @@ namespace selrilio
             {
                 MessageBox.Show("查询记录错误，请检查查询条件。");
             }
-            lbl_count.Text = "共" + lv_records.Items.Count.ToString() + "条";
         }
 
         private void btn_query_Click(object sender, EventArgs e)

@@ -229,10 +229,9 @@ namespace selrilio
                         // row in the result set wins.
                         if (rs["usercode"].ToString() == m_IdInfo.CardNo)
                         {
-                            // The text box gets the userename column of the matched row, not its
-                            // usercode. That value then becomes the usercode filter once ckb_05 is
+                            // The matched row's usercode becomes the usercode filter: ckb_05 is
                             // ticked.
-                            tb_usercode.Text = rs["userename"].ToString();
+                            tb_usercode.Text = rs["usercode"].ToString();
                             ckb_05.Checked = true;
                             break;
                         }

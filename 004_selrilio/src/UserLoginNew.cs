@@ -7,7 +7,8 @@ namespace selrilio
 {
     /// <summary>
     /// 用户登录: the user code and password are checked against usermanager; a good login sets
-    /// the user globals and shows the main window CardIIRead until it closes.
+    /// the user globals and shows the main window CardIIRead until it closes; admin, whom
+    /// CardIIRead refuses checks, gets the records screen DataManager instead.
     /// </summary>
     public partial class UserLoginNew : Form
     {
@@ -51,7 +52,7 @@ namespace selrilio
             Globals.gl_userpwd = userpwd;
             tb_userpwd.Text = "";
 
-            CardIIRead mainform = new CardIIRead();
+            Form mainform = usercode == "admin" ? (Form)new DataManager() : new CardIIRead();
             this.Hide();
             GestureCFContext.ShowDialog(mainform, true);
             this.Show();
