@@ -17,6 +17,7 @@ namespace selrilio {
     public partial class CardIIRead : Form {
 
         private TextBox tb_police;
+        private int loggedin = 0;
 
         private void btn_OneChk_Click(object sender, EventArgs e) {
             /* 核查主function */
@@ -174,9 +175,10 @@ namespace selrilio {
              * 登录，否则执行一次登录操作，不再进行详细的警告、提示，只作
              * 最简单的信息交互，以加快速度
              */
-            if (Globals.gl_usercode != "admin" && localexecchk == 0) {
-                // Login runs only once per form instance. After a success, localexecchk is set to
-                // 1 and later checks go straight to the query.
+            if (Globals.gl_usercode != "admin" && loggedin == 0) {
+                // Login runs only once per form instance. After a success, loggedin is set to 1
+                // and later checks go straight to the query. (localexecchk is the auto-check
+                // setting from systemconfig.execchk.)
                 if (CommInterface.Common_ValidUser(myinterface,
                    remote_serverip, remote_chkusername, Globals.gl_usercname, remote_chkpassword,
                    httpuseproxy, httpproxyparam, out police) == false) {
@@ -298,9 +300,12 @@ namespace selrilio {
                         }
                     }
                     MessageBox.Show("登录错误");
+                    if (tabControl1.SelectedIndex == 1) {
+                        timer1.Enabled = true;
+                    }
                     return;
                 }
-                localexecchk = 1;
+                loggedin = 1;
             }
             /* 实际执行核查部分代码 */
             police = "";
@@ -584,8 +589,9 @@ namespace selrilio {
                         CardChkResult chkresultdlg1 = new CardChkResult();
                         chkresultdlg1.myform4 = this;
                         chkresultdlg1.mystate.Text = lbl_state.Text;
+                        chkresultdlg1.SetChkPolice(police);
+                        chkresultdlg1.SetChkPic(Convert.ToBase64String(CommInterface.webimage, 0, CommInterface.webimagelen));
                         GestureCFContext.ShowDialog(chkresultdlg1, false);
-                        chkresultdlg1.ShowDialog();
                         chkresultdlg1.Dispose();
                         System.GC.Collect();
                     }
@@ -601,6 +607,11 @@ namespace selrilio {
                     CardChkResult chkresultdlg2 = new CardChkResult();
                     chkresultdlg2.myform4 = this;
                     chkresultdlg2.mystate.Text = lbl_state.Text;
+                    // The chip's office and photo beside the centre's, as viewchkresult fills it.
+                    chkresultdlg2.SetCardPolice(tb_2police.Text);
+                    chkresultdlg2.SetCardPic(@"\flash disk\tmpimg.jpg");
+                    chkresultdlg2.SetChkPolice(police);
+                    chkresultdlg2.SetChkPic(Convert.ToBase64String(CommInterface.webimage, 0, CommInterface.webimagelen));
                     chkresultdlg2.ShowDialog();
                     chkresultdlg2.Dispose();
                 }
@@ -646,6 +657,10 @@ namespace selrilio {
         }
 
         private void btn_OneExactChk_Click(object sender, EventArgs e) {
+            OneExactChkResult exactdlg = new OneExactChkResult();
+            exactdlg.myform4 = this;
+            exactdlg.ShowDialog();
+            exactdlg.Dispose();
         }
 
         private void serialPort1_DataReceived(object sender, System.IO.Ports.SerialDataReceivedEventArgs e) {

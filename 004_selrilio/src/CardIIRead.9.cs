@@ -588,7 +588,7 @@ namespace selrilio
 		   myProcess.StartInfo.UseShellExecute = false;
 		   // ScanOCR.exe receives "1" when calibration is ticked, otherwise "0". The call blocks
 		   // the form until the tool exits.
-		   myProcess.StartInfo.FileName = "\\Flash Disk\\ScanOCR.exe";
+		   myProcess.StartInfo.FileName = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "ScanOCR.exe");
 		   if(chkbox_Calibrate.Checked == true)
 		   {
 		   myProcess.StartInfo.Arguments = "1";
@@ -621,12 +621,13 @@ namespace selrilio
                   file.Close();
                   System.Text.Encoding utf16=System.Text.Encoding.Unicode;
                   System.Text.Encoding gb2312=System.Text.Encoding.GetEncoding(936);
+                  // The fields are zero-filled; a device text box ends at the first NUL, here it is cut.
                   byte[] ty = System.Text.Encoding.Convert(gb2312 , utf16 , tx, 0, 40); 
-                  tb_name.Text = System.Text.Encoding.Unicode.GetString(ty,0,ty.Length);
+                  tb_name.Text = System.Text.Encoding.Unicode.GetString(ty,0,ty.Length).Split('\0')[0];
                   ty =System.Text.Encoding.Convert(gb2312 , utf16 , tx, 420, 40);
-                  tb_idno.Text = System.Text.Encoding.Unicode.GetString(ty,0,ty.Length);
+                  tb_idno.Text = System.Text.Encoding.Unicode.GetString(ty,0,ty.Length).Split('\0')[0];
                   ty =System.Text.Encoding.Convert(gb2312 , utf16 , tx, 120,200);
-                  tb_police.Text = System.Text.Encoding.Unicode.GetString(ty,0,ty.Length);
+                  tb_police.Text = System.Text.Encoding.Unicode.GetString(ty,0,ty.Length).Split('\0')[0];
                   if(pictureBox2.Image != null)
                   {
                      pictureBox2.Image.Dispose();

@@ -49,7 +49,10 @@ namespace selrilio
 		private System.Windows.Forms.Label label2;
 		private System.Windows.Forms.TextBox tb_2Marriage;
 		private System.Windows.Forms.Label label13;
-		private System.Windows.Forms.Label label_str;
+		private CeLabel label_str;
+		// The codes pass through label_str as on the device, whose label keeps the text up to the
+		// first NUL: the shared buffer's terminator and the stale bytes after it are cut off.
+		class CeLabel : System.Windows.Forms.Label { public override string Text { get { return base.Text; } set { base.Text = value == null ? null : value.Split('\0')[0]; } } }
 		
 		/// <summary>
 		/// This must be assigned before the form is shown, because Load reads myinterface,
@@ -126,7 +129,7 @@ namespace selrilio
 			this.tb_2address = new System.Windows.Forms.TextBox();
 			this.label7 = new System.Windows.Forms.Label();
 			this.button16 = new System.Windows.Forms.Button();
-			this.label_str = new System.Windows.Forms.Label();
+			this.label_str = new CeLabel();
 			this.tabControl1.SuspendLayout();
 			this.tabPage1.SuspendLayout();
 			this.tabPage2.SuspendLayout();
@@ -716,7 +719,7 @@ namespace selrilio
 						mybyte1[0] = myform4.head_byte[134];
                             mybyte1[1] = 0; 
                             byte[] mylist13 = System.Text.Encoding.Convert(encoding2, encoding1, mybyte1);
-                            mystr_ch = System.Text.Encoding.Unicode.GetString(mylist13, 0, mylist12.Length);
+                            mystr_ch = System.Text.Encoding.Unicode.GetString(mylist13, 0, mylist13.Length);
                             try
                             {
                                 label_str.Text = mystr_ch;
