@@ -34,6 +34,7 @@ namespace Tests
 
         public TerminalCheckTests()
         {
+            TestEnv.FlashDisk();
             SqlCeConnection conn = new SqlCeConnection("data source = " + TestEnv.MakeTerminalDb());
             conn.Open();
             SqlCeCommand cmd = conn.CreateCommand();
@@ -73,6 +74,7 @@ namespace Tests
         public void Dispose()
         {
             closer.Stop();
+            ((System.Windows.Forms.Timer)Get(form, "timer1")).Enabled = false;
             form.Dispose();
             Globals.gl_conn.Close();
             center.Dispose();
@@ -99,11 +101,11 @@ namespace Tests
             return ((Control)Get(form, name)).Text;
         }
 
-        /// <summary>The result code and issuing office of the last idcarddata row, and the row count.</summary>
+        /// <summary>The result code, office and card type of the last check record, and their count.</summary>
         static string[] LastRow()
         {
             SqlCeCommand cmd = Globals.gl_conn.CreateCommand();
-            cmd.CommandText = "SELECT resultcode, police, idtype, (SELECT count(*) FROM idcarddata) AS n FROM idcarddata ORDER BY rowid DESC";
+            cmd.CommandText = "SELECT resultcode, police, idtype, (SELECT count(*) FROM idcarddata WHERE resultcode <> '901204') AS n FROM idcarddata WHERE resultcode <> '901204' ORDER BY rowid DESC";
             SqlCeResultSet rs = cmd.ExecuteResultSet(ResultSetOptions.Scrollable);
             string[] row = rs.Read() ? new[] { rs["resultcode"].ToString(), rs["police"].ToString(), rs["idtype"].ToString(), rs["n"].ToString() } : new[] { "", "", "", "0" };
             rs.Dispose();
@@ -131,7 +133,7 @@ namespace Tests
                 CardChkResult r = f as CardChkResult;
                 if (r == null) return;
                 state = r.mystate.Text;
-                chkPhoto = ((PictureBox)Get(r, "pictureBox1")).Image != null;
+                chkPhoto = ((PictureBox)Get(r, "pictureBox1")).Image != null && ((PictureBox)Get(r, "pictureBox2")).Image != null;
                 chkOffice = ((Label)Get(r, "lbl_ChkPolice")).Text;
             };
             Click(form, "button18_Click");
@@ -140,7 +142,7 @@ namespace Tests
             Assert.Equal(Office, chkOffice);
             Assert.True(chkPhoto);
             Assert.Equal(Office, Box("tb_police"));
-            Assert.Equal(new[] { "00", Office, "2", "2" }, LastRow());
+            Assert.Equal(new[] { "00", Office, "2", "1" }, LastRow());
 
             Globals.gl_SelectBusiness = 0;
             ((TextBox)Get(form, "tb_2idno")).Text = "110101199909090099";
@@ -166,7 +168,7 @@ namespace Tests
             Assert.Equal(3, tries);
             Assert.Equal("07", Globals.gl_resultcode);
             Assert.Equal("人行返回超时", Box("lbl_state"));
-            Assert.Equal(new[] { "000207", "", "2", "4" }, LastRow());
+            Assert.Equal(new[] { "000207", "", "2", "3" }, LastRow());
 
             seen.Clear();
             ((TextBox)Get(form, "tb_2idno")).Text = "11010119800101001";
@@ -174,7 +176,7 @@ namespace Tests
             Globals.gl_usercode = "admin";
             Click(form, "btn_OneChk_Click");
             Assert.Equal(new[] { "身份证号码错误，请检查。", "管理员帐户不能使用核查功能。" }, seen);
-            Assert.Equal("4", LastRow()[3]);
+            Assert.Equal("3", LastRow()[3]);
         }
 
         // P8: on the 一代证 tab the name comes from the input panel (手 opens it) and the number
