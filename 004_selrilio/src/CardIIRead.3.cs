@@ -184,9 +184,10 @@ public partial class CardIIRead : System.Windows.Forms.Form
 								for (i=0;i<temp1.Length;i++) idcardtext[182+i]=temp1[i]; 
 							}
 							
-							// Byte 252 receives the XOR of bytes 5 to 250 folded into its current
-							// value.
-							for (i=0;i<246;i++)
+							// Byte 252 receives the XOR of bytes 5 to 251 (the length 0xF6 and the
+							// text), as byte 1294 does for idcardbuff.
+							idcardtext[252]=0;
+							for (i=0;i<247;i++)
 							{
 								idcardtext[252]=(byte)((int)idcardtext[252]^(int)idcardtext[5+i]);
 							}
