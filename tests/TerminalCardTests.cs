@@ -182,9 +182,9 @@ namespace Tests
                 t.Tick();
                 Assert.Equal(1, t.Sql("select count(*) as n from idcarddata where idno=@i and name=@n and newaddr=@a and resultcode='901204' and idtype='2'",
                     "@i", IdNo, "@n", Name, "@a", t.NewAddress));
-                // CheckDBRecord kept the 3 newest of the 5 old rows before the insert.
-                Assert.Equal(4, t.Sql("select count(*) as n from idcarddata"));
-                Assert.Equal(0, t.Sql("select count(*) as n from idcarddata where querydate < '20200103'"));
+                // CheckDBRecord left room for the new row among the SaveCount 3: the 2 newest old rows.
+                Assert.Equal(3, t.Sql("select count(*) as n from idcarddata"));
+                Assert.Equal(0, t.Sql("select count(*) as n from idcarddata where querydate < '20200104'"));
 
                 // Taken off: after readcardtimeout failed reads the display clears.
                 File.Delete(t.Dir + "/idcard/fields.txt");

@@ -33,8 +33,8 @@ namespace selrilio
         }
 
         /// <summary>
-        /// 保存记录超出限度时删除最早的记录: with chksave 1, idcarddata keeps the savecount newest
-        /// rows (by query date and time).
+        /// 保存记录超出限度时删除最早的记录: with chksave 1, idcarddata keeps the savecount - 1 newest
+        /// rows (by query date and time), so the record the caller inserts next stays within savecount.
         /// </summary>
         public static void CheckDBRecord(int chksave, int savecount)
         {
@@ -59,13 +59,13 @@ namespace selrilio
                 }
                 rs.Dispose();
                 Globals.gl_currsavecount = n;
-                if (n > savecount)
+                if (n >= savecount)
                 {
-                    cmd.CommandText = "delete from idcarddata where querydate < @querydate or (querydate = @querydate and querytime < @querytime)";
+                    cmd.CommandText = "delete from idcarddata where querydate < @querydate or (querydate = @querydate and querytime <= @querytime)";
                     cmd.Parameters.AddWithValue("@querydate", lastdate);
                     cmd.Parameters.AddWithValue("@querytime", lasttime);
                     cmd.ExecuteNonQuery();
-                    Globals.gl_currsavecount = savecount;
+                    Globals.gl_currsavecount = savecount - 1;
                 }
                 cmd.Dispose();
             }
