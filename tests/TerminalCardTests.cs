@@ -39,6 +39,7 @@ namespace Tests
 
             public Terminal(byte readerport)
             {
+                TestEnv.FlashDisk();
                 Dir = TestEnv.StandInDir();
                 Db = TestEnv.MakeTerminalDb();
                 Pair("tty"); Pair("reader");
@@ -104,7 +105,9 @@ namespace Tests
 
             public void Dispose()
             {
-                closer.Stop();
+                closer.Dispose();
+                // timer1 is no component of the form: it would go on reading after the close.
+                ((System.Windows.Forms.Timer)Get(Form, "timer1")).Enabled = false;
                 Form.Close();
                 foreach (Process p in socats) { try { p.Kill(); } catch { } p.WaitForExit(); }
                 Globals.gl_conn.Close();

@@ -25,6 +25,8 @@ namespace Tests
             typeof(CardIIRead).GetField("chkresultdlg", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(f, new CardChkResult());
             typeof(CardIIRead).GetMethod("timer1_Tick", BindingFlags.NonPublic | BindingFlags.Instance)
                 .Invoke(f, new object[] { null, EventArgs.Empty });
+            // The tick turns timer1 on; a disposed form's timer would go on reading cards.
+            ((System.Windows.Forms.Timer)typeof(CardIIRead).GetField("timer1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(f)).Enabled = false;
             f.Dispose();
         }
 
