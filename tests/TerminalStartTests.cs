@@ -191,6 +191,7 @@ namespace Tests
             string tty = Path.Combine(standin, "ttyHost");
             socat = Process.Start(new ProcessStartInfo("socat", "pty,raw,echo=0,link=" + tty + " pty,raw,echo=0,link=" + tty + "Far") { UseShellExecute = false });
             for (int i = 0; i < 50 && !File.Exists(tty); i++) Thread.Sleep(100);
+            Thread.Sleep(500);
             SqlCeConnection conn = new SqlCeConnection(@"data source = " + TestEnv.MakeTerminalDb());
             conn.Open();
             SqlCeCommand cmd = conn.CreateCommand();
