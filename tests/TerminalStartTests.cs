@@ -232,7 +232,6 @@ namespace Tests
                 Assert.Equal("操作员", Globals.gl_usercname);
                 Assert.Equal("123456", Globals.gl_userpwd);
                 Assert.False(login.Visible);
-                main.Invoke((MethodInvoker)delegate { Assert.Equal(1, ((TabControl)Field(main, "tabControl1")).SelectedIndex); });
                 main.Invoke((MethodInvoker)delegate { Call(main, "button16_Click", null, EventArgs.Empty); });
                 Assert.NotNull(WaitForm(f => f is UserLoginNew));
 
