@@ -575,7 +575,7 @@ namespace selrilio
 
                     // card1back.jpg must exist; the Bitmap constructor throws if it is missing,
                     // and nothing here catches it.
-                    img = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\card1back.jpg");
+                    img = new Bitmap(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "card1back.jpg"));
                     g = Graphics.FromImage(img);
                     if (ss != null)
                     {
@@ -632,7 +632,7 @@ namespace selrilio
                     catch { }
 
 
-                    img = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\CARD1CHKNULL.JPG");
+                    img = new Bitmap(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "CARD1CHKNULL.JPG"));
                     g = Graphics.FromImage(img);
                     if (ss != null)
                     {
@@ -656,10 +656,10 @@ namespace selrilio
                     }
                     catch { }
 
-                    g.DrawString(lbl_2address.Text, new Font("宋体", 12, FontStyle.Regular), new SolidBrush(Color.Black), 
+                    g.DrawString(myform4.getcardname(), new Font("宋体", 12, FontStyle.Regular), new SolidBrush(Color.Black), 
                         200, 538);
 
-                    g.DrawString(lbl_2validate.Text, new Font("Arial Unicode MS", 13, FontStyle.Regular), new SolidBrush(Color.Black), 
+                    g.DrawString(myform4.getcardno(), new Font("Arial Unicode MS", 13, FontStyle.Regular), new SolidBrush(Color.Black), 
                         200, 573);
 
 
@@ -705,7 +705,7 @@ namespace selrilio
                 {
                         if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\card2chknull_nmgjh.jpg"))
                         {
-                            img = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\card2chknull_nmgjh.jpg");                    
+                            img = new Bitmap(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "card2chknull_nmgjh.jpg"));                    
                         }
                         else
                         {
@@ -717,7 +717,7 @@ namespace selrilio
                 {
                         if (File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\card2chknull_gdjh.jpg"))
                         {
-                            img = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\card2chknull_gdjh.jpg");                    
+                            img = new Bitmap(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "card2chknull_gdjh.jpg"));                    
                        
                         }
                         else
@@ -773,32 +773,32 @@ namespace selrilio
                 g.DrawImage(ss, new Rectangle(258, 61, 102, 102 * ss.Height / ss.Width), 0, 0, ss.Width, ss.Height, GraphicsUnit.Pixel, imAtt);
                 string tmpsex = "";
                 string tmpvalstr = "";
-                // Derives sex and birth date from the string in lbl_2validate. For 15 characters,
+                // Derives sex and birth date from the ID number. For 15 characters,
                 // the last digit gives sex (even is female) and characters 6 to 11 give a YYMMDD
                 // date. For 18 characters, the digit at index 16 gives sex and characters 6 to 13
                 // give YYYYMMDD. Any other length leaves both empty, and the Substring calls below
                 // then throw.
-                if (lbl_2validate.Text.Length == 15)
+                if (myform4.getcardno().Length == 15)
                 {
                     // The digit's character code is tested; codes for '0' to '9' have the same
                     // even/odd pattern as the digits they stand for.
-                    if (lbl_2validate.Text[14] % 2 == 0)
+                    if (myform4.getcardno()[14] % 2 == 0)
                     { tmpsex = "女"; }
                     else
                     { tmpsex = "男"; }
-                    tmpvalstr = lbl_2validate.Text.Substring(6, 6);
+                    tmpvalstr = myform4.getcardno().Substring(6, 6);
 
                 }
-                else if (lbl_2validate.Text.Length == 18)
+                else if (myform4.getcardno().Length == 18)
                 {
-                    if (lbl_2validate.Text[16] % 2 == 0)
+                    if (myform4.getcardno()[16] % 2 == 0)
                     { tmpsex = "女"; }
                     else
                     { tmpsex = "男"; }
-                    tmpvalstr = lbl_2validate.Text.Substring(6, 8);
+                    tmpvalstr = myform4.getcardno().Substring(6, 8);
                 }
 
-                g.DrawString(lbl_2address.Text, new Font("黑体", 10, FontStyle.Regular),
+                g.DrawString(myform4.getcardname(), new Font("黑体", 10, FontStyle.Regular),
                             new SolidBrush(Color.Black), 125, 74);
                 string tmpstr = myform4.getnation();
                 if (tmpaddr.IndexOf("内蒙") == 0 ||
@@ -838,7 +838,7 @@ namespace selrilio
                     }
                 }
 
-                if (lbl_2validate.Text.Length == 15)
+                if (myform4.getcardno().Length == 15)
                 {
 
                     g.DrawString(tmpvalstr.Substring(0, 2), new Font("黑体", 9, FontStyle.Regular),
@@ -940,12 +940,12 @@ namespace selrilio
                 if (tmpaddr.IndexOf("内蒙") == 0 ||
                     tmpaddr.IndexOf("呼和浩特") == 0)
                 {
-                    g.DrawString(lbl_2validate.Text, new Font("Arial Unicode MS",10, FontStyle.Regular),
+                    g.DrawString(myform4.getcardno(), new Font("Arial Unicode MS",10, FontStyle.Regular),
                               new SolidBrush(Color.Black), 198, 209);
                 }
                 else
                 {
-                        g.DrawString(lbl_2validate.Text, new Font("Arial Unicode MS", 10, FontStyle.Regular),
+                        g.DrawString(myform4.getcardno(), new Font("Arial Unicode MS", 10, FontStyle.Regular),
                               new SolidBrush(Color.Black), 170, 209);
                 }
                 string tmpaadress = myform4.getaddress();
@@ -1072,12 +1072,12 @@ namespace selrilio
                 Bitmap ss = null;
                 if (!checkBox1.Checked)
                 {
-                    img = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\cardnull.jpg");
+                    img = new Bitmap(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "cardnull.jpg"));
 
                 }
                 else
                 {
-                    img = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\onechkresultmin.JPG");
+                    img = new Bitmap(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "onechkresultmin.JPG"));
                 }
                 g = Graphics.FromImage(img);
 
@@ -1155,27 +1155,27 @@ namespace selrilio
                 string tmpvalstr = "";
                 if (!checkBox1.Checked)
                 {
-                    if (lbl_2validate.Text.Length == 15)
+                    if (myform4.getcardno().Length == 15)
                     {
-                        if (lbl_2validate.Text[14] % 2 == 0)
+                        if (myform4.getcardno()[14] % 2 == 0)
                         { tmpsex = "女"; }
                         else
                         { tmpsex = "男"; }
-                        tmpvalstr = lbl_2validate.Text.Substring(6, 6);
+                        tmpvalstr = myform4.getcardno().Substring(6, 6);
                        
                     }
-                    else if (lbl_2validate.Text.Length == 18)
+                    else if (myform4.getcardno().Length == 18)
                     {
-                        if (lbl_2validate.Text[16] % 2 == 0)
+                        if (myform4.getcardno()[16] % 2 == 0)
                         { tmpsex = "女"; }
                         else
                         { tmpsex = "男"; }
-                        tmpvalstr = lbl_2validate.Text.Substring(6, 8);
+                        tmpvalstr = myform4.getcardno().Substring(6, 8);
                     }
                    
                     
 
-                    g.DrawString(lbl_2address.Text, new Font("宋体", 12, FontStyle.Regular),
+                    g.DrawString(myform4.getcardname(), new Font("宋体", 12, FontStyle.Regular),
                                 new SolidBrush(Color.Black), 327, 84);
                     g.DrawString(tmpsex, new Font("宋体", 12, FontStyle.Regular),
                         new SolidBrush(Color.Black), 328, 110);
@@ -1193,7 +1193,7 @@ namespace selrilio
                         new SolidBrush(Color.Black), 398, 110);
                     }
 
-                    if (lbl_2validate.Text.Length == 15)
+                    if (myform4.getcardno().Length == 15)
                     {
 
                         g.DrawString(tmpvalstr.Substring(0, 2), new Font("黑体", 12, FontStyle.Regular),
@@ -1259,12 +1259,12 @@ namespace selrilio
                 }
                 else
                 {
-                    g.DrawString(lbl_2address.Text, new Font("宋体",12, FontStyle.Regular),
+                    g.DrawString(myform4.getcardname(), new Font("宋体",12, FontStyle.Regular),
                         new SolidBrush(Color.Black), 207, 206);
                 }
                 if (!checkBox1.Checked)
                 {
-                    g.DrawString(lbl_2validate.Text, new Font("Arial Unicode MS", 13, FontStyle.Regular),
+                    g.DrawString(myform4.getcardno(), new Font("Arial Unicode MS", 13, FontStyle.Regular),
                             new SolidBrush(Color.Black), 376, 226);
                     string tmpaadress = myform4.getaddress();
                     string drawaddress = "";
@@ -1333,7 +1333,7 @@ namespace selrilio
                 }
                 else
                 {
-                    g.DrawString(lbl_2validate.Text, new Font("Arial Unicode MS", 13, FontStyle.Regular),
+                    g.DrawString(myform4.getcardno(), new Font("Arial Unicode MS", 13, FontStyle.Regular),
                             new SolidBrush(Color.Black), 207, 241);
                 }
                 if (checkBox1.Checked)
@@ -1519,8 +1519,8 @@ namespace selrilio
 
             }
 
-            // Only the bitmap is released here. The Graphics object and its device context are not
-            // released in this method.
+            // The device context and the bitmap are released here; the Graphics object is not.
+            g.ReleaseHdc(dc1);
             img.Dispose();
         }
         private void btn_print_Click(object sender, EventArgs e)

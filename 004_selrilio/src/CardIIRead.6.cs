@@ -286,14 +286,14 @@ namespace selrilio
 				if(mycorpaddr.IndexOf ("内蒙")==0 || mycorpaddr.IndexOf ("呼和浩特")==0)
 				{
 					if(File.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location)+"\\card2chknull_nmgjh.jpg") ==true)
-						chkback1=new Bitmap (System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location)+"\\card2chknull_nmgjh.jpg");
+						chkback1=new Bitmap (System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "card2chknull_nmgjh.jpg"));
 					else
 						return false;
 				}
 				else
 				{
 					if(File.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location)+"\\card2chknull_gdjh.jpg") ==true)
-						chkback1=new Bitmap (System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location)+"\\card2chknull_gdjh.jpg");
+						chkback1=new Bitmap (System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location), "card2chknull_gdjh.jpg"));
 					else
 						return false;
 				}
@@ -308,14 +308,14 @@ namespace selrilio
 				
 				try
 				{
-					if(File.Exists (@"\temp\tmpimg.jpg")==true)
+					if(File.Exists (@"\flash disk\tmpimg.jpg")==true)
 					{
 						Bitmap picimage=null;
 						byte[] picbuffer=null;
 						int piclength=0;
 						try
 						{
-							FileStream picfils=new FileStream ( @"\temp\tmpimg.jpg",FileMode.Open );
+							FileStream picfils=new FileStream ( @"\flash disk\tmpimg.jpg",FileMode.Open );
 							if(picfils.Length>0)
 							{
 								picbuffer=new byte[picfils.Length];

@@ -56,7 +56,7 @@ namespace selrilio {
                 }
             }
 
-            Bitmap newimagepic = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\cardnull.jpg");
+            Bitmap newimagepic = new Bitmap(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "cardnull.jpg"));
             Graphics bmpphoto = Graphics.FromImage(newimagepic);
             if (tmppicture != null)
             {
@@ -358,6 +358,7 @@ namespace selrilio {
                     }
                 }
             }
+            bmpphoto.ReleaseHdc(hdc);
             newimagepic.Dispose();
         }
 
@@ -393,7 +394,7 @@ namespace selrilio {
                 {
                 }
             }
-            Bitmap newimagepic = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\card1back.jpg");
+            Bitmap newimagepic = new Bitmap(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "card1back.jpg"));
             Graphics bmpphoto = Graphics.FromImage(newimagepic);
             if (tmppicture != null)
             {
@@ -514,6 +515,7 @@ namespace selrilio {
                     }
                 }
             }
+            bmpphoto.ReleaseHdc(hdc);
             newimagepic.Dispose();
         }
 
@@ -614,7 +616,7 @@ namespace selrilio {
             {
             }
             Bitmap newimagepic = null;
-            newimagepic = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\onechkresultmin.JPG");
+            newimagepic = new Bitmap(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "onechkresultmin.JPG"));
             Graphics bmpphoto = Graphics.FromImage(newimagepic);
             if (tmppicture != null)
             {
@@ -742,6 +744,7 @@ namespace selrilio {
                 }
             }
 
+            bmpphoto.ReleaseHdc(hdc);
             newimagepic.Dispose();
         }
 
@@ -752,7 +755,7 @@ namespace selrilio {
         /// <param name="tmpsvrip"></param>
         /// <param name="tmpsvrport"></param>
         public void prtchkzmpic(int prttype, string tmpsvrip, int tmpsvrport) {
-            Bitmap tmpimage = new Bitmap(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\chkresult.bmp");
+            Bitmap tmpimage = new Bitmap(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "chkresult.bmp"));
             Graphics bmpphoto = Graphics.FromImage(tmpimage);
             bmpphoto.DrawString(getcardname(), new System.Drawing.Font("宋体", 12, FontStyle.Regular),
                 new SolidBrush(Color.Black), 176, 130);
@@ -862,6 +865,7 @@ namespace selrilio {
                     }
                 }
             }
+            bmpphoto.ReleaseHdc(hdc);
             tmpimage.Dispose();
         }
     }
