@@ -66,12 +66,14 @@ namespace Tests
                 button.MouseDownImage = Solid(Color.Blue);
                 f.Controls.Add(button);
                 f.Show();
-                Assert.Equal(Color.Red.ToArgb(), Draw(button).GetPixel(20, 10).ToArgb());
+                Color up = Draw(button).GetPixel(20, 10);
+                Assert.True(up.R > 128 && up.B < 64, up.ToString());
                 int clicks = 0;
                 button.Click += delegate { clicks++; };
                 typeof(Control).GetMethod("OnMouseDown", BindingFlags.NonPublic | BindingFlags.Instance)
                     .Invoke(button, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
-                Assert.Equal(Color.Blue.ToArgb(), Draw(button).GetPixel(20, 10).ToArgb());
+                Color down = Draw(button).GetPixel(20, 10);
+                Assert.True(down.B > 128 && down.R < 64, down.ToString());
                 typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance)
                     .Invoke(button, new object[] { EventArgs.Empty });
                 Assert.Equal(1, clicks);

@@ -1,14 +1,16 @@
--- A usable terminal here. The centre stand-in serves HTTP on 127.0.0.1:8088 (interface "0"
--- builds http://<serverip>/..., so serverip carries the port) and the print stand-in listens on
--- 127.0.0.1:9080 (prtserverip 127.0.0.1 selects the XML text route). The serial ports are the
--- terminal ends of the socat pairs the start script makes: /tmp/standin/ttyHost (host PC link,
--- serialport) and /tmp/standin/ttyReader (serial reader, chkpassword).
+-- A usable terminal here. The centre stand-in serves HTTP on 127.0.0.1:8080, its default
+-- (interface "0" builds http://<serverip>/..., so serverip carries the port); the org code 0001 is
+-- the centre's. The print stand-in listens on 127.0.0.1:9080 (prtserverip 127.0.0.1 selects the
+-- XML text route). The serial ports are the terminal ends of the socat pairs the start script
+-- makes: /tmp/standin/ttyHost (host PC link, serialport) and /tmp/standin/ttyReader (serial
+-- reader, chkpassword).
 INSERT INTO systemconfig (serverip, serverport, serialport, interface, interfaceconstr, chkusername, chkpassword, proxyparam, prtserverip, prtserverport, readerled, readcardtimeout, execchk, useproxy)
-VALUES ('127.0.0.1:8088', 8088, '/tmp/standin/ttyHost', '0', '', '0001', '/tmp/standin/ttyReader', '', '127.0.0.1', 9080, 0, 20, '0', '0');
+VALUES ('127.0.0.1:8080', 8080, '/tmp/standin/ttyHost', '0', '', '0001', '/tmp/standin/ttyReader', '', '127.0.0.1', 9080, 0, 20, '0', '0');
 
--- admin may not run checks (btn_OneChk refuses usercode "admin"); 0001 is an operator.
+-- admin may not run checks (btn_OneChk refuses usercode "admin"); test01 is an operator, with the
+-- code and password of a user of the centre stand-in.
 INSERT INTO usermanager (usercode, usercname, userename, userpwd) VALUES ('admin', '管理员', 'admin', 'admin');
-INSERT INTO usermanager (usercode, usercname, userename, userpwd) VALUES ('0001', '操作员', 'operator', '1234');
+INSERT INTO usermanager (usercode, usercname, userename, userpwd) VALUES ('test01', '操作员', 'operator', '123456');
 
 INSERT INTO prtcount (prttype, printcount) VALUES ('0', 0);
 INSERT INTO prtcount (prttype, printcount) VALUES ('1', 0);
