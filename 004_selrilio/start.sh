@@ -20,6 +20,7 @@ cd "$root/out"
 cp selrilio.exe selrilio.exe.config CommonInterface.dll IxteLix.dll IxteLix.dll.config \
    System.Data.SqlServerCe.dll Microsoft.WindowsCE.Forms.dll lib*.so "$fd/"
 bash "$root/004_selrilio/db/makedb.sh" "$fd/sfcxdb.sdf"
+bash "$root/004_selrilio/templates.sh" "$fd"
 # The blank card face the main window draws on (pictureBox3, 320x240).
 python3 - "$fd/CardShowNull-3.bmp" <<'EOF'
 import os, struct, sys
