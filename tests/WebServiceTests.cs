@@ -183,6 +183,13 @@ namespace Tests
             object[] row = host.Query("SELECT CHECKID, CHECKTYPE, CHECKNAME, CHECKCARDID, CHECKDATE, CHECKINISTI, CHECKRESULTID, CHECKRESULT, CHECKOPERATOR, CHECKINSTI, CHECKPICT FROM T_SINGLECHECK WHERE CHECKTIME = 'W3'").Single();
             Assert.Equal(new object[] { Sam, "单笔核查", "张三", "110101198001010010", "20261218", Org, "00", "公民身份号码与姓名一致，且存在照片", "op1", "北京市公安局东城分局" }, row.Take(10));
             Assert.Equal(Photo("110101198001010010"), row[10]);
+
+            // A person the centre knows without a photo: answered and recorded with an empty photo.
+            result = host.Call("Service.asmx", "SingleCheck", Check("<SamID>" + Sam + "</SamID>", "W3b", "李四", "110101199002020020"), session);
+            Assert.Equal("公民身份号码与姓名一致，但不存在照片", (string)result.Element("CheckInfo").Element("核查结果"));
+            Assert.Equal("", (string)result.Element("CheckInfo").Element("照片"));
+            row = host.Query("SELECT CHECKRESULTID, CHECKPICT FROM T_SINGLECHECK WHERE CHECKTIME = 'W3b'").Single();
+            Assert.Equal(new object[] { "01", new byte[0] }, row);
         }
 
         [Fact]
@@ -206,6 +213,7 @@ namespace Tests
             Assert.Equal(new object[] { "W5", "F01", "farm1", "王芳", "350102198505050033", "福州市公安局鼓楼分局" }, row.Take(6));
             Assert.Equal(Photo("350102198505050033"), row[6]);
             Assert.Equal(new object[] { "00", "公民身份号码与姓名一致，且存在照片" }, row.Skip(7));
+            Assert.Single(host.Query("SELECT * FROM T_OPERATELOG WHERE OPERATETYPE = '批量核查'"));
         }
 
         [Fact]

@@ -112,7 +112,7 @@ public class Service : System.Web.Services.WebService
 
         catch
         {
-            output = null;
+            output = new byte[0];
             return false;
         }
     }
@@ -618,6 +618,7 @@ public class Service : System.Web.Services.WebService
             Login lOpLog = new Login();
 
             dataNeed.WriteBatchCheckInfo(BatchID, framid, framname, CheckName, CheckCardID, cInfo.cinsit, cInfo.pic, CheckResultID, cInfo.cResult);           
+            DataControl.IniSystem();
 
             //将信息进入数据库
             lOpLog.IPADDRESS = sbase.RemoteIPAddr;
