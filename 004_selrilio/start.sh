@@ -18,8 +18,13 @@ mkdir -p "$fd" "$STANDIN_DIR" "$UPDATE_DIR/update/jwzd-800"
 for l in "/flash disk" "/FLASH DISK"; do [ -e "$l" ] || ln -s "$fd" "$l"; done
 cd "$root/out"
 cp selrilio.exe selrilio.exe.config CommonInterface.dll IxteLix.dll IxteLix.dll.config \
-   System.Data.SqlServerCe.dll Microsoft.WindowsCE.Forms.dll lib*.so "$fd/"
+   System.Data.SqlServerCe.dll Microsoft.WindowsCE.Forms.dll lib*.so ScanOCR.exe "$fd/"
+# Form4_Load shows the OCR button when cardall.dll (only looked for) and scanocr.exe are there.
+ln -sf ScanOCR.exe "$fd/scanocr.exe"; touch "$fd/cardall.dll"
 bash "$root/004_selrilio/db/makedb.sh" "$fd/sfcxdb.sdf"
+# The serial ports are the terminal ends of the socat pairs made below.
+sqlite3 "$fd/sfcxdb.sdf" ".parameter set @dir '$STANDIN_DIR'" \
+  "UPDATE systemconfig SET serialport = @dir || '/ttyHost', chkpassword = @dir || '/ttyReader'"
 bash "$root/004_selrilio/templates.sh" "$fd"
 # The blank card face the main window draws on (pictureBox3, 320x240).
 python3 - "$fd/CardShowNull-3.bmp" <<'EOF'
@@ -39,11 +44,11 @@ if [ "${UPDATE_NOW:-0}" = 1 ]; then
 fi
 csharp -e "$reg k.Close();"
 
-# Stand-ins: the centre (HTTP on 8088 as the seed's serverip says), the print server when it is
-# built, the update web server, and the serial lines (terminal end / far end).
+# Stand-ins: the centre (its default ports, HTTP on 8080 as the seed's serverip says), the print
+# server when it is built, the update web server, and the serial lines (terminal end / far end).
 pids=()
 trap 'kill "${pids[@]}" 2>/dev/null || true' EXIT
-mono "$root/out/center.exe" --http 8088 --tcp1 8089 > "$STANDIN_DIR/center.log" 2>&1 & pids+=($!)
+mono "$root/out/center.exe" > "$STANDIN_DIR/center.log" 2>&1 & pids+=($!)
 if [ -e "$root/out/printserver.exe" ]; then
     mono "$root/out/printserver.exe" --port 9080 > "$STANDIN_DIR/printserver.log" 2>&1 & pids+=($!)
 fi

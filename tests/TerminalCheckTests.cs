@@ -63,7 +63,7 @@ namespace Tests
                     FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
                     seen.Add(text != null ? (string)text.GetValue(f) : f.GetType().Name);
                     if (onDialog != null) onDialog(f);
-                    f.Close();
+                    if (f.Visible) f.Close();
                 }
             };
             closer.Start();
@@ -115,8 +115,9 @@ namespace Tests
 
         // P7: a card on the reader, read by the polling timer, checked with 核查 (button18, the
         // business type chosen in SelectBusinessType): 00 with the office, the chip photo shown in
-        // CardChkResult and a record; an unknown number 03; with the centre down three tries, then
-        // 07 and a '000207' record. The admin user and a number of the wrong length are refused.
+        // CardChkResult, whose 关闭 gives the main window back, and a record; an unknown number 03;
+        // with the centre down three tries, then 07 and a '000207' record. The admin user and a
+        // number of the wrong length are refused.
         [Fact]
         public void P7_CheckReadCard()
         {
@@ -135,6 +136,7 @@ namespace Tests
                 state = r.mystate.Text;
                 chkPhoto = ((PictureBox)Get(r, "pictureBox1")).Image != null && ((PictureBox)Get(r, "pictureBox2")).Image != null;
                 chkOffice = ((Label)Get(r, "lbl_ChkPolice")).Text;
+                ((Button)Get(r, "button16")).PerformClick();
             };
             Click(form, "button18_Click");
             Assert.Equal(3, ((ComboBox)Get(form, "cb_businesscode")).SelectedIndex);
@@ -143,6 +145,7 @@ namespace Tests
             Assert.True(chkPhoto);
             Assert.Equal(Office, Box("tb_police"));
             Assert.Equal(new[] { "00", Office, "2", "1" }, LastRow());
+            Assert.True(form.Enabled);
 
             Globals.gl_SelectBusiness = 0;
             ((TextBox)Get(form, "tb_2idno")).Text = "110101199909090099";

@@ -523,10 +523,11 @@ namespace selrilio
         }
         /// <summary>
         /// Hides the form instead of closing it, so the same instance and its controls can be
-        /// reused for the next result.
+        /// reused for the next result. Shown as a dialog, it ends the dialog too.
         /// </summary>
         private void button16_Click(object sender, EventArgs e)
         {
+            this.DialogResult = DialogResult.OK;
             this.Hide();
         }
         private void OneChkResult_Closed(object sender, EventArgs e)

@@ -639,13 +639,15 @@ namespace selrilio {
 
         /// <summary>
         /// The worker threads are aborted and the frame buffers released when the form closes. Code
-        /// running afterwards must not use idcardbuff or idcardlen.
+        /// running afterwards must not use idcardbuff or idcardlen. The serial reader's port is
+        /// closed first: an abort alone does not end a read that waits on the port.
         /// </summary>
         private void Form4_Closed(object sender, EventArgs e) {
             chkresultdlg.Dispose();
             if (doublebuffpic != null) doublebuffpic.Dispose();
             if (_thread != null) _thread.Abort();
             _thread = null;
+            serialPort2.Close();
             if (_thread_net != null) _thread_net.Abort();
             _thread_net = null;
             imagetmp_byte = null;

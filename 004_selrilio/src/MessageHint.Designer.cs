@@ -22,7 +22,7 @@ namespace selrilio
             this.ClientSize = new System.Drawing.Size(200, 58);
             this.ControlBox = false;
             this.Controls.Add(this.lbl_hint);
-            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
+            this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "MessageHint";
             this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
             this.Text = "MessageHint";

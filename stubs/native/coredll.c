@@ -1,7 +1,9 @@
 /* Stand-in for coredll.dll (also Coredll.dll), the Windows CE system library: the window calls
  * that 004's Program makes, and the RAS calls of 003's RASManager (through API).
- * There are no CE windows here, so FindWindow finds none and the calls on a window handle fail
- * as they do for a window that does not exist.
+ * The windows are the top-level X windows of $DISPLAY (Mono's forms are X windows): FindWindow
+ * finds one by its title (a class name finds none), SetActiveWindow and SetForegroundWindow raise
+ * it and give it the focus; the other calls on a window handle fail as for a window that does not
+ * exist.
  * RAS: the phone book is kept in $STANDIN_DIR/ras/<entry>/ (entry: the RASENTRY as given, devinfo:
  * the device info, dial.txt: user, password and domain lines); one modem device is listed,
  * "Cellular Line"; a dial of a phone book entry connects at once (RASCS_Connected) and stays
@@ -10,6 +12,7 @@
  * RASDIALPARAMS, which is UTF-16). */
 #include <dirent.h>
 #include <unistd.h>
+#include <X11/Xlib.h>
 #include "standin.h"
 
 #define ERROR_INVALID_HANDLE 6
@@ -70,9 +73,65 @@ static int get_blob(const char *name, const char *file, void *buf, int32_t *size
 	return 0;
 }
 
-void *FindWindow(const char *lpClassName, const char *lpWindowName)
+static int ignore_x_error(Display *d, XErrorEvent *e)
 {
 	return 0;
+}
+
+static Display *display(void)
+{
+	static Display *d;
+	if (!d && (d = XOpenDisplay(NULL)) != NULL) XSetErrorHandler(ignore_x_error);
+	return d;
+}
+
+/* The window's title (_NET_WM_NAME, UTF-8, else WM_NAME) is name. */
+static int has_title(Display *d, Window w, const char *name, int *titled)
+{
+	Atom type;
+	int format, same;
+	unsigned long n, after;
+	unsigned char *title = NULL;
+	char *plain = NULL;
+	XGetWindowProperty(d, w, XInternAtom(d, "_NET_WM_NAME", False), 0, 1024, False, AnyPropertyType,
+		&type, &format, &n, &after, &title);
+	if (!title) XFetchName(d, w, &plain);
+	*titled = title || plain;
+	same = *titled && strcmp(title ? (char *)title : plain, name) == 0;
+	if (title) XFree(title);
+	if (plain) XFree(plain);
+	return same;
+}
+
+/* The first titled window on each way down from w is a top-level window; the one titled name. */
+static Window find_top(Display *d, Window w, const char *name)
+{
+	Window root, parent, *kids, found = 0;
+	unsigned int n, i;
+	int titled;
+	if (!XQueryTree(d, w, &root, &parent, &kids, &n)) return 0;
+	for (i = 0; i < n && !found; i++)
+		if (has_title(d, kids[i], name, &titled)) found = kids[i];
+		else if (!titled) found = find_top(d, kids[i], name);
+	if (kids) XFree(kids);
+	return found;
+}
+
+void *FindWindow(const char *lpClassName, const char *lpWindowName)
+{
+	Display *d = display();
+	if (!d || lpClassName || !lpWindowName) return 0;
+	return (void *)find_top(d, DefaultRootWindow(d), lpWindowName);
+}
+
+static int raise_window(void *hWnd)
+{
+	Display *d = display();
+	if (!d || !hWnd) return 0;
+	XRaiseWindow(d, (Window)hWnd);
+	XSetInputFocus(d, (Window)hWnd, RevertToParent, CurrentTime);
+	XSync(d, False);
+	return 1;
 }
 
 int ShowWindow(void *hWnd, int nCmdShow)
@@ -87,12 +146,15 @@ int ShowWindowAsync(void *hWnd, int nCmdShow)
 
 int SetForegroundWindow(void *hWnd)
 {
-	return 0;
+	return raise_window(hWnd);
 }
 
 void *SetActiveWindow(void *hWnd)
 {
-	return 0;
+	Window was = 0;
+	int revert;
+	if (display()) XGetInputFocus(display(), &was, &revert);
+	return raise_window(hWnd) ? (void *)was : 0;
 }
 
 void *GetActiveWindow(void)
