@@ -34,14 +34,18 @@ namespace selrilio
                     while (pos < 5)
                     {
                         serialPort1.Read(bytebuffer, pos, 1);
-                        if (bytebuffer[pos] == header[pos]) pos++;
-                        else pos = (bytebuffer[pos] == 0xAA) ? 1 : 0;
+                        if (bytebuffer[pos] == header[pos])
+                            pos++;
+                        else
+                            pos = (bytebuffer[pos] == 0xAA) ? 1 : 0;
                     }
-                    for (pos = 5; pos < 7; ) pos += serialPort1.Read(bytebuffer, pos, 7 - pos);
+                    for (pos = 5; pos < 7; )
+                        pos += serialPort1.Read(bytebuffer, pos, 7 - pos);
                     int len = (bytebuffer[5] << 8) | bytebuffer[6];
                     if (len < 3 || len > bytebuffer.Length - 7)
                         continue;
-                    for (pos = 7; pos < 7 + len; ) pos += serialPort1.Read(bytebuffer, pos, 7 + len - pos);
+                    for (pos = 7; pos < 7 + len; )
+                        pos += serialPort1.Read(bytebuffer, pos, 7 + len - pos);
                     bool hascard = idcardlen[0] > 0 && serialreader == 0;
                     byte cmd = bytebuffer[7], para = bytebuffer[8];
                     if (cmd == 0x30 && para == 0x01 && hascard)
@@ -51,16 +55,26 @@ namespace selrilio
                         continue;
                     }
                     byte sw3;
-                    if (cmd == 0x20 && para == 0x01) sw3 = (byte)(hascard ? 0x9F : 0x80);
-                    else if (cmd == 0x20 && para == 0x02) sw3 = (byte)(hascard ? 0x90 : 0x81);
-                    else if (cmd == 0x30) sw3 = 0x41;
-                    else sw3 = 0x21;
+                    if (cmd == 0x20 && para == 0x01)
+                        sw3 = (byte)(hascard ? 0x9F : 0x80);
+                    else if (cmd == 0x20 && para == 0x02)
+                        sw3 = (byte)(hascard ? 0x90 : 0x81);
+                    else if (cmd == 0x30)
+                        sw3 = 0x41;
+                    else
+                        sw3 = 0x21;
                     // Found: 4 zero bytes follow the status; selected: 8.
                     int extra = (sw3 == 0x9F) ? 4 : ((sw3 == 0x90) ? 8 : 0);
                     byte[] answer = new byte[11 + extra];
-                    answer[0] = 0xAA; answer[1] = 0xAA; answer[2] = 0xAA; answer[3] = 0x96; answer[4] = 0x69;
-                    answer[6] = (byte)(4 + extra); answer[9] = sw3;
-                    for (int i = 5; i < answer.Length - 1; i++) answer[answer.Length - 1] ^= answer[i];
+                    answer[0] = 0xAA;
+                    answer[1] = 0xAA;
+                    answer[2] = 0xAA;
+                    answer[3] = 0x96;
+                    answer[4] = 0x69;
+                    answer[6] = (byte)(4 + extra);
+                    answer[9] = sw3;
+                    for (int i = 5; i < answer.Length - 1; i++)
+                        answer[answer.Length - 1] ^= answer[i];
                     serialPort1.Write(answer, 0, answer.Length);
                 }
             }

@@ -52,7 +52,20 @@ namespace selrilio
 		private CeLabel label_str;
 		// The codes pass through label_str as on the device, whose label keeps the text up to the
 		// first NUL: the shared buffer's terminator and the stale bytes after it are cut off.
-		class CeLabel : System.Windows.Forms.Label { public override string Text { get { return base.Text; } set { base.Text = value == null ? null : value.Split('\0')[0]; } } }
+		class CeLabel : System.Windows.Forms.Label
+		{
+			public override string Text
+			{
+				get
+				{
+					return base.Text;
+				}
+				set
+				{
+					base.Text = value == null ? null : value.Split('\0')[0];
+				}
+			}
+		}
 		
 		/// <summary>
 		/// This must be assigned before the form is shown, because Load reads myinterface,
