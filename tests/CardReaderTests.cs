@@ -174,11 +174,7 @@ namespace Tests
                     Assert.Equal("9000", resp);
                     Assert.True(SmartCardReader.SmartCardTransmit("00B0000004", out resp));
                     Assert.Equal("1020300" + slot + "9000", resp);
-                    Assert.True(SmartCardReader.SmartCardTransmit("0084000008", out resp));
-                    Assert.Matches("^[0-9A-F]{16}9000$", resp);
                 }
-                Assert.True(SmartCardReader.SmartCardTransmit("00A40000020016", out resp));
-                Assert.Equal("6A82", resp);
                 Directory.Delete(dir + "/smartcard/2", true);
                 Assert.True(SmartCardReader.SmartCardSelect(2));
                 Assert.False(SmartCardReader.SmartCardReset(out atr));

@@ -15,7 +15,6 @@
 #define ERROR_INVALID_HANDLE 6
 #define ERROR_INVALID_PARAMETER 87
 #define ERROR_INVALID_NAME 123
-#define ERROR_ALREADY_EXISTS 183
 #define ERROR_BUFFER_TOO_SMALL 603
 #define ERROR_CANNOT_FIND_PHONEBOOK_ENTRY 623
 #define ERROR_CANNOT_WRITE_PHONEBOOK 624
@@ -100,12 +99,6 @@ void *GetActiveWindow(void)
 	return 0;
 }
 
-int RasValidateEntryName(const char *lpszPhonebook, const char *lpszEntry)
-{
-	if (!valid_name(lpszEntry)) return ERROR_INVALID_NAME;
-	return entry_exists(lpszEntry) ? ERROR_ALREADY_EXISTS : 0;
-}
-
 int32_t RasSetEntryProperties(const char *lpszPhonebook, const char *lpszEntry, const void *lpRasEntry,
 	int32_t dwEntryInfoSize, const void *lpb, int32_t dwDeviceInfoSize)
 {
@@ -139,22 +132,6 @@ static void dp_get(const unsigned char *p, int at, int chars, char *out, size_t 
 static void dp_put(unsigned char *p, int at, int chars, const char *s)
 {
 	put_wstr((wchar16 *)(p + at), chars, s);
-}
-
-uint32_t RasSetEntryDialParams(const char *lpszPhoneBook, const unsigned char *p, int fRemovePassword)
-{
-	char name[128], user[1024], pw[1024], domain[128], path[1024];
-	dp_get(p, DP_NAME, 21, name, sizeof name);
-	if (!entry_exists(name)) return ERROR_CANNOT_FIND_PHONEBOOK_ENTRY;
-	dp_get(p, DP_USER, 257, user, sizeof user);
-	dp_get(p, DP_PASSWORD, 257, pw, sizeof pw);
-	dp_get(p, DP_DOMAIN, 16, domain, sizeof domain);
-	entry_path(path, sizeof path, name, "dial.txt");
-	FILE *f = fopen(path, "w");
-	if (!f) return ERROR_CANNOT_WRITE_PHONEBOOK;
-	fprintf(f, "%s\n%s\n%s\n", user, fRemovePassword ? "" : pw, domain);
-	fclose(f);
-	return 0;
 }
 
 uint32_t RasGetEntryDialParams(const char *lpszPhoneBook, unsigned char *p, int32_t *lpfPassword)
