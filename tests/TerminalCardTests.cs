@@ -172,11 +172,6 @@ namespace Tests
                 Assert.Equal("0", File.ReadAllText(t.Dir + "/gpio/88").Trim());
                 PictureBox face = (PictureBox)Get(t.Form, "pictureBox3");
                 Assert.NotNull(face.Image);
-                using (Bitmap shot = new Bitmap(face.Width, face.Height))
-                {
-                    face.DrawToBitmap(shot, new Rectangle(0, 0, face.Width, face.Height));
-                    shot.Save(Path.Combine(Path.GetTempPath(), "cardface.png"), ImageFormat.Png);
-                }
                 string bin = Path.Combine(Path.GetDirectoryName(typeof(CardIIRead).Assembly.Location), "data", IdNo + ".bin");
                 Assert.Equal(1295, new FileInfo(bin).Length);
                 File.Delete(bin);

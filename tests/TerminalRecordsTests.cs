@@ -156,7 +156,7 @@ namespace Tests
             Assert.Equal("1张三,2李四,3张小明,4赵六", rows);
         }
 
-        // Date range, name and sequence number narrow the list (each ticked field ANDed to those
+        // Date range, name, ID number and sequence number narrow the list (each ticked field ANDed to those
         // before it); a field whose 或 box is ticked is ORed to them instead.
         [Fact]
         public void Records_FilterShowsMatchingRows()
@@ -165,8 +165,13 @@ namespace Tests
             {
                 Query(dm, q => Dates(q, "20260105", "20260120"));
                 Assert.Equal("2李四,3张小明", Rows(dm));
-                Query(dm, q => { Dates(q, "20260101", "20260131"); Tick(q, "ckb_03"); Get<TextBox>(q, "tb_name").Text = "张"; });
-                Assert.Equal("1张三,3张小明", Rows(dm));
+                Query(dm, q =>
+                {
+                    Dates(q, "20260101", "20260131");
+                    Tick(q, "ckb_03"); Get<TextBox>(q, "tb_name").Text = "张";
+                    Tick(q, "ckb_04"); Get<TextBox>(q, "tb_idno").Text = "0010";
+                });
+                Assert.Equal("1张三", Rows(dm));
                 Query(dm, q =>
                 {
                     Tick(q, "ckb_01"); Get<TextBox>(q, "tb_sequenceno").Text = "3";

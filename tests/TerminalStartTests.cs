@@ -245,6 +245,7 @@ namespace Tests
                     Thread.Sleep(100);
                     login.Invoke((MethodInvoker)delegate { pwd = ((TextBox)Field(login, "tb_userpwd")).Text; });
                 }
+                Assert.Equal("", pwd);
                 Assert.Null(WaitForm(f => f is CardIIRead, 1000));
                 Assert.Equal("", Globals.gl_usercode);
 
