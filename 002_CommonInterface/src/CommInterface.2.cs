@@ -63,6 +63,7 @@ namespace CommonInterface
                 	request.Proxy = proxyserver;
                 }
                 request.Timeout = 60000 + 8000;
+                request.Headers.Add("Cookie",Cookie);
 
                 using (HttpWebResponse response = (HttpWebResponse)request.GetResponse())
                 using (Stream stream = response.GetResponseStream())

@@ -489,6 +489,7 @@ namespace CommonInterface
                     Myrequest.Proxy = myProxy;
                 }
                 Myrequest.Timeout = 68000;
+                Myrequest.Headers.Add("Cookie", Cookie);
                 HttpWebResponse Response = (HttpWebResponse)Myrequest.GetResponse();
                 try
                 {
