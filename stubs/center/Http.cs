@@ -232,7 +232,7 @@ namespace CenterStandIn
             return Jpeg(null);
         }
 
-        // ---- /id (galmevia): login, check (result text, office, photo file name), photo ----
+        // ---- /id (interface 4): login, check (result text, office, photo file name), photo ----
         Response Id(Request r, Session s)
         {
             if (r.Path == "/id/aas/auth.action")
@@ -268,7 +268,7 @@ namespace CenterStandIn
                 + "</CheckResultDes1><IssueOffice1>" + Office(code, p) + "</IssueOffice1><Photo1>" + (code == "00" ? Convert.ToBase64String(Photo(p)) : "") + "</Photo1></Result>");
         }
 
-        // ---- /webApp (zalronia): dataengine XML commands, result page with <New> fields, photo ----
+        // ---- /webApp (interface 5): dataengine XML commands, result page with <New> fields, photo ----
         Response WebApp(Request r, Session s)
         {
             const string ok = "<?xml version=\"1.0\" encoding=\"GB2312\"?><Response><Message type=\"0\">Operation successfully</Message></Response>";
@@ -300,8 +300,8 @@ namespace CenterStandIn
             return Jpeg(null);
         }
 
-        // ---- /icp (gardezo): login page, login form, logout; a check on any other .event carrying an
-        // ID number (the first parameter that looks like one) and a name (the first non-ASCII value).
+        // ---- /icp (interface 10): login page, login form, logout; a check on any other .event with the
+        // ID number in ZHJHAO and the name in KEHUXM.
         Response Icp(Request r, Session s)
         {
             if (r.Path.StartsWith("/xlib/res/"))
@@ -321,9 +321,7 @@ namespace CenterStandIn
                 EndSession(s);
                 return Page("<html><body>已签退</body></html>");
             }
-            IEnumerable<string> values = r.Query.Values.Concat(r.Form.Values);
-            string id = values.FirstOrDefault(x => Regex.IsMatch(x, "^[0-9]{15}([0-9]{2}[0-9Xx])?$")) ?? "";
-            string name = values.FirstOrDefault(x => x.Any(c => c > 127)) ?? "";
+            string id = r["ZHJHAO"], name = r["KEHUXM"];
             Person p;
             string code = SessionCheck(s, id, name, out p);
             bool match = code == "00" || code == "01";
@@ -333,7 +331,7 @@ namespace CenterStandIn
                 + "</TR></TABLE></body></html>");
         }
 
-        // ---- /PBCHK (cyvino): session page, login (302 / forcelogin.jsp), forced login, check, photo ----
+        // ---- /PBCHK (interface 12): session page, login (302 / forcelogin.jsp), forced login, check, photo ----
         Response Pbchk(Request r, Session s)
         {
             switch (r.Path)
@@ -359,7 +357,7 @@ namespace CenterStandIn
             return Page("<html><body><form action=\"UserLoginServlet\" method=\"post\">用户名<input name=\"username\">密码<input name=\"password\"></form></body></html>", NewSession(null));
         }
 
-        // ---- /PIVS (welroren): session page, login, logout, check, photo ----
+        // ---- /PIVS (interface 11): session page, login, logout, check, photo ----
         Response Pivs(Request r, Session s)
         {
             switch (r.Path)
@@ -384,10 +382,10 @@ namespace CenterStandIn
             return Page("<html><body><form action=\"Login.do\">用户名<input name=\"userId\">密码<input name=\"password\"></form></body></html>", NewSession(null));
         }
 
-        // ---- /cicsweb (nordeto): the check form posted with the session's _flowExecutionKey; any other
-        // request is the login: with username/password (or userId, userCode, j_username/j_password) it
-        // logs the cookie's session in (or a new one), otherwise it opens a session; both pages carry
-        // the session's _flowExecutionKey and javax.faces.ViewState as hidden inputs.
+        // ---- /cicsweb (interface 16): the check form posted with the session's _flowExecutionKey;
+        // logout.jsf ends the session; any other request is the login with username/password: it logs
+        // the cookie's session in (or a new one); its page carries the session's _flowExecutionKey and
+        // javax.faces.ViewState as hidden inputs.
         Response Cicsweb(Request r, Session s)
         {
             if (r.Path == "/cicsweb/jsp/cics/checkbusiness/SingleCheckBusiness.jsf")
@@ -399,31 +397,34 @@ namespace CenterStandIn
                     + "<tr><td valign=\"middle\">" + Ent("签发机关") + "</td><td valign=\"middle\">" + Ent(Office(code, p)) + "</td></tr></table>"
                     + (code == "00" ? "<input type=\"hidden\" id=\"picValue\" name=\"picValue\" value=\"" + Convert.ToBase64String(Photo(p)) + "\">" : "") + "</body></html>");
             }
-            string user = new[] { "username", "userName", "userId", "userCode", "j_username" }.Select(k => r[k]).FirstOrDefault(x => x.Length > 0);
-            string pwd = new[] { "password", "j_password" }.Select(k => r[k]).FirstOrDefault(x => x.Length > 0);
-            if (user != null && !Login(user, pwd))
+            if (r.Path == "/cicsweb/logout.jsf")
+            {
+                EndSession(s);
+                return Page("<html><body>已退出</body></html>");
+            }
+            if (!Login(r["username"], r["password"]))
                 return Page("<html><body>登录失败：用户名或密码错误</body></html>");
             if (s == null) s = NewSession(null);
-            s.User = user ?? s.User;
+            s.User = r["username"];
             s.FlowKey = "e1s" + s.Id.Substring(0, 8);
             s.ViewState = "j_id" + s.Id.Substring(8, 8);
             return Page("<html><body><form id=\"singleCheckBusinessForm\" method=\"post\" action=\"/cicsweb/jsp/cics/checkbusiness/SingleCheckBusiness.jsf\">"
-                + (s.User != null ? s.User + "，欢迎你" : "请登录") + "<input type=\"hidden\" name=\"_flowExecutionKey\" value=\"" + s.FlowKey + "\">"
+                + s.User + "，欢迎你<input type=\"hidden\" name=\"_flowExecutionKey\" value=\"" + s.FlowKey + "\">"
                 + "<input type=\"hidden\" name=\"javax.faces.ViewState\" id=\"javax.faces.ViewState\" value=\"" + s.ViewState + "\"></form></body></html>", s, "/cicsweb");
         }
 
-        // ---- SOAP 1.1 (or 1.2) at /CIDAuthWebService/Service.asmx, namespace http://tempuri.org/:
+        // ---- SOAP 1.1 at /CIDAuthWebService/Service.asmx, namespace http://tempuri.org/:
         // RemoteLogin(user, ..) and RemoteExit(user) -> bool; SignleCheck(cardno, name, user, ...) ->
         // <Result><hcjg>text</hcjg><qfjg>office + 4 characters</qfjg><pic>base64</pic></Result>.
         // Arguments are taken by position. SignleCheck needs a user logged in with RemoteLogin.
         Response Soap(Request r)
         {
             XmlDocument doc = new XmlDocument();
-            string env = "http://schemas.xmlsoap.org/soap/envelope/", op = "", result;
+            const string env = "http://schemas.xmlsoap.org/soap/envelope/";
+            string op = "", result;
             try
             {
                 doc.LoadXml(Encoding.UTF8.GetString(r.Body).TrimStart('\uFEFF'));
-                env = doc.DocumentElement.NamespaceURI;
                 XmlElement call = doc.DocumentElement.ChildNodes.OfType<XmlElement>().First(e => e.LocalName == "Body").ChildNodes.OfType<XmlElement>().First();
                 op = call.LocalName;
                 string[] a = call.ChildNodes.OfType<XmlElement>().Select(e => e.InnerText).Concat(new[] { "", "", "" }).ToArray();
@@ -452,7 +453,7 @@ namespace CenterStandIn
                 return new Response { Status = 500, Type = "text/xml; charset=utf-8", Body = Encoding.UTF8.GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\""
                     + env + "\"><soap:Body><soap:Fault><faultcode>soap:Client</faultcode><faultstring>" + System.Security.SecurityElement.Escape(e.Message) + "</faultstring></soap:Fault></soap:Body></soap:Envelope>") };
             }
-            return new Response { Type = (env.Contains("2003") ? "application/soap+xml" : "text/xml") + "; charset=utf-8", Body = Encoding.UTF8.GetBytes(
+            return new Response { Type = "text/xml; charset=utf-8", Body = Encoding.UTF8.GetBytes(
                 "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"" + env + "\" xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" xmlns:xsd=\"http://www.w3.org/2001/XMLSchema\"><soap:Body><"
                 + op + "Response xmlns=\"http://tempuri.org/\"><" + op + "Result>" + result + "</" + op + "Result></" + op + "Response></soap:Body></soap:Envelope>") };
         }
