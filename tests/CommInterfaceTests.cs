@@ -87,7 +87,17 @@ namespace Tests
                 Assert.True(CommInterface.Common_ChangeUserPWD(iface, url, Pwd, "abc123", "abc123", 0, "", out result));
                 Assert.True(Login(iface, url, User, "abc123"));
             }
+            bool open = center.Server.FindSession(CommInterface.Cookie) != null;
             Assert.True(CommInterface.Common_Logout(iface, url, User, Pwd, 0, "", out result));
+            // the logout ends the session: 0 and 3 check in it again (06); 16's check signs in anew,
+            // so there the centre is asked for the session
+            if (iface == "0" || iface == "3")
+            {
+                Assert.True(Check(iface, url, Id, Name, out police, out code));
+                Assert.Equal("06", code);
+            }
+            else if (iface == "16")
+                Assert.True(open && center.Server.FindSession(CommInterface.Cookie) == null);
         }
 
 
