@@ -2,6 +2,7 @@ using System;
 using System.Data.SqlServerCe;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
@@ -72,9 +73,14 @@ namespace Tests
 
         static void Call(object o, string method, params object[] args) { o.GetType().GetMethod(method, Any).Invoke(o, args); }
 
+        // Program.Main; the hidden splash it leaves goes with it, as with the device's process, so
+        // that the next start does not find its window and end as a second copy.
         static void Main_()
         {
             typeof(Globals).Assembly.GetType("selrilio.Program").GetMethod("Main", Any).Invoke(null, null);
+            foreach (Form f in new System.Collections.Generic.List<Form>(Application.OpenForms.OfType<FlashShow>()))
+                f.Dispose();
+            Application.DoEvents();
         }
 
         [Fact]
