@@ -21,9 +21,13 @@ namespace Tests
 
         readonly SqlCeConnection oldConn = Globals.gl_conn;
         readonly string oldUser = Globals.gl_usercode;
+        readonly string oldStandin = Environment.GetEnvironmentVariable("STANDIN_DIR");
 
         public TerminalRecordsTests()
         {
+            // An empty reader: a card that an earlier test's main window still polls for is not
+            // read into this test's table.
+            TestEnv.StandInDir();
             Globals.gl_conn = new SqlCeConnection(@"data source = " + TestEnv.MakeTerminalDb());
             Globals.gl_conn.Open();
             Insert(true, "0001", "1", "张三", "110101198001010010", "20260101");
@@ -37,6 +41,7 @@ namespace Tests
             Globals.gl_conn.Close();
             Globals.gl_conn = oldConn;
             Globals.gl_usercode = oldUser;
+            Environment.SetEnvironmentVariable("STANDIN_DIR", oldStandin);
         }
 
         static void Insert(bool card, string user, string seq, string name, string idno, string date)
@@ -210,33 +215,25 @@ namespace Tests
         [Fact]
         public void Records_ReadCardFillsUserCode()
         {
-            string oldDir = Environment.GetEnvironmentVariable("STANDIN_DIR");
-            try
+            TestEnv.PlaceCard(TestEnv.StandInDir(), "王五", "1", "01", "19750505", "北京市东城区", OperatorCard, "北京市公安局", "20100101", "20300101");
+            SqlCeCommand cmd = Globals.gl_conn.CreateCommand();
+            cmd.CommandText = "insert into usermanager (usercode, usercname, userename, userpwd) values (@c, '王五', 'wangwu', '1')";
+            cmd.Parameters.AddWithValue("@c", OperatorCard);
+            cmd.ExecuteNonQuery();
+            cmd.Dispose();
+            using (DataManager dm = Shown())
             {
-                TestEnv.PlaceCard(TestEnv.StandInDir(), "王五", "1", "01", "19750505", "北京市东城区", OperatorCard, "北京市公安局", "20100101", "20300101");
-                SqlCeCommand cmd = Globals.gl_conn.CreateCommand();
-                cmd.CommandText = "insert into usermanager (usercode, usercname, userename, userpwd) values (@c, '王五', 'wangwu', '1')";
-                cmd.Parameters.AddWithValue("@c", OperatorCard);
-                cmd.ExecuteNonQuery();
-                cmd.Dispose();
-                using (DataManager dm = Shown())
+                string code = null;
+                bool ticked = false;
+                Query(dm, q =>
                 {
-                    string code = null;
-                    bool ticked = false;
-                    Query(dm, q =>
-                    {
-                        Click(q, "btn_readcard_Click");
-                        code = Get<TextBox>(q, "tb_usercode").Text;
-                        ticked = Get<CheckBox>(q, "ckb_05").Checked;
-                    });
-                    Assert.Equal(OperatorCard, code);
-                    Assert.True(ticked);
-                    Assert.Equal("4赵六", Rows(dm));
-                }
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("STANDIN_DIR", oldDir);
+                    Click(q, "btn_readcard_Click");
+                    code = Get<TextBox>(q, "tb_usercode").Text;
+                    ticked = Get<CheckBox>(q, "ckb_05").Checked;
+                });
+                Assert.Equal(OperatorCard, code);
+                Assert.True(ticked);
+                Assert.Equal("4赵六", Rows(dm));
             }
         }
     }
