@@ -46,6 +46,22 @@ namespace Tests
                 Assert.Equal(73L, pad.GetLong());
                 Click(pad, "btnAccept");
                 Assert.Equal("73", output.Text);
+                // Each key paints its caption (18 pt bold Tahoma on 56x34 and 80x34 keys): dark
+                // pixels inside the key's border.
+                using (Form f = new Form())
+                {
+                    f.Controls.Add(pad);
+                    f.Show();
+                    foreach (string name in new[] { "btnNum7", "btnAccept" })
+                    {
+                        Bitmap key = Draw((Button)typeof(NumberPad).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(pad));
+                        int dark = 0;
+                        for (int x = 5; x < key.Width - 5; x++)
+                            for (int y = 5; y < key.Height - 5; y++)
+                                if (key.GetPixel(x, y).GetBrightness() < 0.3f) dark++;
+                        Assert.True(dark > 20, name + " shows no caption");
+                    }
+                }
             }
         }
 
