@@ -110,6 +110,9 @@ namespace Tests
             Assert.NotSame(node, nodes[0]);
             Assert.Equal("日志查询", nodes[0].NodeText);
             Assert.Equal("id=20260102&state=open", nodes[0].NodeNavigateParam);
+            // a placeholder of another name stays as written
+            node.NodeNavigateParam = "page={pageNo}";
+            Assert.Equal("page={pageNo}", new TreeNodeConfig("operator").GetNodes(node)[0].NodeNavigateParam);
         }
 
         [Fact]

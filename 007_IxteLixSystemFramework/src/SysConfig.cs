@@ -19,18 +19,12 @@ namespace IxteLix.SystemFramework
         #endregion
 
         #region 数据库连接字符串
-        /// <summary>
-        /// Shared static buffer reused by every call, so concurrent callers can overwrite each
-        /// other's values.
-        /// </summary>
-        static string[] str = new String[5];
         public static String GetConnStr()
         {
             Microsoft.Win32.RegistryKey Key;
+            string[] str = new String[5];
 
-            // Opening with write access can fail for users without rights to this machine-wide
-            // key.
-            Key = Registry.LocalMachine.OpenSubKey("Software\\IxteLix\\", true);
+            Key = Registry.LocalMachine.OpenSubKey("Software\\IxteLix\\", false);
             if (Key != null)
             {
                 // Each value falls back to its default only when absent from the key; a present
@@ -39,8 +33,7 @@ namespace IxteLix.SystemFramework
                 str[1] = (String)(Key.GetValue(pwdKey, "ADMIN"));
                 str[2] = (String)(Key.GetValue(serverKey, ".\\CAUTHDB.mdb")); ;
                 str[3] = (String)(Key.GetValue(serverTypeKey, "ACCESS"));
-                // The type match ignores case; a type other than ACCESS or SQLSERVER leaves str[4]
-                // as it was, so the call returns null or the string built by an earlier call.
+                // The type match ignores case; a type other than ACCESS or SQLSERVER returns null.
                 if (str[3].ToUpper().Equals("ACCESS"))
                 {
                     str[4] = @"Provider=Microsoft.Jet.OLEDB.4.0;Data Source=" + str[2] + ";";
@@ -69,7 +62,7 @@ namespace IxteLix.SystemFramework
             Microsoft.Win32.RegistryKey Key;
 
             // Returns null, not an empty string, when the key exists but the value does not.
-            Key = Registry.LocalMachine.OpenSubKey(sKeyPatch, true);
+            Key = Registry.LocalMachine.OpenSubKey(sKeyPatch, false);
             if (Key != null)
                 return (String)(Key.GetValue(sValueName));
             else

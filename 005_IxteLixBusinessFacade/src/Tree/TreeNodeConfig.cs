@@ -90,6 +90,8 @@ namespace IxteLix.BusinessFacade.Tree
                             break;
                         case "nodeState": strTemp += strArrayTemp[i].Substring(0, strArrayTemp[i].IndexOf("{")) + tNode.NodeState + "&";
                             break;
+                        default: strTemp += strArrayTemp[i] + "&";  //其他占位符原样保留
+                            break;
                     }
                 }
                 else
