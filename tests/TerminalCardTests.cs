@@ -33,6 +33,7 @@ namespace Tests
             public string Dir, Db;
             public CardIIRead Form;
             public List<string> Dialogs = new List<string>();
+            public List<bool> TimerInDialog = new List<bool>();
             public string NewAddress;
             List<Process> socats = new List<Process>();
             System.Windows.Forms.Timer closer;
@@ -62,7 +63,7 @@ namespace Tests
                             ((TextBox)Get(f, "tb_newaddr")).Text = NewAddress;
                             Call(f, "btn_ok_Click", null, EventArgs.Empty);
                         }
-                        else if (f.Modal) { Dialogs.Add(f.Text); f.Close(); }
+                        else if (f.Modal) { Dialogs.Add(f.Text); TimerInDialog.Add(((System.Windows.Forms.Timer)Get(Form, "timer1")).Enabled); f.Close(); }
                     }
                 };
                 closer.Start();
@@ -260,6 +261,17 @@ namespace Tests
                 Assert.Equal(0, Xor(text, 5, 252));
                 Assert.Equal(IdNo, Encoding.ASCII.GetString(text, 118, 18));
                 Assert.Equal(t.NewAddress, Encoding.GetEncoding(936).GetString(text, 182, 70));
+
+                // An address past the end of the record fails the read: the error is shown with the
+                // reader's timer stopped, so no tick opens another box, and the timer runs again after it.
+                t.NewAddress += t.NewAddress;
+                File.Delete(t.Dir + "/idcard/fields.txt");
+                t.Tick();
+                t.Tick();
+                Place(t.Dir);
+                t.Tick();
+                Assert.Equal(new[] { false }, t.TimerInDialog);
+                Assert.True(((System.Windows.Forms.Timer)Get(t.Form, "timer1")).Enabled);
             }
         }
     }

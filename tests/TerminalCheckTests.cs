@@ -31,6 +31,7 @@ namespace Tests
         readonly System.Windows.Forms.Timer closer = new System.Windows.Forms.Timer();
         Action<Form> onDialog;
         CardIIRead form;
+        readonly string[] loadMessages;
 
         public TerminalCheckTests()
         {
@@ -69,6 +70,8 @@ namespace Tests
             closer.Start();
             form = new CardIIRead();
             form.Show();
+            loadMessages = seen.ToArray();
+            seen.Clear();
         }
 
         public void Dispose()
@@ -180,6 +183,16 @@ namespace Tests
             Click(form, "btn_OneChk_Click");
             Assert.Equal(new[] { "身份证号码错误，请检查。", "管理员帐户不能使用核查功能。" }, seen);
             Assert.Equal("3", LastRow()[3]);
+
+            // a refused login on the 二代证 tab gives the reader's timer back
+            Globals.gl_usercode = "test01";
+            ((TextBox)Get(form, "tb_2idno")).Text = Id;
+            Set(form, "loggedin", 0);
+            Set(form, "remote_chkpassword", "wrong");
+            seen.Clear();
+            Click(form, "btn_OneChk_Click");
+            Assert.Equal(new[] { "登录错误" }, seen);
+            Assert.True(((System.Windows.Forms.Timer)Get(form, "timer1")).Enabled);
         }
 
         // P8: on the 一代证 tab the name comes from the input panel (手 opens it) and the number
@@ -205,6 +218,8 @@ namespace Tests
             Assert.NotNull(((PictureBox)Get(form, "pictureBox2")).Image);
             Assert.Equal(new[] { "00", Office, "1", "1" }, LastRow());
             Assert.Equal(new[] { "CardChkResult" }, seen);
+            // the set-up stops at the host port, left empty here, and says so
+            Assert.Single(loadMessages);
         }
 
         // P9: the scanner stand-in's output fills the fields and the portrait; with execchk on the

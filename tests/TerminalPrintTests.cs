@@ -63,6 +63,8 @@ namespace Tests
             CardIIRead form = new CardIIRead();
             try
             {
+                // the load reports the host port left empty here
+                driver.Start();
                 form.Show();
                 Field<TabControl>(form, "tabControl1").SelectedIndex = 1;
                 DateTime until = DateTime.Now.AddSeconds(10);
@@ -75,7 +77,7 @@ namespace Tests
                 // Each read of the card clears the check result: the card is taken off first.
                 File.Delete(Path.Combine(dir, "idcard/fields.txt"));
                 Globals.gl_chkresult = "公民身份号码与姓名一致，且存在照片;01";
-                driver.Start();
+                messages.Clear();
                 print(form, messages);
             }
             finally
@@ -152,16 +154,18 @@ namespace Tests
             {
                 // The check result, then the card copy of the read card (CardChkResult's
                 // printidchkpic on card2chknull_gdjh.jpg, its name, number, sex and birth date from
-                // the card).
-                WithTerminal("client:127.0.0.1", port, new Queue<int>(new[] { 1, 3 }), (form, messages) =>
+                // the card), then the copy once more with the photo file gone: printed without it.
+                WithTerminal("client:127.0.0.1", port, new Queue<int>(new[] { 1, 3, 3 }), (form, messages) =>
                 {
                     Click(form, "chkresultprt_Click");
                     Click(form, "chkresultprt_Click");
-                    Assert.Equal(new[] { "打印数据传输成功。", "打印数据传输成功。" }, messages);
-                    Assert.Equal(2, PrtCount(0));
+                    File.Delete(Path.Combine(AppDir, "tmpimg.jpg"));
+                    Click(form, "chkresultprt_Click");
+                    Assert.Equal(new[] { "打印数据传输成功。", "打印数据传输成功。", "打印数据传输成功。" }, messages);
+                    Assert.Equal(3, PrtCount(0));
                 });
                 string[] files = Directory.GetFiles(jobs, "*.jpg").OrderBy(f => f).ToArray();
-                Assert.Equal(2, files.Length);
+                Assert.Equal(3, files.Length);
                 using (Bitmap result = new Bitmap(files[0]))
                     Assert.Equal(new Size(640, 360), result.Size);
                 using (Bitmap copy = new Bitmap(files[1]))
@@ -213,24 +217,39 @@ namespace Tests
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            List<ManualResetEvent> done = new List<ManualResetEvent>();
-            for (int i = 0; i < 2; i++)
+            Func<ManualResetEvent[]> sendJobs = () =>
             {
-                TcpClient sender = new TcpClient("127.0.0.1", port);
-                Socket accepted = listener.AcceptSocket();
-                ManualResetEvent ev = new ManualResetEvent(false);
-                ThreadStart job = i == 0 ? (ThreadStart)new SubSocketThread(accepted, ev).GetSocketData : new SubSocketThreadnew(accepted, ev).GetSocketData;
-                new Thread(job).Start();
-                byte[] data = new byte[30000];
-                for (int k = 0; k < data.Length; k++)
-                    data[k] = (byte)(k * 7 + i);
-                sender.Client.Send(data);
-                sender.Close();
-                done.Add(ev);
+                List<ManualResetEvent> done = new List<ManualResetEvent>();
+                for (int i = 0; i < 2; i++)
+                {
+                    TcpClient sender = new TcpClient("127.0.0.1", port);
+                    Socket accepted = listener.AcceptSocket();
+                    ManualResetEvent ev = new ManualResetEvent(false);
+                    ThreadStart job = i == 0 ? (ThreadStart)new SubSocketThread(accepted, ev).GetSocketData : new SubSocketThreadnew(accepted, ev).GetSocketData;
+                    new Thread(job) { IsBackground = true }.Start();
+                    byte[] data = new byte[30000];
+                    for (int k = 0; k < data.Length; k++)
+                        data[k] = (byte)(k * 7 + i);
+                    sender.Client.Send(data);
+                    sender.Close();
+                    done.Add(ev);
+                }
+                return done.ToArray();
+            };
+            // A print folder in which no file can be made (a link into /proc): each receiver drops
+            // its job and still ends.
+            Process.Start("ln", "-s /proc \"" + printdir + "\"").WaitForExit();
+            try
+            {
+                Assert.True(WaitHandle.WaitAll(sendJobs(), 25000));
             }
-            listener.Stop();
+            finally
+            {
+                Process.Start("rm", "\"" + printdir + "\"").WaitForExit();
+            }
             // Each receiver ends after 15 s without data.
-            Assert.True(WaitHandle.WaitAll(done.ToArray(), 25000));
+            Assert.True(WaitHandle.WaitAll(sendJobs(), 25000));
+            listener.Stop();
             List<byte[]> saved = Directory.GetFiles(printdir, "*.bin").Select(File.ReadAllBytes).OrderBy(b => b[0]).ToList();
             Assert.Equal(2, saved.Count);
             for (int i = 0; i < 2; i++)

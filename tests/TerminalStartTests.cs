@@ -93,9 +93,13 @@ namespace Tests
             rk.SetValue("SaveCount", -1);
             rk.SetValue("AutoUpdateTime", DateTime.Now.AddHours(2).ToString("HH:mm:ss"));
             rk.Close();
+            // an empty reader setting: the default port
+            TestEnv.FlashDisk();
+            File.WriteAllText("/Flash Disk/SetReader.ini", "");
 
             Thread t = Ui(Main_);
             Form login = WaitForm(f => f is UserLoginNew);
+            File.Delete("/Flash Disk/SetReader.ini");
             Assert.NotNull(login);
             Assert.Equal("UserLogin", login.Text);
             Assert.Equal("1", File.ReadAllText(Path.Combine(standin, "gpio/13")).Trim());
@@ -169,6 +173,30 @@ namespace Tests
                 Assert.False(Directory.Exists(Path.Combine(app, "updatefile")));
             }
             finally { server.Kill(); }
+
+            // A file cut short: the server announces 100 bytes, sends 3 and closes. Nothing is installed.
+            TcpListener cut = new TcpListener(System.Net.IPAddress.Loopback, 0);
+            cut.Start();
+            byte[] index = Encoding.GetEncoding("GB2312").GetBytes("<html>" + Row("updatever", "1.1") + Row("downloadcount", "1") + Row("downloadfile1", "a.txt") + "</html>");
+            new Thread(() =>
+            {
+                for (int n = 0; n < 2; n++)
+                    using (Socket s = cut.AcceptSocket())
+                    {
+                        s.Receive(new byte[4096]);
+                        s.Send(Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + (n == 0 ? index.Length : 100) + "\r\nConnection: close\r\n\r\n"));
+                        s.Send(n == 0 ? index : Encoding.ASCII.GetBytes("new"));
+                    }
+            }) { IsBackground = true }.Start();
+            try
+            {
+                Globals.gl_updatehttpaddr = "127.0.0.1:" + ((System.Net.IPEndPoint)cut.LocalEndpoint).Port;
+                Thread t = Ui(delegate { flash = new FlashShow(); update.Invoke(null, new object[] { flash }); });
+                Assert.True(t.Join(15000));
+                Assert.Equal("系统升级错误，请检查。", ((Label)Field(flash, "lbl_text")).Text);
+                Assert.False(File.Exists(Path.Combine(app, "updatefile/a.txt")));
+            }
+            finally { cut.Stop(); }
 
             server = UpdateServer("<html>" + Row("updatever", "1.1") + Row("downloadcount", "2") + Row("downloadfile1", "a.txt") + Row("downloadfile2", "b.dll") + "</html>", out addr);
             try

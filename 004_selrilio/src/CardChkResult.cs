@@ -467,6 +467,7 @@ namespace selrilio
 
                             Stream image_stream = new MemoryStream();
                             image_stream.Write(tmppicbuf, 0, tmppiclen);
+                            image_stream.Position = 0;
                             // The bitmap is decoded from an in-memory copy, so the file can be
                             // closed without affecting the image shown.
                             Bitmap img = new Bitmap(image_stream);
@@ -501,6 +502,7 @@ namespace selrilio
                     byte[] b = Convert.FromBase64String(base64string);
                     Stream ss1 = new MemoryStream();
                     ss1.Write(b, 0, b.Length);
+                    ss1.Position = 0;
                     Bitmap img = new Bitmap(ss1);
                     if (pictureBox1.Image != null)
                     {
@@ -566,6 +568,7 @@ namespace selrilio
 
                             Stream image_stream = new MemoryStream();
                             image_stream.Write(tmppicbuf, 0, tmppiclen);
+                            image_stream.Position = 0;
                             ss = new Bitmap(image_stream);
                             image_stream.Close();
                         }
@@ -625,6 +628,7 @@ namespace selrilio
 
                             Stream image_stream = new MemoryStream();
                             image_stream.Write(tmppicbuf, 0, tmppiclen);
+                            image_stream.Position = 0;
                             ss = new Bitmap(image_stream);
                             image_stream.Close();
                         }
@@ -650,6 +654,7 @@ namespace selrilio
                         {
                             Stream tmpms = new MemoryStream();
                             tmpms.Write(CommonInterface.CommInterface.webimage, 0, CommonInterface.CommInterface.webimagelen);
+                            tmpms.Position = 0;
                             ss = new Bitmap(tmpms);
                             tmpms.Close();
                             g.DrawImage(ss, new Rectangle(495, 533, 102, 102 * ss.Height / ss.Width), new Rectangle(0, 0, ss.Width, ss.Height), GraphicsUnit.Pixel);
@@ -758,6 +763,7 @@ namespace selrilio
 
                                 Stream image_stream = new MemoryStream();
                                 image_stream.Write(tmppicbuf, 0, tmppiclen);
+                                image_stream.Position = 0;
                                 ss = new Bitmap(image_stream);
                                 image_stream.Close();
                             }
@@ -769,9 +775,10 @@ namespace selrilio
                 catch { }
                 ImageAttributes imAtt = new ImageAttributes();
                 imAtt.SetColorKey(Color.White, Color.White);
-                // ss is null here if tmpimg.jpg is missing, empty or unreadable, and then
-                // ss.Height throws.
-                g.DrawImage(ss, new Rectangle(258, 61, 102, 102 * ss.Height / ss.Width), 0, 0, ss.Width, ss.Height, GraphicsUnit.Pixel, imAtt);
+                // ss is null if tmpimg.jpg is missing, empty or unreadable: the sheet is printed
+                // without the photo.
+                if (ss != null)
+                    g.DrawImage(ss, new Rectangle(258, 61, 102, 102 * ss.Height / ss.Width), 0, 0, ss.Width, ss.Height, GraphicsUnit.Pixel, imAtt);
                 string tmpsex = "";
                 string tmpvalstr = "";
                 // Derives sex and birth date from the ID number. For 15 characters,
@@ -1049,7 +1056,7 @@ namespace selrilio
                 }
                 else
                 {
-                    if (tmpstr.IndexOf("黑体") > 0)
+                    if (tmpstr.IndexOf("长期") > 0)
                     {
                         tmpstr = tmpstr.Insert(6, ".");
                         tmpstr = tmpstr.Insert(4, ".");
@@ -1093,15 +1100,16 @@ namespace selrilio
                             {
                                 Stream tmpms = new MemoryStream();
                                 tmpms.Write(CommonInterface.CommInterface.webimage, 0, CommonInterface.CommInterface.webimagelen);
+                                tmpms.Position = 0;
                                 ss = new Bitmap(tmpms);
                                 tmpms.Close();
                             }
                         }
                         catch { }
                         // Draws the photo from CommInterface.webimage. If that buffer is empty or
-                        // fails to decode, ss stays null, and DrawImage throws because there is no
-                        // catch here.
-                        g.DrawImage(ss, new Rectangle(474, 82, 102, 102 * ss.Height / ss.Width), new Rectangle(0, 0, ss.Width, ss.Height), GraphicsUnit.Pixel);
+                        // fails to decode, ss stays null and the card is printed without it.
+                        if (ss != null)
+                            g.DrawImage(ss, new Rectangle(474, 82, 102, 102 * ss.Height / ss.Width), new Rectangle(0, 0, ss.Width, ss.Height), GraphicsUnit.Pixel);
                     }
                     else
                     {
@@ -1123,6 +1131,7 @@ namespace selrilio
 
                                         Stream image_stream = new MemoryStream();
                                         image_stream.Write(tmppicbuf, 0, tmppiclen);
+                                        image_stream.Position = 0;
                                         ss = new Bitmap(image_stream);
                                         image_stream.Close();
                                     }
@@ -1134,7 +1143,8 @@ namespace selrilio
                         catch { }
                         ImageAttributes imAtt = new ImageAttributes();
                         imAtt.SetColorKey(Color.White, Color.White);
-                        g.DrawImage(ss, new Rectangle(474, 82, 102, 102 * ss.Height / ss.Width), 0, 0, ss.Width, ss.Height, GraphicsUnit.Pixel, imAtt);
+                        if (ss != null)
+                            g.DrawImage(ss, new Rectangle(474, 82, 102, 102 * ss.Height / ss.Width), 0, 0, ss.Width, ss.Height, GraphicsUnit.Pixel, imAtt);
                     }
                 }
                 else
@@ -1145,12 +1155,14 @@ namespace selrilio
                         {
                             Stream tmpms = new MemoryStream();
                             tmpms.Write(CommonInterface.CommInterface.webimage, 0, CommonInterface.CommInterface.webimagelen);
+                            tmpms.Position = 0;
                             ss = new Bitmap(tmpms);
                             tmpms.Close();
                         }
                     }
                     catch { }
-                    g.DrawImage(ss, new Rectangle(521, 209, 102, 102 * ss.Height / ss.Width), new Rectangle(0, 0, ss.Width, ss.Height), GraphicsUnit.Pixel);
+                    if (ss != null)
+                        g.DrawImage(ss, new Rectangle(521, 209, 102, 102 * ss.Height / ss.Width), new Rectangle(0, 0, ss.Width, ss.Height), GraphicsUnit.Pixel);
                 }
                 string tmpsex = "";
                 string tmpvalstr = "";
@@ -1393,14 +1405,16 @@ namespace selrilio
 
             }
 
-            // The device context stays acquired through every print path below. Only the
-            // local-printer call uses it directly; the other paths send or encode img.
-            IntPtr dc1 = g.GetHdc();
+            // Only the local-printer call takes the device context; the other paths save or read
+            // img, which the held context would keep locked.
+            IntPtr dc1 = IntPtr.Zero;
             if (prttype == 0)
             {
                 // Prints the whole composed sheet at its native pixel size. The print count and
                 // button state change without any result check from the reader call.
+                dc1 = g.GetHdc();
                 IDCardProc.IDCardReader.YAPrintIDCard(dc1, 0, 0, img.Width, img.Height);
+                g.ReleaseHdc(dc1);
                 SysUtils.UpdatePrtCount(0);
                 btn_print.Enabled = false;
                 MessageBox.Show("打印数据传输成功。");
@@ -1520,8 +1534,7 @@ namespace selrilio
 
             }
 
-            // The device context and the bitmap are released here; the Graphics object is not.
-            g.ReleaseHdc(dc1);
+            g.Dispose();
             img.Dispose();
         }
         private void btn_print_Click(object sender, EventArgs e)

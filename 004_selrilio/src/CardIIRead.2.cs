@@ -110,7 +110,7 @@ namespace selrilio
             }
             set
             {
-                _idcardlen = null;
+                _idcardlen = value;
 
 
             }
@@ -144,7 +144,7 @@ namespace selrilio
             }
             set
             {
-                _tmpidcardlen = null;
+                _tmpidcardlen = value;
 
 
             }

@@ -199,13 +199,13 @@ public partial class CardIIRead : System.Windows.Forms.Form
 							tb_2birthday.Text= idcardinfo.Birthday;
 							tb_2police.Text= idcardinfo.Police;
 							tb_2validate.Text= idcardinfo.ValidStartDate+"-"+idcardinfo.ValidEndDate;
-							// The appended card address is shown, and kept for printing, only when
-							// no new address was entered.
+							// The appended card address is shown only when no new address was
+							// entered; the address shown is kept for printing.
 							if (tb_2newaddr.Text.Length <= 0)
 							{
 								tb_2newaddr.Text = idcardinfo.AppendAddres;
-								prt_2newaddr = idcardinfo.AppendAddres;
 							}
+							prt_2newaddr = tb_2newaddr.Text;
 							prt_2idno=idcardinfo.CardNo;
 							prt_2name= idcardinfo.Name;
 							prt_2nation=idcardinfo.Nation;
@@ -236,6 +236,7 @@ public partial class CardIIRead : System.Windows.Forms.Form
 										bytelen=(int)fs.Length;
 										Stream fake = new MemoryStream();
 										fake.Write(bytebuff,0,bytelen);
+										fake.Position = 0;
 										tmpbitmap1=new Bitmap(fake);
 										fake.Close();	
 									}
@@ -484,6 +485,7 @@ public partial class CardIIRead : System.Windows.Forms.Form
 												bytelen=(int)fs.Length;
 												Stream fake = new MemoryStream();
 												fake.Write(bytebuff,0,bytelen);
+												fake.Position = 0;
 												Bitmap picimg=new Bitmap(fake);
 												fake.Close();
 												ImageAttributes imageAttr = new ImageAttributes();
@@ -528,6 +530,7 @@ public partial class CardIIRead : System.Windows.Forms.Form
 										bytelen=(int)fs.Length;
 										Stream fake = new MemoryStream();
 										fake.Write(bytebuff,0,bytelen);
+										fake.Position = 0;
 										Bitmap picimg=new Bitmap(fake);
 										// The box height follows the photo aspect ratio at the
 										// box's fixed width.
@@ -669,6 +672,7 @@ public partial class CardIIRead : System.Windows.Forms.Form
 										bytelen=(int)fs.Length;
 										Stream fake = new MemoryStream();
 										fake.Write(bytebuff,0,bytelen);
+										fake.Position = 0;
 										pictureBox3.Image=new Bitmap(fake);
 										pictureBox3.Refresh();
 										fake.Close();	
@@ -685,11 +689,12 @@ public partial class CardIIRead : System.Windows.Forms.Form
 				}
 				catch(Exception ex)
 				{	
-					// An exception re-enables the timer, so polling continues after the message
-					// box.
+					// An exception re-enables the timer once the message box is closed, so
+					// polling continues and no tick stacks another box.
 					if (readerled>0) InteroptDll.CommonUtils.SetGpio(readerled);
-					if (timer1.Enabled==false) timer1.Enabled=true;
+					timer1.Enabled=false;
 					MessageBox.Show(ex.Message);
+					if (timer1.Enabled==false) timer1.Enabled=true;
 				}	
 			}
 			else 
@@ -744,6 +749,7 @@ public partial class CardIIRead : System.Windows.Forms.Form
 									bytelen=(int)fs.Length;
 									Stream fake = new MemoryStream();
 									fake.Write(bytebuff,0,bytelen);
+									fake.Position = 0;
 									pictureBox3.Image=new Bitmap(fake);
 									pictureBox3.Refresh();
 									fake.Close();	

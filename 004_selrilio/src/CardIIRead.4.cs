@@ -167,6 +167,7 @@ namespace selrilio
                             Stream stream;
                             stream = new MemoryStream();
                             stream.Write(ReadBuffPic, 0, readnum);
+                            stream.Position = 0;
                             pictureBox3.Image = new Bitmap(stream);
                             pictureBox3.Refresh();
                             stream.Close();
@@ -192,6 +193,7 @@ namespace selrilio
                             Stream stream;
                             stream = new MemoryStream();
                             stream.Write(ReadBuff, 0, readnum);
+                            stream.Position = 0;
                             doublebuffpic = new Bitmap(stream);
                             stream.Close();
                         }
@@ -372,8 +374,11 @@ namespace selrilio
                 scanviable = 1;
                 scanviable = 0;
             }
-            catch
+            catch (Exception ex)
             {
+                // A setting that cannot be used (a busy serial port, a server port that is no
+                // number) stops the set-up; the user is told why.
+                MessageBox.Show(ex.Message);
             }
 
         }

@@ -566,6 +566,7 @@ namespace selrilio {
                             catch { }
                             System.IO.MemoryStream fs = new System.IO.MemoryStream();
                             fs.Write(CommInterface.webimage, 0, CommInterface.webimagelen);
+                            fs.Position = 0;
                             Bitmap bmp = new Bitmap(fs);
                             fs.Close();
                             if (pictureBox2.Image != null) {

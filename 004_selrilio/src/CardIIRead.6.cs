@@ -70,6 +70,7 @@ namespace selrilio
 					{
 						MemoryStream readwristream= new MemoryStream();  
 						readwristream.Write (buffer,0,length);
+						readwristream.Position =0;
 						Bitmap    imageread  =new Bitmap(readwristream );
 						// Keep the photo's aspect ratio at a fixed width. For example, a 102-wide
 						// box and a 102x126 image give a height of 102*126/102 = 126. Integer math
@@ -186,6 +187,7 @@ namespace selrilio
 						i=(int)file.Length;
 						Stream  readwristream= new MemoryStream();  
 						readwristream.Write (buffer,0,i);
+						readwristream.Position =0;
 						this.pictureBox3.Image=new Bitmap(readwristream);
 						this.pictureBox3.Refresh();
 						readwristream.Close();
@@ -323,6 +325,7 @@ namespace selrilio
 								piclength=(int)picfils.Length;
 								Stream picstream=new MemoryStream();
 								picstream.Write (picbuffer,0,piclength);
+								picstream.Position =0;
 								picimage=new Bitmap(picstream);
 								System.Drawing.Imaging.ImageAttributes picattr=new System.Drawing.Imaging.ImageAttributes();
 								picattr.SetColorKey (Color.White,Color.White);
@@ -617,7 +620,7 @@ namespace selrilio
 				}
 				else
 				{
-					if(chkcardexpr.IndexOf ("黑体")>0)
+					if(chkcardexpr.IndexOf ("长期")>0)
 					{
 						chkcardexpr=chkcardexpr.Insert (6,".");
 						chkcardexpr=chkcardexpr.Insert (4,".");
@@ -646,6 +649,7 @@ namespace selrilio
 						read_in_decodebase64 =new MemoryStream ();
 
 						read_in_decodebase64.Write (convret,0,convret.Length);
+						read_in_decodebase64.Position =0;
 						Bitmap chkimageread=new Bitmap (read_in_decodebase64);
 
 						chk1Graph.DrawImage (chkimageread,new Rectangle (
@@ -745,7 +749,9 @@ namespace selrilio
 					{
 						try
 						{
-
+							// The slip is saved below: the device context, which would keep it
+							// locked, is given back first.
+							chk1Graph.ReleaseHdc(hdcPrinter);
 							MemoryStream tmpstream=new MemoryStream ();
 							
 							chkback1.Save(tmpstream,System.Drawing.Imaging.ImageFormat.Jpeg);
@@ -841,6 +847,8 @@ namespace selrilio
 						}
 						catch
 						{
+							chk1Graph.Dispose();
+							chkback1.Dispose ();
 							this.client.Close();
 							return false;
 						}

@@ -117,6 +117,7 @@ namespace selrilio
                                     if (readlength == 1 && bytebuffer[4] == 0x69)
                                     {
                                         readlength = serialPort2.Read(bytebuffer, 5, 2);
+                                        if (readlength == 1) readlength += serialPort2.Read(bytebuffer, 6, 1);
                                         try
                                         {
                                             // Length is high byte first, for example bytes 0x05

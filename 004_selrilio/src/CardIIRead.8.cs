@@ -46,6 +46,7 @@ namespace selrilio {
                         // Bitmap does not depend on the file stream after fs is closed.
                         Stream pstream = new MemoryStream();
                         pstream.Write(bytepic, 0, picwidth);
+                        pstream.Position = 0;
                         tmppicture = new Bitmap(pstream);
                         pstream.Close();
                     }
@@ -238,14 +239,17 @@ namespace selrilio {
                 new SolidBrush(Color.Black), 261, 522);
             }
             // The device context is taken only after all drawing is done, since the Graphics
-            // object cannot be drawn on while the handle is held.
-            IntPtr hdc = bmpphoto.GetHdc();
+            // object cannot be drawn on while the handle is held, and only for the local printer:
+            // the other outputs save or read newimagepic, which the held context would keep locked.
+            IntPtr hdc = IntPtr.Zero;
             // prttype selects the output: 0 for the local printer through the reader library, 1
             // for a network print server, 2 for a serial dot-matrix printer; any other value
             // prints nothing.
             if (prttype == 0)
             {
+                hdc = bmpphoto.GetHdc();
                 IDCardProc.IDCardReader.YAPrintIDCard(hdc, 0, 0, newimagepic.Width, newimagepic.Height);
+                bmpphoto.ReleaseHdc(hdc);
                 // A local print is counted right away, without any confirmation from the printer.
                 SysUtils.UpdatePrtCount(0);
                 MessageBox.Show("打印数据传输成功。");
@@ -358,7 +362,7 @@ namespace selrilio {
                     }
                 }
             }
-            bmpphoto.ReleaseHdc(hdc);
+            bmpphoto.Dispose();
             newimagepic.Dispose();
         }
 
@@ -385,6 +389,7 @@ namespace selrilio {
                         int picwidth = (int)fs.Length;
                         Stream pstream = new MemoryStream();
                         pstream.Write(bytepic, 0, picwidth);
+                        pstream.Position = 0;
                         tmppicture = new Bitmap(pstream);
                         pstream.Close();
                     }
@@ -421,10 +426,12 @@ namespace selrilio {
                 bmpphoto.DrawString(tmpstrchk, new System.Drawing.Font("黑体", 11, FontStyle.Regular),
                 new SolidBrush(Color.Black), 261, 522);
             }
-            IntPtr hdc = bmpphoto.GetHdc();
+            IntPtr hdc = IntPtr.Zero;
             if (prttype == 0)
             {
+                hdc = bmpphoto.GetHdc();
                 IDCardProc.IDCardReader.YAPrintIDCard(hdc, 0, 0, newimagepic.Width, newimagepic.Height);
+                bmpphoto.ReleaseHdc(hdc);
                 SysUtils.UpdatePrtCount(0);
                 MessageBox.Show("打印数据传输成功。");
             }
@@ -515,7 +522,7 @@ namespace selrilio {
                     }
                 }
             }
-            bmpphoto.ReleaseHdc(hdc);
+            bmpphoto.Dispose();
             newimagepic.Dispose();
         }
 
@@ -608,6 +615,7 @@ namespace selrilio {
                 if (CommInterface.webimagelen > 0)
                 {
                     Stream pstream = new MemoryStream(); pstream.Write(CommInterface.webimage, 0, CommInterface.webimagelen);
+                    pstream.Position = 0;
                     tmppicture = new Bitmap(pstream);
                     pstream.Close();
                 }
@@ -647,10 +655,12 @@ namespace selrilio {
             }
             bmpphoto.DrawString(getpolice(), new System.Drawing.Font("宋体", 10, FontStyle.Regular),
                    new SolidBrush(Color.Black), 207, 313);
-            IntPtr hdc = bmpphoto.GetHdc();
+            IntPtr hdc = IntPtr.Zero;
             if (prttype == 0)
             {
+                hdc = bmpphoto.GetHdc();
                 IDCardProc.IDCardReader.YAPrintIDCard(hdc, 0, 0, newimagepic.Width, newimagepic.Height);
+                bmpphoto.ReleaseHdc(hdc);
                 SysUtils.UpdatePrtCount(0);
                 MessageBox.Show("打印数据传输成功。");
             }
@@ -744,7 +754,7 @@ namespace selrilio {
                 }
             }
 
-            bmpphoto.ReleaseHdc(hdc);
+            bmpphoto.Dispose();
             newimagepic.Dispose();
         }
 
@@ -769,9 +779,11 @@ namespace selrilio {
                    new SolidBrush(Color.Black), 563, 413);
             bmpphoto.DrawString(String.Format("{0:dd}", DateTime.Now), new System.Drawing.Font("宋体", 12, FontStyle.Regular),
                    new SolidBrush(Color.Black), 609, 413);
-            IntPtr hdc = bmpphoto.GetHdc();
+            IntPtr hdc = IntPtr.Zero;
             if (prttype == 0) {
+                hdc = bmpphoto.GetHdc();
                 IDCardProc.IDCardReader.YAPrintIDCard(hdc, 0, 0, tmpimage.Width, tmpimage.Height);
+                bmpphoto.ReleaseHdc(hdc);
                 // The certificate is counted with UpdatePrtCount(1), whereas the card face,
                 // one-card photo and check result print use UpdatePrtCount(0).
                 SysUtils.UpdatePrtCount(1);
@@ -865,7 +877,7 @@ namespace selrilio {
                     }
                 }
             }
-            bmpphoto.ReleaseHdc(hdc);
+            bmpphoto.Dispose();
             tmpimage.Dispose();
         }
     }

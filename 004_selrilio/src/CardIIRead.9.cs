@@ -259,6 +259,7 @@ namespace selrilio
                }
                catch(System.Exception e2)
                {
+                 client.Close();
                  System.Windows.Forms.MessageBox.Show("网络异常,请检查。");
                }
            }
@@ -395,6 +396,7 @@ namespace selrilio
                }
                catch(System.Exception e2)
                {
+                 client.Close();
                  System.Windows.Forms.MessageBox.Show("网络异常,请检查。");
                }
 			   
@@ -534,6 +536,7 @@ namespace selrilio
                     }
                     catch(System.Exception e2)
                     {
+                      client.Close();
                       System.Windows.Forms.MessageBox.Show("网络异常,请检查。");
                     }
                 }
@@ -649,6 +652,7 @@ namespace selrilio
 					         tempLen = (int)file1.Length;
 					         System.IO.Stream stream = new System.IO.MemoryStream();
 					         stream.Write(temp, 0, tempLen);
+					         stream.Position = 0;
 					         Bitmap bmp= new Bitmap(stream);
                              // The width is scaled to keep the image's aspect ratio at the box
                              // height. For a 300×200 image in a 100-high box, the width becomes
@@ -829,6 +833,7 @@ namespace selrilio
                           // held open.
                           System.IO.Stream temStream = new System.IO.MemoryStream();
                           temStream.Write(temp , 0 ,  tempLen);
+                          temStream.Position = 0;
                           this.pictureBox3.Image =  new Bitmap(temStream);
                           this.pictureBox3.Refresh();
                           temStream.Close();
@@ -877,6 +882,7 @@ namespace selrilio
                           tempLen = (int)stream.Length;
                           System.IO.Stream temStream = new System.IO.MemoryStream();
                           temStream.Write(temp , 0 ,  tempLen);
+                          temStream.Position = 0;
                           this.pictureBox3.Image=  new Bitmap(temStream);
                           this.pictureBox3.Refresh();
                           temStream.Close();
@@ -972,9 +978,9 @@ namespace selrilio
             }
             finally
             {
+                // e.Graphics belongs to the paint event, which disposes it.
                 if (graph0 != null)
                 {
-                    graph0.Dispose();
                     graph0 = null;
                 }
             }

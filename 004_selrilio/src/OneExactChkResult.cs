@@ -767,6 +767,7 @@ namespace selrilio
                             catch
                             {
                             }
+                            mycom2.Dispose();
 
 			}
 			else if(myform4.myinterface.Equals("2"))
@@ -1069,6 +1070,7 @@ namespace selrilio
 			catch
 			{
 			}
+			mycom2.Dispose();
 	}
 }
 		

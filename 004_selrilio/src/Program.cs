@@ -193,7 +193,7 @@ namespace selrilio
                     {
                         sr = new System.IO.StreamReader("\\Flash Disk\\SetReader.ini");
                         string tmpstr = sr.ReadLine();
-                        if (tmpstr.Length > 0)
+                        if (tmpstr != null && tmpstr.Length > 0)
                         {
                             Globals.gl_readerport = Byte.Parse(tmpstr);
                             if (!IDCardProc.IDCardReader.OpenReader(Byte.Parse(tmpstr)))
@@ -445,7 +445,8 @@ namespace selrilio
                                 bufsize = (int)httpResp2.ContentLength;
                                 bufsize2 = bufsize;
 
-                                byte[] filebuf = new byte[bufsize];
+                                // 服务器未给出长度(-1)时按块读到流结束
+                                byte[] filebuf = new byte[bufsize < 0 ? 4096 : bufsize];
                                 try
                                 {
                                     if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\downloadfile"))
@@ -464,15 +465,21 @@ namespace selrilio
                                 int readsize = 0;
                                 while (true)
                                 {
-                                    readsize = httpResp2.GetResponseStream().Read(filebuf, 0, bufsize2);
+                                    readsize = httpResp2.GetResponseStream().Read(filebuf, 0, bufsize2 < 0 ? filebuf.Length : bufsize2);
                                     if (readsize > 0)
                                     {
-                                        bufsize2 = bufsize2 - readsize;
+                                        bufsize2 = bufsize2 < 0 ? bufsize2 : bufsize2 - readsize;
                                         fs.Write(filebuf, 0, readsize);
-                                        if (bufsize2 > 0)
+                                        if (bufsize2 != 0)
                                         {
                                             continue;
                                         }
+                                    }
+                                    else if (bufsize2 > 0)
+                                    {
+                                        // 连接在文件收完前断开：文件不完整，不安装
+                                        fs.Close();
+                                        throw new System.IO.EndOfStreamException(filename);
                                     }
                                     if (bufsize2 <= 0)
                                     {

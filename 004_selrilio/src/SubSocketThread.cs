@@ -45,7 +45,8 @@ namespace selrilio
                             Directory.CreateDirectory(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + @"\print");
                         }
                         // The name uses the time down to 1/10000 s and is retried until no such
-                        // file exists, so two sessions never share a file.
+                        // file exists, so two sessions never share a file. A file that cannot be
+                        // created ends the retries: the job is received and dropped.
                         while (true)
                         {
                             try
@@ -59,7 +60,7 @@ namespace selrilio
                                     break;
                                 }
                             }
-                            catch { }
+                            catch { break; }
                         }
                     }
                     try

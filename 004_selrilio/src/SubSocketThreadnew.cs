@@ -62,7 +62,8 @@ namespace selrilio
                             {
                                 // The name is built from the current time down to ten-thousandths
                                 // of a second, so the loop retries until the clock gives a name
-                                // not yet used.
+                                // not yet used. A file that cannot be created ends the retries:
+                                // the job is received and dropped.
                                 if (!File.Exists(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) + "\\print\\" + string.Format("{0:yyyyMMddHHmmssffff}", DateTime.Now) + ".bin"))
                                 {
                                     // DateTime.Now is read again here, so the created name can
@@ -71,7 +72,7 @@ namespace selrilio
                                     break;
                                 }
                             }
-                            catch { }
+                            catch { break; }
                         }
                     }
                     try
