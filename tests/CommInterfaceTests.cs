@@ -13,6 +13,7 @@ namespace Tests
     {
         const string Id = "110101198001010010", Name = "张三", Office = "北京市公安局东城分局";
         const string User = "test01", Pwd = "123456";
+        const string Special = "k&y+1%=#z";   // test03's password: characters that a query or form gives a meaning to
         static readonly string Out = Path.GetDirectoryName(typeof(CommInterface).Assembly.Location);
         readonly Center center = Center.Start();
         readonly string dir = Path.Combine(Path.GetTempPath(), "comm" + Guid.NewGuid().ToString("N"));
@@ -41,15 +42,22 @@ namespace Tests
 
         static bool Check(string iface, string url, string id, string name, out string police, out string code)
         {
-            string rname, rno, text, html;
+            string rname, rno;
+            return Check(iface, url, id, name, out rname, out rno, out police, out code);
+        }
+
+        static bool Check(string iface, string url, string id, string name, out string rname, out string rno, out string police, out string code)
+        {
+            string text, html;
             return CommInterface.Common_CheckCustomInfo(iface, url, "0001", id, name, "1", "0001", 0, "",
                 out rname, out rno, out police, out code, out text, out html);
         }
 
-        // C1-C4 and C7 for one interface: login with a wrong and a good password, a check of a
-        // matching person (00, office, photo in webimage and saved under gl_datasavepath\data), of
-        // one without a photo (01) and of an unknown number (03), logout, and the password change
-        // where the interface has one.
+        // C1-C4 and C7 for one interface: login with a wrong and a good password (and one with
+        // & + % = #), a check of a matching person (00, office, photo in webimage and saved under
+        // gl_datasavepath\data; interface 1's arrives in pieces), of one without a photo (01, with
+        // name and number), and of an unknown number (03), logout, and the password change (to
+        // one with & + % = #) where the interface has one.
         [Theory]
         [InlineData("0")] [InlineData("1")] [InlineData("2")] [InlineData("3")] [InlineData("4")]
         [InlineData("5")] [InlineData("7")] [InlineData("10")] [InlineData("11")] [InlineData("12")]
@@ -62,6 +70,9 @@ namespace Tests
             else
                 // 1, 2 and 7 only store the user for the check, so any password is accepted
                 Assert.Equal(iface == "1" || iface == "2" || iface == "7", Login(iface, url, User, "wrong"));
+            // the interfaces that send the password in a query or form take test03's as typed
+            if (new[] { "0", "3", "4", "10", "11", "12", "14", "16" }.Contains(iface))
+                Assert.True(Login(iface, url, "test03", Special));
             Assert.True(Login(iface, url, User, Pwd));
             CommInterface.gl_datasavepath = dir;
 
@@ -73,9 +84,11 @@ namespace Tests
             Assert.Equal(photo, CommInterface.Common_PicData().Take(photo.Length).ToArray());
             Assert.Equal(photo, File.ReadAllBytes(Path.Combine(dir, "data", Id + ".jpg")));
 
-            // a match without a photo: the office, and no photo left over from the person before
-            Assert.True(Check(iface, url, "110101199002020020", "李四", out police, out code));
+            // a match without a photo: name, number and office, and no photo left over from the person before
+            string rname, rno;
+            Assert.True(Check(iface, url, "110101199002020020", "李四", out rname, out rno, out police, out code));
             Assert.Equal("01", code);
+            Assert.Equal("李四|110101199002020020", rname + "|" + rno);
             Assert.Equal(Office, police.Trim());
             Assert.Equal(0, CommInterface.Common_PicLen());
 
@@ -84,8 +97,8 @@ namespace Tests
 
             if (iface == "0" || iface == "3")
             {
-                Assert.True(CommInterface.Common_ChangeUserPWD(iface, url, Pwd, "abc123", "abc123", 0, "", out result));
-                Assert.True(Login(iface, url, User, "abc123"));
+                Assert.True(CommInterface.Common_ChangeUserPWD(iface, url, Pwd, Special, Special, 0, "", out result));
+                Assert.True(Login(iface, url, User, Special));
             }
             bool open = center.Server.FindSession(CommInterface.Cookie) != null;
             Assert.True(CommInterface.Common_Logout(iface, url, User, Pwd, 0, "", out result));

@@ -3,6 +3,7 @@ using System.Data;
 using System.Text;
 using System.Net;
 using System.IO;
+using System.Web;
 using System.Net.Sockets;
 using System.Threading;
 namespace CommonInterface
@@ -15,7 +16,7 @@ namespace CommonInterface
 		    try		{
 			    result = "";
 			    Encoding GB2312Encoding = Encoding.GetEncoding("GB2312");
-			    HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://"+url+"/picpBase/SecurityAction.do?method=login&piUsersDto.usercode="+postuser+"&piUsersDto.password="+postpwd);
+			    HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://"+url+"/picpBase/SecurityAction.do?method=login&piUsersDto.usercode="+postuser+"&piUsersDto.password="+HttpUtility.UrlEncode(postpwd,GB2312Encoding));
 			    request.Timeout = 60000 + 8000;
 			    if( useproxy > 0)				{
 			    	WebProxy proxyserver = new WebProxy("http://"+proxyparam+"/",true);
@@ -86,8 +87,8 @@ namespace CommonInterface
         {
             try
             {
-                string conpassword = "password=" + oldpwd + "&newpassword1="+newpwd+"&newpassword2="+renewpwd;  
                 Encoding GB2312Encoding = Encoding.GetEncoding("GB2312");
+                string conpassword = "password=" + HttpUtility.UrlEncode(oldpwd,GB2312Encoding) + "&newpassword1="+HttpUtility.UrlEncode(newpwd,GB2312Encoding)+"&newpassword2="+HttpUtility.UrlEncode(renewpwd,GB2312Encoding);  
                 byte[] requestData = Encoding.ASCII.GetBytes(conpassword);
               
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create("http://" + url + "/picpBase/PIUserAction.do?method=updatepassword&"+conpassword);
@@ -375,6 +376,12 @@ namespace CommonInterface
                 /***成功返回***/
                 byte[] msgbuff = new byte[110];
                 read_byte = pClient.Client.Receive(msgbuff,104,SocketFlags.None);
+                int more_byte = read_byte;
+                while( more_byte > 0 && read_byte < 104 )
+                {
+                    more_byte = pClient.Client.Receive(msgbuff,read_byte,104-read_byte,SocketFlags.None);
+                    read_byte += more_byte;
+                }
                 resultno = chkcardno;
                 resultname = chkname;
                 resultpolice = "";
@@ -393,7 +400,7 @@ namespace CommonInterface
                         read_byte = 0;
                         while( true )
                         {
-                            recv_byte = pClient.Client.Receive(webimage,read_byte,pClient.Client.Available,SocketFlags.None);
+                            recv_byte = pClient.Client.Receive(webimage,read_byte,webimage.Length-read_byte,SocketFlags.None);
                             if( recv_byte > 0 )
                             {
                                 read_byte += recv_byte;

@@ -14,7 +14,7 @@ namespace CommonInterface {
 			{
 				result = "";
 				Encoding cn = Encoding.GetEncoding("GB2312");
-				string aaa = "http://" + url + "/id/aas/auth.action?userCode=" + postuser + "&password=" + postpwd;
+				string aaa = "http://" + url + "/id/aas/auth.action?userCode=" + postuser + "&password=" + System.Web.HttpUtility.UrlEncode(postpwd, cn);
 				HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create(aaa);
 				httpRequest.Timeout = 68000;
 				if (useproxy > 0)
@@ -322,6 +322,8 @@ namespace CommonInterface {
 
 		private static bool Common_ValidUser_xyyh(string url, string postuser, string postuser_cn, string postpwd, int useproxy, string proxyparam, out string result)
 		{
+		  postuser = System.Security.SecurityElement.Escape(postuser);
+		  postpwd = System.Security.SecurityElement.Escape(postpwd);
 		  string myparamstr = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Request sessionKey=\"D~3a~5cCICS~5cwebApp~5cjsp~5cindex~2exml\"><Command id=\"Command_submit\" action=\"logonCheck\"><Datasets><Dataset id=\"Dataset_Permission\" pageSize=\"10\" pageNo=\"1\" filter=\"\"><Fields><Field name=\"authCode\" dataType=\"string\"/></Fields></Dataset></Datasets><Records><Record dataset=\"Dataset_Permission\" state=\"0\"><Old>bz,</Old><New>bz,</New></Record><Record dataset=\"Dataset_Permission\" state=\"0\"><Old>bz,</Old><New>bz,</New></Record><Record dataset=\"Dataset_Permission\" state=\"0\"><Old>bz,</Old><New>bz,</New></Record><Record dataset=\"Dataset_Permission\" state=\"0\"><Old>bz,</Old><New>bz,</New></Record><Record dataset=\"Dataset_Permission\" state=\"0\"><Old>bz,</Old><New>bz,</New></Record><Record dataset=\"Dataset_Permission\" state=\"0\"><Old>bz,</Old><New>bz,</New></Record><Record dataset=\"Dataset_Permission\" state=\"0\"><Old>bz,</Old><New>bz,</New></Record><Record dataset=\"Dataset_Permission\" state=\"0\"><Old>bz,</Old><New>bz,</New></Record><Record dataset=\"Dataset_Permission\" state=\"0\"><Old>bz,</Old><New>bz,</New></Record><Record dataset=\"Dataset_Permission\" state=\"0\"><Old>bz,</Old><New>bz,</New></Record></Records><Table id=\"logon-table\"><Row>~20,</Row><Row>,</Row><Row>,</Row><Row>,</Row><Row>,</Row></Table><Input id=\"Editor_usercode\" value=\"" + postuser + "\" /><Input id=\"Editor_pwd\" value=\"" + postpwd + "\" /><SubmitForm><Table id=\"logon-table\"><Row>~20,</Row><Row>,</Row><Row>,</Row><Row>,</Row><Row>,</Row></Table><Input id=\"Editor_usercode\" value=\"" + postuser + "\" /><Input id=\"Editor_pwd\" value=\"" + postpwd + "\" /></SubmitForm></Command></Request>";
 
 		  byte[] byteparam = Encoding.ASCII.GetBytes(myparamstr);

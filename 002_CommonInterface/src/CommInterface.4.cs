@@ -586,8 +586,6 @@ namespace CommonInterface
                 return false;
 		    }
 
-            resultname = "";
-            resultno = "";
             htmlresult = "";
             return true;
 	 }
@@ -694,7 +692,7 @@ namespace CommonInterface
                     if (resp != null) ((IDisposable)resp).Dispose();
                 }
 
-                httpparam = "GUIYDH=" + postuser + "&JIOYMM=" + postpwd + "&login=%C7%A9%B5%BD";
+                httpparam = "GUIYDH=" + postuser + "&JIOYMM=" + System.Web.HttpUtility.UrlEncode(postpwd, encode) + "&login=%C7%A9%B5%BD";
 
                 byte[] postdatas = System.Text.Encoding.ASCII.GetBytes(httpparam);
 

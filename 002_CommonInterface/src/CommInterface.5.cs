@@ -206,6 +206,7 @@ namespace CommonInterface
                     }
                     catch (Exception ex1)
                     {
+                        myhttpWebResponse.Close();
                         resultname = "http 失败,param=" + param;
                         resultno = "";
                         resultchkcode = "";
@@ -339,7 +340,7 @@ namespace CommonInterface
                 Cookie = "";
                 jh_url = url;
                 Encoding encoding = Encoding.GetEncoding("GB2312");
-                HttpWebRequest wr1 = (HttpWebRequest)WebRequest.Create("http://" + url + "/cicsweb/login.jsf?username=" + postuser + "&password=" + postpwd);
+                HttpWebRequest wr1 = (HttpWebRequest)WebRequest.Create("http://" + url + "/cicsweb/login.jsf?username=" + postuser + "&password=" + HttpUtility.UrlEncode(postpwd, encoding));
                 wr1.Timeout = 68000;
                 if (useproxy > 0)
                 {
@@ -596,12 +597,12 @@ out string result)
 
                 if (m == 1)
                 {
-                    // The username and password are put into the body as they are given. The fixed
-                    // login value is already a %XX-escaped GB2312 text.
+                    // The username is put into the body as it is given, the password %XX-escaped
+                    // as GB2312. The fixed login value is already a %XX-escaped GB2312 text.
                     param = "username=" +
                         postuser +
                         "&password=" +
-                        postpwd +
+                        HttpUtility.UrlEncode(postpwd, encoding) +
                         "&login=%B5%C7%C2%BC";
 
                     byte[] mybyte = Encoding.ASCII.GetBytes(param);
@@ -661,7 +662,7 @@ out string result)
                     param = "username=" +
                         postuser +
                         "&password=" +
-                        postpwd;
+                        HttpUtility.UrlEncode(postpwd, encoding);
                     byte[] mybyte = Encoding.ASCII.GetBytes(param);
                     HttpWebRequest myhttpWebRequest = (HttpWebRequest)WebRequest.Create("http://" + url + "/PBCHK/UserForceLoginServlet");
                     myhttpWebRequest.Timeout = 68000;
@@ -1142,7 +1143,7 @@ out string result)
                 {
                     // The user ID and password are sent in the query string of a GET, not in a
                     // form body.
-                    HttpWebRequest myhttpWebRequest = (HttpWebRequest)WebRequest.Create("http://" + url + "/PIVS/Login.do?userId=" + postuser + "&password=" + postpwd );
+                    HttpWebRequest myhttpWebRequest = (HttpWebRequest)WebRequest.Create("http://" + url + "/PIVS/Login.do?userId=" + postuser + "&password=" + HttpUtility.UrlEncode(postpwd, encoding) );
                     myhttpWebRequest.Timeout = 68000;
                     if (useproxy > 0)
                     {

@@ -415,8 +415,8 @@ namespace CommonInterface
                         xmlNode.WriteTo(xmlwriter);
                         xmlwriter.Flush();
                         xmlwriter.Close();
-                        resultname = "";
-                        resultno = "";
+                        resultname = chkname;
+                        resultno = chkcardno;
                         resultpolice = "";
                         resultchkcode = "";
                         resultchkstr = "";
@@ -527,8 +527,8 @@ namespace CommonInterface
                         {
                             resultchkcode = "07";
                         }
-                        // The XML dump is removed before returning; resultname and resultno stay
-                        // empty on this path.
+                        // The XML dump is removed before returning; resultname and resultno echo
+                        // the name and number checked.
                         if (System.IO.File.Exists(myweburl + "\\" + chkcardno + ".txt"))
                         {
                             #region //删除XML文件

@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Net;
 using System.IO;
+using System.Web;
 using System.Runtime.InteropServices;
 namespace CommonInterface
 {
@@ -429,7 +430,7 @@ namespace CommonInterface
             {
                 result = "";
                 Encoding myEnc = Encoding.GetEncoding("GB2312");
-                HttpWebRequest Myrequest = (HttpWebRequest)WebRequest.Create("http://" + url + "/picp/SecurityAction.do?method=login&piUsersDto.usercode=" + postuser + "&piUsersDto.password=" + postpwd);
+                HttpWebRequest Myrequest = (HttpWebRequest)WebRequest.Create("http://" + url + "/picp/SecurityAction.do?method=login&piUsersDto.usercode=" + postuser + "&piUsersDto.password=" + HttpUtility.UrlEncode(postpwd, myEnc));
                 if (useproxy > 0)
                 {
                     WebProxy myProxy = new WebProxy("http://" + proxyparam + "/", true);
@@ -518,8 +519,8 @@ namespace CommonInterface
             try
             {
                 string postxml;
-                postxml = "password=" + oldpwd + "&newpassword1=" + newpwd + "&newpassword2=" + renewpwd;
                 Encoding myEnc = Encoding.GetEncoding("GB2312");
+                postxml = "password=" + HttpUtility.UrlEncode(oldpwd, myEnc) + "&newpassword1=" + HttpUtility.UrlEncode(newpwd, myEnc) + "&newpassword2=" + HttpUtility.UrlEncode(renewpwd, myEnc);
                 byte[] postBuffer = Encoding.ASCII.GetBytes(postxml);
                 HttpWebRequest webrequest = (HttpWebRequest)WebRequest.Create("http://" + url + "/picp/PIUserAction.do?method=updatepassword&" + postxml);
                 if (useproxy > 0)
@@ -761,7 +762,7 @@ namespace CommonInterface
             {
                 result = "";
                 Encoding myEnc = Encoding.GetEncoding("GB2312");
-                HttpWebRequest Myrequest = (HttpWebRequest)WebRequest.Create("http://" + url + "/IDCheck/Login.do?UserCode=" + postuser + "&Password=" + postpwd);
+                HttpWebRequest Myrequest = (HttpWebRequest)WebRequest.Create("http://" + url + "/IDCheck/Login.do?UserCode=" + postuser + "&Password=" + HttpUtility.UrlEncode(postpwd, myEnc));
                 if (useproxy > 0)
                 {
                     WebProxy myProxy = new WebProxy("http://" + proxyparam + "/", true);

@@ -236,7 +236,8 @@ namespace CenterStandIn
         }
 
         // Interface 1 (jdif): 54 bytes in ("00010"+business code, GBK name in 6..35, id in 36..53, space
-        // padded); 104 bytes out ("0002", code, GBK office in 6..55, spaces), then the base64 photo for 00.
+        // padded); 104 bytes out ("0002", code, GBK office in 6..55, spaces), then the base64 photo for 00,
+        // as it comes over a slow line: in pieces of 512 bytes, 300 ms apart.
         void ServeJdif(Socket s)
         {
             byte[] req = ReadSome(s, (b, n) => n >= 54);
@@ -248,7 +249,13 @@ namespace CenterStandIn
             byte[] office = Gbk.GetBytes(Office(code, p));
             Array.Copy(office, 0, head, 6, Math.Min(50, office.Length));
             byte[] photo = code == "00" ? Encoding.ASCII.GetBytes(Convert.ToBase64String(Photo(p))) : new byte[0];
-            Send(s, head.Concat(photo).ToArray());
+            s.Send(head);
+            for (int i = 0; i < photo.Length; i += 512)
+            {
+                Thread.Sleep(300);
+                s.Send(photo, i, Math.Min(512, photo.Length - i), SocketFlags.None);
+            }
+            Send(s, new byte[0]);
         }
 
         static string Tag(string xml, string tag)

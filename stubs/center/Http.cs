@@ -275,7 +275,7 @@ namespace CenterStandIn
             if (r.Path == "/webApp/servlet/dataengine")
             {
                 string xml = Encoding.UTF8.GetString(r.Body);
-                Func<string, string> input = id => Regex.Match(xml, "<Input id=\"" + id + "\" value=\"([^\"]*)\"").Groups[1].Value;
+                Func<string, string> input = id => System.Net.WebUtility.HtmlDecode(Regex.Match(xml, "<Input id=\"" + id + "\" value=\"([^\"]*)\"").Groups[1].Value);
                 string action = Regex.Match(xml, "action=\"(\\w+)\"").Groups[1].Value;
                 if (action == "logonCheck" && Login(input("Editor_usercode"), input("Editor_pwd")))
                     return Page(ok, NewSession(input("Editor_usercode")));
@@ -357,7 +357,7 @@ namespace CenterStandIn
             return Page("<html><body><form action=\"UserLoginServlet\" method=\"post\">用户名<input name=\"username\">密码<input name=\"password\"></form></body></html>", NewSession(null));
         }
 
-        // ---- /PIVS (interface 11): session page, login, logout, check, photo ----
+        // ---- /PIVS (interface 11): session page, login, logout, check (the office right after its label), photo ----
         Response Pivs(Request r, Session s)
         {
             switch (r.Path)
@@ -375,7 +375,7 @@ namespace CenterStandIn
                     string code = SessionCheck(s, r["id1"], r["name1"], out p);
                     return Page("<html><head><title>单笔核查</title></head><body><h3>单笔核查</h3><table><tr><td>姓名&nbsp;" + r["name1"] + "</td><td>身份证号&nbsp;" + r["id1"] + "</td></tr>"
                         + "<tr><td><input type=\"hidden\" name=\"checkResult\" value=\"" + code + "\"><input type=\"text\" name=\"checkResultDes\" value=\"" + Text(code) + "\"></td>"
-                        + "<td>签发机关&nbsp;" + Office(code, p) + "</td></tr></table></body></html>");
+                        + "<td>签发机关" + Office(code, p) + "</td></tr></table></body></html>");
                 case "/PIVS/PhotoTract.do":
                     return Jpeg(SessionPhoto(s, r["id"]));
             }
@@ -415,7 +415,7 @@ namespace CenterStandIn
 
         // ---- SOAP 1.1 at /CIDAuthWebService/Service.asmx, namespace http://tempuri.org/:
         // RemoteLogin(user, ..) and RemoteExit(user) -> bool; SignleCheck(cardno, name, user, ...) ->
-        // <Result><hcjg>text</hcjg><qfjg>office + 4 characters</qfjg><pic>base64</pic></Result>.
+        // <Result><hcjg>text</hcjg><qfjg>office + 4 characters</qfjg><pic>base64</pic></Result>, <pic> only for 00.
         // Arguments are taken by position. SignleCheck needs a user logged in with RemoteLogin.
         Response Soap(Request r)
         {
@@ -443,8 +443,8 @@ namespace CenterStandIn
                     lock (soapUsers) on = soapUsers.Contains(a[2]);
                     Person p;
                     string code = Check(a[0], a[1], on, out p);
-                    result = "<Result><hcjg>" + Text(code) + "</hcjg><qfjg>" + Office(code, p) + (a[0].Trim() + "0000").Substring(0, 4) + "</qfjg><pic>"
-                        + (code == "00" ? Convert.ToBase64String(Photo(p)) : "") + "</pic></Result>";
+                    result = "<Result><hcjg>" + Text(code) + "</hcjg><qfjg>" + Office(code, p) + (a[0].Trim() + "0000").Substring(0, 4) + "</qfjg>"
+                        + (code == "00" ? "<pic>" + Convert.ToBase64String(Photo(p)) + "</pic>" : "") + "</Result>";
                 }
                 else throw new Exception("unknown operation " + op);
             }
