@@ -400,7 +400,8 @@ namespace CommonInterface
                         read_byte = 0;
                         while( true )
                         {
-                            recv_byte = pClient.Client.Receive(webimage,read_byte,webimage.Length-read_byte,SocketFlags.None);
+                            // 照片可分多段到达：等下一段至多2秒，连接关闭或2秒无数据即收完
+                            recv_byte = pClient.Client.Poll(2000000, SelectMode.SelectRead) ? pClient.Client.Receive(webimage,read_byte,webimage.Length-read_byte,SocketFlags.None) : 0;
                             if( recv_byte > 0 )
                             {
                                 read_byte += recv_byte;
