@@ -93,6 +93,16 @@ namespace Tests
                 typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance)
                     .Invoke(button, new object[] { EventArgs.Empty });
                 Assert.Equal(1, clicks);
+                // Shrunk to nothing (a minimized form's docked button) and back, it paints again;
+                // the resize raises no error (which the message loop would report).
+                Exception error = null;
+                System.Threading.ThreadExceptionEventHandler onError = (s, e) => error = e.Exception;
+                Application.ThreadException += onError;
+                try { button.Size = Size.Empty; }
+                finally { Application.ThreadException -= onError; }
+                Assert.Null(error);
+                button.Size = new Size(40, 20);
+                Assert.Equal(down, Draw(button).GetPixel(20, 10));
             }
         }
 
@@ -111,6 +121,17 @@ namespace Tests
                 Assert.Equal("卡片", panel.Text);
                 Assert.Equal(panel.BackColor.ToArgb(), image.GetPixel(0, 0).ToArgb());
                 Assert.Equal(Color.Green.ToArgb(), image.GetPixel(10, 10).ToArgb());
+
+                // Built by the designer's constructor (no caption label), it still takes a text
+                // and font and a release.
+                ImagePanel bare = new ImagePanel();
+                f.Controls.Add(bare);
+                bare.Text = "照片";
+                bare.Font = new Font(FontFamily.GenericSansSerif, 12f);
+                Assert.Equal("照片", bare.Text);
+                Assert.Equal(12f, bare.Font.Size);
+                typeof(ImagePanel).GetMethod("OnMouseUp", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(bare, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
             }
         }
 

@@ -159,7 +159,8 @@ namespace IxteLix.Controls
                     }
                     // The pressed caption is offset by CaptionDownShift, which shifts it 1,1 by
                     // default to look pushed in.
-                    PaintGraphics.DrawString(Caption, Font, new SolidBrush(ForeColor), new Rectangle(ClientRectangle.X + CaptionDownShift.Width, ClientRectangle.Y + CaptionDownShift.Height, ClientRectangle.Width, ClientRectangle.Height), CaptureFormat);
+                    using (SolidBrush brush = new SolidBrush(ForeColor))
+                        PaintGraphics.DrawString(Caption, Font, brush, new Rectangle(ClientRectangle.X + CaptionDownShift.Width, ClientRectangle.Y + CaptionDownShift.Height, ClientRectangle.Width, ClientRectangle.Height), CaptureFormat);
                     break;
                 case ButtonStatusEnum.MouseUP:
                     if (mouseUpImage == null)
@@ -175,7 +176,8 @@ namespace IxteLix.Controls
                     {
                         DrawTopImage(mouseUpImage);
                     }
-                    PaintGraphics.DrawString(Caption, Font, new SolidBrush(ForeColor), ClientRectangle, CaptureFormat);
+                    using (SolidBrush brush = new SolidBrush(ForeColor))
+                        PaintGraphics.DrawString(Caption, Font, brush, ClientRectangle, CaptureFormat);
                     break;
                 case ButtonStatusEnum.Disable:
                     if (disableImage == null)
@@ -191,7 +193,8 @@ namespace IxteLix.Controls
                     {
                         DrawTopImage(disableImage);
                     }
-                    PaintGraphics.DrawString(Caption, Font, new SolidBrush(Color.Gray), ClientRectangle, CaptureFormat);
+                    using (SolidBrush brush = new SolidBrush(Color.Gray))
+                        PaintGraphics.DrawString(Caption, Font, brush, ClientRectangle, CaptureFormat);
                     break;
             }
             // The whole buffer is copied at once; together with the empty OnPaintBackground this
@@ -208,9 +211,18 @@ namespace IxteLix.Controls
 
         protected override void OnResize(EventArgs e)
         {
-            // A new buffer is made on each resize; the old Bitmap and Graphics are not disposed.
-            PaintImage = new Bitmap(this.Size.Width, this.Size.Height);
-            PaintGraphics = Graphics.FromImage(PaintImage);
+            // A new buffer is made on each resize and the old Bitmap and Graphics are disposed; a
+            // control of no width or height (e.g. on a minimized form) keeps the old one, as a
+            // Bitmap needs both sides above zero.
+            if (this.Width > 0 && this.Height > 0)
+            {
+                if (PaintGraphics != null)
+                    PaintGraphics.Dispose();
+                if (PaintImage != null)
+                    PaintImage.Dispose();
+                PaintImage = new Bitmap(this.Size.Width, this.Size.Height);
+                PaintGraphics = Graphics.FromImage(PaintImage);
+            }
             base.OnResize(e);
         }
 

@@ -126,8 +126,8 @@ namespace IxteLix.Controls
                 this.Top -= 2;
 
                 // A release raises Click only when the point lies strictly inside the caption's
-                // bounds.
-                if (Lab.Left < e.X && Lab.Right > e.X && Lab.Top < e.Y && Lab.Bottom > e.Y)
+                // bounds; a panel built without its caption has none.
+                if (Lab != null && Lab.Left < e.X && Lab.Right > e.X && Lab.Top < e.Y && Lab.Bottom > e.Y)
                 {
                     OnClick(e);
                 }
@@ -223,7 +223,8 @@ namespace IxteLix.Controls
         }
 
         /// <summary>
-        /// Font and Text read and write the caption label rather than the panel.
+        /// Font and Text read and write the caption label rather than the panel; the panel's own
+        /// while there is no label (before it is made, or built by the other constructors).
         /// </summary>
         public override Font Font
         {
@@ -233,7 +234,10 @@ namespace IxteLix.Controls
             }
             set
             {
-                this.Lab.Font = value;
+                if (this.Lab == null)
+                    base.Font = value;
+                else
+                    this.Lab.Font = value;
             }
         }
 
@@ -241,12 +245,15 @@ namespace IxteLix.Controls
         {
             get
             {
-                return Lab.Text;
+                return Lab == null ? base.Text : Lab.Text;
             }
             set
             {
 
-                this.Lab.Text = value;
+                if (this.Lab == null)
+                    base.Text = value;
+                else
+                    this.Lab.Text = value;
             }
         }
 
