@@ -82,6 +82,12 @@ namespace Tests
                 Assert.True(ReadICcard.FormatICcard(2));
                 Assert.True(ReadICcard.WriteData(2, text));
                 Assert.Equal(text, ReadICcard.ReadData(2).TrimEnd('\0'));
+                // WriteDataAdd with 127 to 252 characters: the first 126 in slot 0, the rest in slot 1.
+                string add = string.Concat(Enumerable.Repeat("Card 0012345, issued 2010-09-25; ", 6));
+                Assert.True((bool)typeof(ReadICcard).GetMethod("WriteDataAdd", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new ReadICcard(), new object[] { 2, add }));
+                string read = ReadICcard.ReadData(2);
+                Assert.Equal(add.Substring(0, 126), read.Substring(0, 126));
+                Assert.Equal(add.Substring(126), read.Substring(222, add.Length - 126));
                 Assert.True(ReadICcard.HaltCard(2));
                 Assert.False(ReadICcard.HaltCard(2));
                 // A halted card keeps silent.
@@ -124,6 +130,10 @@ namespace Tests
             using (new CardRig())
             {
                 Assert.True(ReadICcard.FormatICcard(2));
+                // No place tag: the card number, and the data written back as it was.
+                Assert.True(ReadICcard.WriteData(2, "<kahao>0013</kahao>"));
+                Assert.Equal("0013", ReadICcard.ReadWriteData(2, "<x>3</x>"));
+                Assert.StartsWith("<kahao>0013</kahao>\0", ReadICcard.ReadData(2));
                 // No end tag yet: no card number, and no exception.
                 Assert.True(ReadICcard.WriteData(2, "<changsuo>场所B"));
                 Assert.Equal("", ReadICcard.ReadWriteData(2, "<x>2</x>"));

@@ -4,10 +4,12 @@
 //   mono iccard.exe <pty>
 // The card starts new (no files; the issuer key 00 and the transport key 01 this system's cards
 // are issued with); the files and keys it is then given live for the run. Frames: 02, a two-byte count of the bytes after it, the command, an XOR of all bytes before.
-// Replies alike, the status word at the index the count gives. A card that does not answer (no
-// match, halted, not activated) gets no reply.
+// Replies alike, the status word at the index the count gives, sent a byte at a time at the pace
+// of the line (115200 baud). A card that does not answer (no match, halted, not activated) gets
+// no reply.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Security.Cryptography;
 
@@ -285,8 +287,14 @@ namespace StandIn.ICCard
                     answer.CopyTo(reply, 3);
                     for (int i = 0; i < reply.Length - 1; i++)
                         reply[reply.Length - 1] ^= reply[i];
-                    output.Write(reply, 0, reply.Length);
-                    output.Flush();
+                    // Ten bits a byte at 115200 baud, as the reader puts them on the line.
+                    Stopwatch pace = Stopwatch.StartNew();
+                    for (int i = 0; i < reply.Length; i++)
+                    {
+                        while (pace.Elapsed.TotalSeconds < i * 10 / 115200.0) { }
+                        output.WriteByte(reply[i]);
+                        output.Flush();
+                    }
                 }
             }
         }

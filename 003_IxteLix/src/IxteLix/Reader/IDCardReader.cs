@@ -320,8 +320,8 @@ namespace IxteLix.Reader
         /// <param name="msg"></param>
         public static bool ReadCardInfoNoPic(string imageFileName, ref IDCardInfo cardInfo, out string msg)
         {
-            // The default builder capacity is what the driver can write its message into.
-            StringBuilder sb = new StringBuilder();
+            // The driver is told no length, so the builder holds 200 characters, as for the SAM id.
+            StringBuilder sb = new StringBuilder(200);
             try
             {
                 return ReadIDCardNoPic(imageFileName, ref cardInfo, sb);

@@ -291,9 +291,6 @@ namespace IxteLix.Reader
                     }
                 }
                 res = true;
-                // This method has no finally block, so the port is closed on the success path and
-                // in the catch. The early returns above leave the port in whatever state
-                // serialsend left it.
                 SerialPort1.Close();
                 return res;
 
@@ -302,6 +299,12 @@ namespace IxteLix.Reader
             {
                 SerialPort1.Close();
                 return false;
+            }
+            finally
+            {
+                // The early returns above close the port here.
+                if (SerialPort1.IsOpen)
+                    SerialPort1.Close();
             }
         }
 
@@ -346,10 +349,11 @@ namespace IxteLix.Reader
             try
             {
                 // ReadByte blocks until the first reply byte arrives or the timeout passes. The
-                // rest is then taken from whatever is already buffered, with no wait, so a reply
-                // that arrives slowly may be only partly read.
+                // rest is read as it arrives, until the count in bytes 1 and 2 and the bytes it
+                // counts are in (or the buffer is full), each read within the timeout.
                 CardOperate.ApduRecvDateBuff[0] = (byte)serialPort1.ReadByte();
-                serialPort1.Read(CardOperate.ApduRecvDateBuff, 1, serialPort1.BytesToRead);
+                for (int got = 1; got < CardOperate.ApduRecvDateBuff.Length && (got < 3 || got < 3 + ((CardOperate.ApduRecvDateBuff[1] << 8) | CardOperate.ApduRecvDateBuff[2])); )
+                    got += serialPort1.Read(CardOperate.ApduRecvDateBuff, got, CardOperate.ApduRecvDateBuff.Length - got);
             }
             catch (Exception ex)
             {
@@ -697,10 +701,9 @@ namespace IxteLix.Reader
                             }
                             else
                             {
-                                // With 127 to 252 characters, this branch writes only the first
-                                // 126 characters, to slot 1. The remainder in data1 is not
-                                // written.
-                                CardOperate.COMM_UpdateBinary1(ref aa);
+                                // With 127 to 252 characters, the rest after the first 126
+                                // goes to slot 1.
+                                CardOperate.COMM_UpdateBinary1(ref data1);
                                 if (serialsend(SerialPort1) != 1)
                                 {
                                     if (SerialPort1.IsOpen)
@@ -1173,10 +1176,10 @@ namespace IxteLix.Reader
 
                         // The card text is GB (code page 936). After conversion, 254 bytes of
                         // UTF-16 give 127 characters, and trailing zero bytes become NUL
-                        // characters, which count toward the length checked below.
+                        // characters, which are dropped before the length checked below.
                         cc = System.Text.Encoding.Unicode.GetString(aData, 0, databuff.Length);
 
-                        bb = cc;
+                        bb = cc.TrimEnd('\0');
                         if (bb.Length > 2)
                         {
                             if (MessageBox.Show("卡中已经有数据，是否要覆盖？", "提示", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button1) != DialogResult.Yes)
@@ -2509,6 +2512,10 @@ namespace IxteLix.Reader
                         // method returns.
                         cc = reqData1.Substring(posanwei + 7, k - (posanwei + 7));
                     }
+                    // The "dd" prefix stays only when no section was cut out above; it is not
+                    // written back.
+                    if (reqData1.StartsWith("dd"))
+                        reqData1 = reqData1.Substring(2);
                     // xinxi is appended after the kept section. The combined string is then
                     // written back from slot 0, replacing what was read.
                     reqData1 = reqData1.Trim() + xinxi;
