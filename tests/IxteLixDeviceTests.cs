@@ -351,6 +351,12 @@ namespace Tests
             API.RASCONN[] conns;
             Assert.Equal(0u, RASManager.GetRASConnections(out conns));
             Assert.Equal("GPRS", conns.Single().entryName);
+            // The line drops: the next dial hangs the old connection up before it makes its own.
+            File.WriteAllText(Path("ras/GPRS/dropped"), "");
+            Assert.Equal(0u, RASManager.DialUp("GPRS"));
+            File.Delete(Path("ras/GPRS/dropped"));
+            Assert.Equal(0u, RASManager.GetRASConnections(out conns));
+            Assert.Equal("GPRS", conns.Single().entryName);
             Assert.Equal(0u, RASManager.HangUp());
             Assert.Equal(0u, RASManager.GetRASConnections(out conns));
             Assert.Null(conns);

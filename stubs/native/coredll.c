@@ -7,9 +7,10 @@
  * RAS: the phone book is kept in $STANDIN_DIR/ras/<entry>/ (entry: the RASENTRY as given, devinfo:
  * the device info, dial.txt: user, password and domain lines); one modem device is listed,
  * "Cellular Line"; a dial of a phone book entry connects at once (RASCS_Connected) and stays
- * connected in this process until hung up; each dial is recorded as a line "<entry> <user>" in
- * $STANDIN_DIR/ras/dials.txt. The structs are the callers' (strings UTF-8 here but
- * RASDIALPARAMS, which is UTF-16). */
+ * connected in this process until hung up, but reports RASCS_Disconnected while the tester's file
+ * ras/<entry>/dropped exists (a dropped line, held like RAS holds it until hung up); each dial is
+ * recorded as a line "<entry> <user>" in $STANDIN_DIR/ras/dials.txt. The structs are the callers'
+ * (strings UTF-8 here but RASDIALPARAMS, which is UTF-16). */
 #include <dirent.h>
 #include <unistd.h>
 #include <X11/Xlib.h>
@@ -22,6 +23,7 @@
 #define ERROR_CANNOT_FIND_PHONEBOOK_ENTRY 623
 #define ERROR_CANNOT_WRITE_PHONEBOOK 624
 #define RASCS_Connected 8192
+#define RASCS_Disconnected 8193
 #define NAME_MAX_LEN 20
 
 struct rasconn { int32_t dwSize; void *hrasconn; char szEntryName[NAME_MAX_LEN + 1]; };
@@ -239,8 +241,11 @@ static int conn_of(void *h)
 
 uint32_t RasGetConnectStatus(void *h, struct rasconnstatus *st)
 {
-	if (conn_of(h) < 0) return ERROR_INVALID_HANDLE;
-	st->rasconnstate = RASCS_Connected;
+	char path[1024];
+	int i = conn_of(h);
+	if (i < 0) return ERROR_INVALID_HANDLE;
+	entry_path(path, sizeof path, conns[i].name, "dropped");
+	st->rasconnstate = access(path, F_OK) == 0 ? RASCS_Disconnected : RASCS_Connected;
 	st->dwError = 0;
 	snprintf(st->szDeviceType, sizeof st->szDeviceType, "modem");
 	snprintf(st->szDeviceName, sizeof st->szDeviceName, "Cellular Line");

@@ -38,11 +38,13 @@ namespace IxteLix.CommonUtils
         /// </summary>
         public static int BeepOneDelayTime = 200;
         /// <summary>
-        /// Holds only the most recently started timer.
+        /// Holds only the most recently started timer; a new beep disposes the one before it.
         /// </summary>
         private static System.Threading.Timer timer = null;
         public static void BeepOne()
         {
+            if (timer != null)
+                timer.Dispose();
             Beep.BeepOnOff(true);
             // A period of -1 makes the timer fire once, BeepOneDelayTime ms after the beeper is
             // switched on.

@@ -32,13 +32,15 @@ namespace IxteLix.Trace
                 objClient = m_objTcpListener.AcceptTcpClient();
                 if (objClient != null)
                 {
-                    m_objClients.Add(objClient);
+                    lock (m_objClients)
+                        m_objClients.Add(objClient);
                 }
             }
         }
 
         public override void Write(string message)
         {
+            lock (m_objClients)
             try
             {
                 message += "\r\n";

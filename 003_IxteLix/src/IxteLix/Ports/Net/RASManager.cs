@@ -77,11 +77,14 @@ namespace IxteLix.Ports.Net
 
             // Registers the entry with the connection manager provider key. Each run creates a new
             // ConnectionGUID even when the entry already existed.
-            RegistryKey reg = Registry.LocalMachine.CreateSubKey(@"Comm\ConnMgr\Providers\{7C4B7A38-5FF7-4bc1-80F6-5DA7870BB1AA}").CreateSubKey("Connections");
+            RegistryKey provider = Registry.LocalMachine.CreateSubKey(@"Comm\ConnMgr\Providers\{7C4B7A38-5FF7-4bc1-80F6-5DA7870BB1AA}");
+            RegistryKey connections = provider.CreateSubKey("Connections");
+            provider.Close();
             // CreateSubKey opens the key if it exists, so calling it twice is harmless; the key
-            // from the first call is not kept.
-            reg.CreateSubKey(entryName);
-            reg = reg.CreateSubKey(entryName);
+            // from the first call is closed at once.
+            connections.CreateSubKey(entryName).Close();
+            RegistryKey reg = connections.CreateSubKey(entryName);
+            connections.Close();
             reg.SetValue("EntryType", 2, RegistryValueKind.DWord);
             reg.SetValue("Enabled", 1, RegistryValueKind.DWord);
             reg.SetValue("RequirePW", 0, RegistryValueKind.DWord);
@@ -100,8 +103,8 @@ namespace IxteLix.Ports.Net
         {
             #region  退出上一次建立的连接
             // Returns 1 if the tracked session is still in a connecting or connected state, and 2
-            // if the status query fails with any code other than 6. Otherwise it falls through and
-            // dials again.
+            // if the status query fails with any code other than 6. Otherwise it hangs the old
+            // session up, which releases its connection and port, and dials again.
             if (pRasSession != IntPtr.Zero)
             {
                 RASCONNSTATE lRasState1 = RASCONNSTATE.RASCS_OpenPort;
@@ -126,6 +129,7 @@ namespace IxteLix.Ports.Net
                 {
                     return 2;
                 }
+                HangUp();
             }
 
             #endregion
@@ -134,8 +138,8 @@ namespace IxteLix.Ports.Net
 
             uint retVal = GetEntryDialParams(pEntryName, ref rasDialParams);
             if (retVal != 0) return retVal;
-            // A timeout of UInt32.MaxValue with no notifier; pRasSession is written by reference,
-            // so it is replaced even when an earlier session is still tracked.
+            // A timeout of UInt32.MaxValue with no notifier; pRasSession is written by reference
+            // with the new session.
             return RasDial(IntPtr.Zero, IntPtr.Zero, RASDIALPARAMS.ToBytes(rasDialParams), UInt32.MaxValue, IntPtr.Zero, ref pRasSession);
         }
 

@@ -33,10 +33,10 @@ namespace Microsoft.WindowsMobile.Status
 		/// <summary>
 		/// This event occurs whenever the registry key has been changed in the way specified by <see cref="ComparisonType"/>.
 		/// </summary>
-		public event ChangeEventHandler Changed
+		public override event ChangeEventHandler Changed
 		{
-			add {}
-			remove {}
+			add { changed += value; }
+			remove { changed -= value; }
 		}
         #endregion
 

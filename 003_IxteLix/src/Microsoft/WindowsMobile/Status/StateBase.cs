@@ -49,9 +49,8 @@ namespace Microsoft.WindowsMobile.Status {
         /// </summary>
         public abstract object CurrentValue {get; set;}
         /// <summary>
-        /// As a field-like event, Changed can only be raised inside StateBase itself; derived
-        /// classes cannot invoke it, and no method here does.
+        /// Raised by each derived class when its state changes in the way ComparisonType says.
         /// </summary>
-        public event ChangeEventHandler Changed;
+        public abstract event ChangeEventHandler Changed;
     }
 }

@@ -15,7 +15,9 @@ namespace Microsoft.WindowsMobile.Status {
             return default(System.DateTime);
         }
 
-        public static void LocalFree(IntPtr ptr) {			
+        public static void LocalFree(IntPtr ptr) {
+            // Marshal.FreeHGlobal calls LocalFree on Windows and Windows CE.
+            System.Runtime.InteropServices.Marshal.FreeHGlobal(ptr);
         }
 
         public static string GetCurrentExecutablePath() {
