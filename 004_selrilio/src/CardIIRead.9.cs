@@ -978,9 +978,9 @@ namespace selrilio
             }
             finally
             {
-                // e.Graphics belongs to the paint event, which disposes it.
                 if (graph0 != null)
                 {
+                    graph0.Dispose();
                     graph0 = null;
                 }
             }
