@@ -749,6 +749,7 @@ namespace selrilio
 					{
 						try
 						{
+
 							// The slip is saved below: the device context, which would keep it
 							// locked, is given back first.
 							chk1Graph.ReleaseHdc(hdcPrinter);
