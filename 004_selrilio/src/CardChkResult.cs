@@ -1407,12 +1407,11 @@ namespace selrilio
 
             // Only the local-printer call takes the device context; the other paths save or read
             // img, which the held context would keep locked.
-            IntPtr dc1 = IntPtr.Zero;
             if (prttype == 0)
             {
                 // Prints the whole composed sheet at its native pixel size. The print count and
                 // button state change without any result check from the reader call.
-                dc1 = g.GetHdc();
+                IntPtr dc1 = g.GetHdc();
                 IDCardProc.IDCardReader.YAPrintIDCard(dc1, 0, 0, img.Width, img.Height);
                 g.ReleaseHdc(dc1);
                 SysUtils.UpdatePrtCount(0);

@@ -241,13 +241,12 @@ namespace selrilio {
             // The device context is taken only after all drawing is done, since the Graphics
             // object cannot be drawn on while the handle is held, and only for the local printer:
             // the other outputs save or read newimagepic, which the held context would keep locked.
-            IntPtr hdc = IntPtr.Zero;
             // prttype selects the output: 0 for the local printer through the reader library, 1
             // for a network print server, 2 for a serial dot-matrix printer; any other value
             // prints nothing.
             if (prttype == 0)
             {
-                hdc = bmpphoto.GetHdc();
+                IntPtr hdc = bmpphoto.GetHdc();
                 IDCardProc.IDCardReader.YAPrintIDCard(hdc, 0, 0, newimagepic.Width, newimagepic.Height);
                 bmpphoto.ReleaseHdc(hdc);
                 // A local print is counted right away, without any confirmation from the printer.
@@ -426,10 +425,9 @@ namespace selrilio {
                 bmpphoto.DrawString(tmpstrchk, new System.Drawing.Font("黑体", 11, FontStyle.Regular),
                 new SolidBrush(Color.Black), 261, 522);
             }
-            IntPtr hdc = IntPtr.Zero;
             if (prttype == 0)
             {
-                hdc = bmpphoto.GetHdc();
+                IntPtr hdc = bmpphoto.GetHdc();
                 IDCardProc.IDCardReader.YAPrintIDCard(hdc, 0, 0, newimagepic.Width, newimagepic.Height);
                 bmpphoto.ReleaseHdc(hdc);
                 SysUtils.UpdatePrtCount(0);
@@ -655,10 +653,9 @@ namespace selrilio {
             }
             bmpphoto.DrawString(getpolice(), new System.Drawing.Font("宋体", 10, FontStyle.Regular),
                    new SolidBrush(Color.Black), 207, 313);
-            IntPtr hdc = IntPtr.Zero;
             if (prttype == 0)
             {
-                hdc = bmpphoto.GetHdc();
+                IntPtr hdc = bmpphoto.GetHdc();
                 IDCardProc.IDCardReader.YAPrintIDCard(hdc, 0, 0, newimagepic.Width, newimagepic.Height);
                 bmpphoto.ReleaseHdc(hdc);
                 SysUtils.UpdatePrtCount(0);
@@ -779,9 +776,8 @@ namespace selrilio {
                    new SolidBrush(Color.Black), 563, 413);
             bmpphoto.DrawString(String.Format("{0:dd}", DateTime.Now), new System.Drawing.Font("宋体", 12, FontStyle.Regular),
                    new SolidBrush(Color.Black), 609, 413);
-            IntPtr hdc = IntPtr.Zero;
             if (prttype == 0) {
-                hdc = bmpphoto.GetHdc();
+                IntPtr hdc = bmpphoto.GetHdc();
                 IDCardProc.IDCardReader.YAPrintIDCard(hdc, 0, 0, tmpimage.Width, tmpimage.Height);
                 bmpphoto.ReleaseHdc(hdc);
                 // The certificate is counted with UpdatePrtCount(1), whereas the card face,

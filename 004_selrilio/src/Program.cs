@@ -445,7 +445,7 @@ namespace selrilio
                                 bufsize = (int)httpResp2.ContentLength;
                                 bufsize2 = bufsize;
 
-                                // 服务器未给出长度(-1)时按块读到流结束
+                                // 服务器未给出长度(-1)时按块读到流结束，剩余长度为负，不会到0
                                 byte[] filebuf = new byte[bufsize < 0 ? 4096 : bufsize];
                                 try
                                 {
@@ -465,10 +465,10 @@ namespace selrilio
                                 int readsize = 0;
                                 while (true)
                                 {
-                                    readsize = httpResp2.GetResponseStream().Read(filebuf, 0, bufsize2 < 0 ? filebuf.Length : bufsize2);
+                                    readsize = httpResp2.GetResponseStream().Read(filebuf, 0, filebuf.Length);
                                     if (readsize > 0)
                                     {
-                                        bufsize2 = bufsize2 < 0 ? bufsize2 : bufsize2 - readsize;
+                                        bufsize2 = bufsize2 - readsize;
                                         fs.Write(filebuf, 0, readsize);
                                         if (bufsize2 != 0)
                                         {
