@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// 001's web service as a client calls it: 001_part/start.sh serves a copy of the application
+    /// 001's web service as a client calls it: CIDAuthWebService/start.sh serves a copy of the application
     /// (web.config, the .asmx files, bin/) through nginx and fastcgi-mono-server4 with the centre
     /// stand-in, all on free ports; the tests post SOAP requests and read the Oracle stand-in's file.
     /// </summary>
@@ -26,8 +26,8 @@ namespace Tests
         {
             Directory.CreateDirectory(App);
             foreach (string f in new[] { "web.config", "Service.asmx", "WebService.asmx", "bin" })
-                Process.Start("ln", "-s \"" + Path.Combine(Root, "001_part", f) + "\" \"" + App + "\"").WaitForExit();
-            ProcessStartInfo psi = new ProcessStartInfo("bash", "\"" + Path.Combine(Root, "001_part", "start.sh") + "\"")
+                Process.Start("ln", "-s \"" + Path.Combine(Root, "CIDAuthWebService", f) + "\" \"" + App + "\"").WaitForExit();
+            ProcessStartInfo psi = new ProcessStartInfo("bash", "\"" + Path.Combine(Root, "CIDAuthWebService", "start.sh") + "\"")
             {
                 UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true
             };
