@@ -34,7 +34,7 @@ namespace Tests
         static void WithTerminal(string prtserverip, int prtport, Queue<int> choices, Action<CardIIRead, List<string>> print)
         {
             string dir = TestEnv.StandInDir();
-            Process.Start("bash", "\"" + TestEnv.Root + "/004_selrilio/templates.sh\" \"" + AppDir + "\"").WaitForExit();
+            Process.Start("bash", "\"" + TestEnv.Root + "/selrilio/templates.sh\" \"" + AppDir + "\"").WaitForExit();
             using (Bitmap photo = TestEnv.Picture(102, 126))
                 photo.Save(Path.Combine(AppDir, "tmpimg.jpg"), ImageFormat.Jpeg);
             TestEnv.PlaceCard(dir, Name, "1", "01", "19900307", "北京市东城区某某街道某某号", IdNo, "北京市公安局东城分局", "20100101", "20300101");

@@ -37,7 +37,7 @@ namespace Tests
             string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             Directory.CreateDirectory(dir);
             string file = Path.Combine(dir, "terminal.sdf");
-            Process p = Process.Start(new ProcessStartInfo("bash", "\"" + Root + "/004_selrilio/db/makedb.sh\" \"" + file + "\"") { UseShellExecute = false });
+            Process p = Process.Start(new ProcessStartInfo("bash", "\"" + Root + "/selrilio/db/makedb.sh\" \"" + file + "\"") { UseShellExecute = false });
             p.WaitForExit();
             if (p.ExitCode != 0) throw new IOException("makedb.sh failed: " + p.ExitCode);
             return file;

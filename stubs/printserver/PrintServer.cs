@@ -1,4 +1,4 @@
-// Stand-in for the PC print server that the terminal (004_selrilio) prints to over TCP at
+// Stand-in for the PC print server that the terminal (selrilio) prints to over TCP at
 // systemconfig.prtserverip/prtserverport. One job per connection, in either of the terminal's
 // protocols, told apart by the first byte:
 //   picture ("client:IP"/"server:IP" routes): a 4-byte big-endian length, then that many bytes of

@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Builds the terminal (004_selrilio), installs it into /Flash Disk as on the device, starts the
+# Builds the terminal (selrilio), installs it into /Flash Disk as on the device, starts the
 # stand-ins it talks to and runs it; the stand-ins stop when the terminal ends.
 #   STANDIN_DIR   the device stand-ins' folder (default /tmp/standin): place a card there.
 #   UPDATE_DIR    the update web server's folder (default $STANDIN_DIR/www): put the update
@@ -21,11 +21,11 @@ cp selrilio.exe selrilio.exe.config CommonInterface.dll IxteLix.dll IxteLix.dll.
    System.Data.SqlServerCe.dll Microsoft.WindowsCE.Forms.dll lib*.so ScanOCR.exe "$fd/"
 # Form4_Load shows the OCR button when cardall.dll (only looked for) and scanocr.exe are there.
 ln -sf ScanOCR.exe "$fd/scanocr.exe"; touch "$fd/cardall.dll"
-bash "$root/004_selrilio/db/makedb.sh" "$fd/sfcxdb.sdf"
+bash "$root/selrilio/db/makedb.sh" "$fd/sfcxdb.sdf"
 # The serial ports are the terminal ends of the socat pairs made below.
 sqlite3 "$fd/sfcxdb.sdf" ".parameter set @dir '$STANDIN_DIR'" \
   "UPDATE systemconfig SET serialport = @dir || '/ttyHost', chkpassword = @dir || '/ttyReader'"
-bash "$root/004_selrilio/templates.sh" "$fd"
+bash "$root/selrilio/templates.sh" "$fd"
 # The blank card face the main window draws on (pictureBox3, 320x240).
 python3 - "$fd/CardShowNull-3.bmp" <<'EOF'
 import os, struct, sys
