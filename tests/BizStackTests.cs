@@ -11,7 +11,7 @@ namespace Tests
 {
     /// <summary>
     /// The business stack (005/006/007) on CIDAuthDB in PostgreSQL, as tests/run.sh sets it up
-    /// from 006_IxteLixDataAccess/db/cidauthdb.sql (user cidauth/cidauth).
+    /// from IxteLixDataAccess/db/cidauthdb.sql (user cidauth/cidauth).
     /// </summary>
     public class BizStackTests : IDisposable
     {

@@ -8,7 +8,7 @@ dotnet build build.slnx -nologo -v q -clp:ErrorsOnly || exit 1
 # CIDAuthDB for the business-stack tests, made anew each run (PostgreSQL is started by .ci/run);
 # the tests' registry key carries its user and password, cidauth/cidauth.
 (cd / && su postgres -c 'psql -qX -v ON_ERROR_STOP=1') <<'SQL' && PGPASSWORD=cidauth psql -qX \
-  -v ON_ERROR_STOP=1 -h 127.0.0.1 -U cidauth -d CIDAuthDB -f 006_IxteLixDataAccess/db/cidauthdb.sql \
+  -v ON_ERROR_STOP=1 -h 127.0.0.1 -U cidauth -d CIDAuthDB -f IxteLixDataAccess/db/cidauthdb.sql \
   || echo "CIDAuthDB not set up: is PostgreSQL running?"
 SET client_min_messages = warning;
 DROP DATABASE IF EXISTS "CIDAuthDB" WITH (FORCE);
