@@ -10,7 +10,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The business stack (005/006/007) on CIDAuthDB in PostgreSQL, as tests/run.sh sets it up
+    /// The business stack (IxteLixBusinessFacade, IxteLixDataAccess, IxteLixSystemFramework) on CIDAuthDB in PostgreSQL, as tests/run.sh sets it up
     /// from IxteLixDataAccess/db/cidauthdb.sql (user cidauth/cidauth).
     /// </summary>
     public class BizStackTests : IDisposable

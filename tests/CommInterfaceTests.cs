@@ -7,7 +7,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// CommonInterface (002) against the centre stand-in (stubs/center), started on free ports.
+    /// CommonInterface against the centre stand-in (stubs/center), started on free ports.
     /// </summary>
     public class CommInterfaceTests : IDisposable
     {
@@ -127,7 +127,7 @@ namespace Tests
     }
 
     /// <summary>
-    /// CommonInterface (002) routines that need no centre.
+    /// CommonInterface routines that need no centre.
     /// </summary>
     public class CommInterfaceLocalTests
     {

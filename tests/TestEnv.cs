@@ -98,7 +98,7 @@ namespace Tests
     /// The identity check centre stand-in (stubs/center) in this process, on free 127.0.0.1 ports,
     /// with its shipped data (out/center-data/center.txt). Use: using (Center c = Center.Start()) ...
     /// and give the CommonInterface calls c.Url (HTTP and SOAP), c.Url1 (interface 1), c.Url2
-    /// (interface 2) or c.Url7 (the '|' protocol); 001's T_SETTING host is c.Url too.
+    /// (interface 2) or c.Url7 (the '|' protocol); CIDAuthWebService's T_SETTING host is c.Url too.
     /// </summary>
     public sealed class Center : IDisposable
     {

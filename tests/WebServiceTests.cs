@@ -11,7 +11,7 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// 001's web service as a client calls it: CIDAuthWebService/start.sh serves a copy of the application
+    /// The web service as a client calls it: CIDAuthWebService/start.sh serves a copy of the application
     /// (web.config, the .asmx files, bin/) through nginx and fastcgi-mono-server4 with the centre
     /// stand-in, all on free ports; the tests post SOAP requests and read the Oracle stand-in's file.
     /// </summary>

@@ -1,5 +1,5 @@
-// Stand-in for the identity check centres that CommonInterface (002) talks to and for the upstream
-// /idquery/ site of 001's Service. It answers every protocol those callers speak, computing each
+// Stand-in for the identity check centres that CommonInterface talks to and for the upstream
+// /idquery/ site of CIDAuthWebService's Service. It answers every protocol those callers speak, computing each
 // answer from the request and the people and users in center-data/center.txt:
 //   number and name match with a photo 00, without a photo 01, number with another name 02,
 //   unknown number 03, empty name or number 05, unknown user or bad session 06.

@@ -1,7 +1,7 @@
 // Stand-in for the identity check centres (see Center.cs): the HTTP side. One listener serves, by
 // path, every HTTP family of CommonInterface (/picp, /picpBase, /id, /webApp, /icp + /xlib, /PBCHK,
 // /PIVS, /cicsweb, /IDCheck), the SOAP service /CIDAuthWebService/Service.asmx (http://tempuri.org/) and the
-// upstream /idquery/ site of 001's Service. Pages are GB2312 (GBK) as their callers read them; the
+// upstream /idquery/ site of CIDAuthWebService's Service. Pages are GB2312 (GBK) as their callers read them; the
 // session is the cookie JSESSIONID that a login sets with one Set-Cookie header.
 using System;
 using System.Collections.Generic;
@@ -458,7 +458,7 @@ namespace CenterStandIn
                 + op + "Response xmlns=\"http://tempuri.org/\"><" + op + "Result>" + result + "</" + op + "Result></" + op + "Response></soap:Body></soap:Envelope>") };
         }
 
-        // ---- /idquery (001's upstream): session page, login by branch code (an org code of a centre
+        // ---- /idquery (CIDAuthWebService's upstream): session page, login by branch code (an org code of a centre
         // user), check page with the labels 核查结果 .. src= .. 姓名 .. 签发机关 .. 身份证号码, photo ----
         Response IdQuery(Request r, Session s)
         {

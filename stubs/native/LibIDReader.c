@@ -1,5 +1,5 @@
 /* Stand-in for LibIDReader.dll, the device's second-generation ID card reader (called by
- * IDCardProc.IDCardReader in 004 and IxteLix.Reader.IDCardReader in 003).
+ * IDCardProc.IDCardReader in selrilio and IxteLix.Reader.IDCardReader in IxteLix).
  * The card "on the reader" is what a tester places under $STANDIN_DIR/idcard: fields.txt (UTF-8
  * key=value lines: name, sex code, nation code, birth, address, idno, police, start, end, and an
  * optional rfid in hex) and photo.jpg; no fields.txt = no card. $STANDIN_DIR/idcard/unplugged
@@ -7,9 +7,9 @@
  * The raw card buffer is the reader's frame: AA AA AA 96 69, length 0x0508, SW 00 00 90, text and
  * photo lengths (256, 1024), the UTF-16 text fields (space padded), the photo block (here the
  * photo as a JPEG of at most 1024 bytes) and the XOR of bytes 5..1293 at 1294.
- * IDCardInfo is the callers' Unicode struct; NATION_LEN is its Nation size: 16 (004's
- * MAX_NATIONLEN 15, the default build) or 3 (003's MAX_NATIONLEN 2, libLibIDReader2.so, which
- * 003's IxteLix.dll.config maps LibIDReader.dll to). */
+ * IDCardInfo is the callers' Unicode struct; NATION_LEN is its Nation size: 16 (selrilio's
+ * MAX_NATIONLEN 15, the default build) or 3 (IxteLix's MAX_NATIONLEN 2, libLibIDReader2.so, which
+ * IxteLix.dll.config maps LibIDReader.dll to). */
 #include <unistd.h>
 #include <strings.h>
 #include "imgio.h"

@@ -1,5 +1,5 @@
 /* Stand-in for coredll.dll (also Coredll.dll), the Windows CE system library: the window calls
- * that 004's Program makes, and the RAS calls of 003's RASManager (through API).
+ * that selrilio's Program makes, and the RAS calls of IxteLix's RASManager (through API).
  * The windows are the top-level X windows of $DISPLAY (Mono's forms are X windows): FindWindow
  * finds one by its title (a class name finds none), SetActiveWindow and SetForegroundWindow raise
  * it and give it the focus; the other calls on a window handle fail as for a window that does not
