@@ -332,8 +332,8 @@ public class Service : System.Web.Services.WebService
             StreamReader objReader = new StreamReader(objResponse.GetResponseStream(), Encoding.Default);
             strXML = objReader.ReadToEnd();
 
-            MemoryStream pinball = new MemoryStream();
-            XmlTextWriter Writer = new XmlTextWriter(pinball, Encoding.Default);
+            MemoryStream xmlStream = new MemoryStream();
+            XmlTextWriter Writer = new XmlTextWriter(xmlStream, Encoding.Default);
             Writer.WriteStartDocument();
             Writer.WriteElementString("cResult", cInfo.cResult);
             Writer.WriteElementString("cName", cInfo.name);
@@ -342,9 +342,9 @@ public class Service : System.Web.Services.WebService
             Writer.WriteElementString("cPic", System.Text.Encoding.Default.GetString(cInfo.pic));
             Writer.WriteEndDocument();
             Writer.Flush();
-            pinball.Position = 0;
+            xmlStream.Position = 0;
             Writer.Close();
-            strXML = System.Text.Encoding.Default.GetString(pinball.GetBuffer());
+            strXML = System.Text.Encoding.Default.GetString(xmlStream.GetBuffer());
             oResult[0] = strXML;
             oResult[1] = cInfo;
             return oResult;
@@ -482,8 +482,8 @@ public class Service : System.Web.Services.WebService
         string cook = (string)Session[SamID];
         DataControl.IniSystem();
         string[] strGetServerPara = dataNeed.GetServerPara();
-        MemoryStream pinball = new MemoryStream();
-        XmlTextWriter Writer = new XmlTextWriter(pinball, Encoding.Default);
+        MemoryStream xmlStream = new MemoryStream();
+        XmlTextWriter Writer = new XmlTextWriter(xmlStream, Encoding.Default);
 
         serverip = strGetServerPara[1];
         serverport = strGetServerPara[3];
@@ -503,9 +503,9 @@ public class Service : System.Web.Services.WebService
         Writer.WriteElementString("照片", Convert.ToBase64String(cInfo.pic));
         Writer.WriteEndDocument();
         Writer.Flush();
-        pinball.Position = 0;
+        xmlStream.Position = 0;
         Writer.Close();
-        result = System.Text.Encoding.Default.GetString(pinball.ToArray()).TrimStart('\uFEFF');
+        result = System.Text.Encoding.Default.GetString(xmlStream.ToArray()).TrimStart('\uFEFF');
 
 
         oResult.LoadXml(result);
@@ -587,8 +587,8 @@ public class Service : System.Web.Services.WebService
         string cook = (string)Session[sbase.SClientID];
         DataControl.IniSystem();
         string[] strGetServerPara = dataNeed.GetServerPara();
-        MemoryStream pinball = new MemoryStream();
-        XmlTextWriter Writer = new XmlTextWriter(pinball, Encoding.Default);
+        MemoryStream xmlStream = new MemoryStream();
+        XmlTextWriter Writer = new XmlTextWriter(xmlStream, Encoding.Default);
 
         serverip = strGetServerPara[1];
         serverport = strGetServerPara[3];
@@ -608,9 +608,9 @@ public class Service : System.Web.Services.WebService
         CheckResultID = GetResultCode(cInfo.cResult);
             Writer.WriteEndDocument();
             Writer.Flush();
-            pinball.Position = 0;
+            xmlStream.Position = 0;
             Writer.Close();
-            result = System.Text.Encoding.Default.GetString(pinball.ToArray()).TrimStart('\uFEFF');
+            result = System.Text.Encoding.Default.GetString(xmlStream.ToArray()).TrimStart('\uFEFF');
 
             oResult.LoadXml(result);
          
