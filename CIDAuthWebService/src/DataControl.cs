@@ -39,7 +39,6 @@ public class DataControl
     public static bool IniSystem()
     {
         bool Result = true;
-        string temp = "";
 
         //从数据库配置文件中获得参数
         System.Configuration.Configuration conf = System.Web.Configuration.WebConfigurationManager.OpenWebConfiguration("~");
@@ -50,8 +49,7 @@ public class DataControl
         StrDatabase = s.Settings["OracleDatabase"].Value.ToString();
         StrUser = s.Settings["OracleUser"].Value.ToString();
         StrPassword = s.Settings["OraclePassword"].Value.ToString();
-        temp = s.Settings["ListenPort"].Value.ToString();
-        iListenPort = Int32.Parse(temp);
+        iListenPort = Int32.Parse(s.Settings["ListenPort"].Value.ToString());
 
         if (StrServer == "" || StrPort == "" || StrUser == "" || StrPassword == "" || StrDatabase == "")
             StrConn = "";
