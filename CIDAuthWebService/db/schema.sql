@@ -1,4 +1,4 @@
--- The Oracle tables of 001's DataControl, for the SQLite stand-in (stubs/OracleClient).
+-- The Oracle tables of CIDAuthWebService's DataControl, for the SQLite stand-in (stubs/OracleClient).
 -- Columns stand in the order the code reads them by index.
 CREATE TABLE T_EQUIPMENT (EQUIPID TEXT PRIMARY KEY, EQUIPNAME TEXT);
 CREATE TABLE T_ORGANIZATION (ORGANIID TEXT PRIMARY KEY, ORGANINAME TEXT);
