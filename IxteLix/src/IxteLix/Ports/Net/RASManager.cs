@@ -125,7 +125,7 @@ namespace IxteLix.Ports.Net
                             }
                     }
                 }
-                else if (retCode != 6)
+                else if (retCode != ERROR_INVALID_HANDLE)
                 {
                     return 2;
                 }
@@ -197,7 +197,7 @@ namespace IxteLix.Ports.Net
                     // block only frees it if an exception skipped this step.
                     Marshal.FreeHGlobal(lpRASConn);
                     lpRASConn = IntPtr.Zero;
-                } while (lpRetVal == 603);
+                } while (lpRetVal == (uint)RASError.ERROR_BUFFER_TOO_SMALL);
             }
             finally
             {
@@ -237,7 +237,7 @@ namespace IxteLix.Ports.Net
                     }
                     Marshal.FreeHGlobal(lpRasDevice);
                     lpRasDevice = IntPtr.Zero;
-                } while (lpRetVal == 603);
+                } while (lpRetVal == (uint)RASError.ERROR_BUFFER_TOO_SMALL);
             }
             finally
             {
@@ -277,7 +277,7 @@ namespace IxteLix.Ports.Net
                     }
                     Marshal.FreeHGlobal(lpRASEntr);
                     lpRASEntr = IntPtr.Zero;
-                } while (lpRetVal == 603);
+                } while (lpRetVal == (uint)RASError.ERROR_BUFFER_TOO_SMALL);
             }
             finally
             {
@@ -320,7 +320,7 @@ namespace IxteLix.Ports.Net
             switch (retVal)
             {
                 case 0://拨号断开成功
-                case 87://拨号断开未成功
+                case ERROR_INVALID_PARAMETER://拨号断开未成功
                     pRasSession = IntPtr.Zero;
                     break;
                 default:
