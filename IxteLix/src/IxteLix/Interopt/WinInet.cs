@@ -285,7 +285,7 @@ namespace IxteLix.Interopt
             }
             set
             {
-                SetRegIntKey("EnableDHCP", Convert.ToInt32(value));
+                SetRegIntKey("EnableDHCP", value);
             }
         }
         /// <summary>

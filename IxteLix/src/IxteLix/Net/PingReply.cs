@@ -42,7 +42,7 @@ namespace IxteLix.Net
                 buffer = new byte[reply.dataSize];
                 // This copies dataSize bytes from unmanaged memory at reply.data, so that memory
                 // must still be valid while this constructor runs.
-                Marshal.Copy(reply.data, buffer, 0, (int)reply.dataSize);
+                Marshal.Copy(reply.data, buffer, 0, reply.dataSize);
             }
             else
             {

@@ -75,14 +75,14 @@ namespace IxteLix.RFID
         {
             if (id.Length != ID_SIZE)
             {
-                return (byte[])null;
+                return null;
             }
             byte[] data = new byte[EPCDATA_SIZE];
             if (RFIDUtil.EncodeTagID(id, data))
             {
                 return data;
             }
-            return (byte[])null;
+            return null;
         }
 
     }

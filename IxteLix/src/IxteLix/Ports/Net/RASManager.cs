@@ -47,11 +47,11 @@ namespace IxteLix.Ports.Net
 
             // Fixed byte offsets inside the device-info blob. Every field starts on a four-byte
             // boundary, and only the low bytes are written, so each value must fit in a byte.
-            lpbDeviceInfo[0] = (byte)180;
+            lpbDeviceInfo[0] = 180;
             lpbDeviceInfo[1] = 1;
-            lpbDeviceInfo[4] = (byte)180;
+            lpbDeviceInfo[4] = 180;
             lpbDeviceInfo[5] = 1;
-            lpbDeviceInfo[8] = (byte)180;
+            lpbDeviceInfo[8] = 180;
             lpbDeviceInfo[9] = 1;
 
             lpbDeviceInfo[12] = 1;
