@@ -161,8 +161,7 @@ namespace IxteLix.CommonUtils
             int ret = 0;
             try
             {
-                bool result = GetConnectCount(ref ret);
-                return result ? ret : 0;
+                return GetConnectCount(ref ret) ? ret : 0;
             }
             catch
             {
@@ -182,8 +181,7 @@ namespace IxteLix.CommonUtils
             {
                 // IntPtr.Zero is passed as the dialog window, because the native note says a
                 // form's own handle must not be used.
-                bool result = MakeRasDial(IntPtr.Zero, phoneNo, userName, password);
-                return result;
+                return MakeRasDial(IntPtr.Zero, phoneNo, userName, password);
             }
             catch
             {
@@ -204,8 +202,7 @@ namespace IxteLix.CommonUtils
             {
                 // Dials through a fixed modem device name. Use the four-argument overload for any
                 // other modem.
-                bool result = MakeRasDial2(IntPtr.Zero, phoneNo, userName, password, "CP210x USB to UART Bridge on COM9:");
-                return result;
+                return MakeRasDial2(IntPtr.Zero, phoneNo, userName, password, "CP210x USB to UART Bridge on COM9:");
             }
             catch
             {
@@ -220,8 +217,7 @@ namespace IxteLix.CommonUtils
         {
             try
             {
-                bool result = MakeRasDial2(IntPtr.Zero, phoneNo, userName, password, modemName);
-                return result;
+                return MakeRasDial2(IntPtr.Zero, phoneNo, userName, password, modemName);
             }
             catch
             {
@@ -243,8 +239,7 @@ namespace IxteLix.CommonUtils
             {
                 // Unlike NewRasDial, this passes the caller's window handle through to the native
                 // dialer.
-                bool result = RunRasDial(hwnd, phoneNo, userName, password);
-                return result;
+                return RunRasDial(hwnd, phoneNo, userName, password);
             }
             catch
             {

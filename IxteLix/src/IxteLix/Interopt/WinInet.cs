@@ -35,8 +35,7 @@ namespace IxteLix.Interopt
                 return string.Empty;
             try
             {
-                string value = (string)key.GetValue(keyName);
-                return value;
+                return (string)key.GetValue(keyName);
             }
             catch (Exception)
             {

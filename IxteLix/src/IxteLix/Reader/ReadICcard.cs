@@ -412,8 +412,7 @@ namespace IxteLix.Reader
             else if (CardOperate.ApduRecvDateBuff[len] == 0x63 && CardOperate.ApduRecvDateBuff[len + 1] > 0xC0)
             {
                 CardOperate.ApduRecvDateBuff[len + 1] = (byte)(CardOperate.ApduRecvDateBuff[len + 1] & 0x0f);
-                string s = "密码错误，请重新输入，您还有" + CardOperate.ApduRecvDateBuff[len + 1] + "次机会";
-                sLastErrorMsg = s;
+                sLastErrorMsg = "密码错误，请重新输入，您还有" + CardOperate.ApduRecvDateBuff[len + 1] + "次机会";
                 return 2;
             }
             else if (CardOperate.ApduRecvDateBuff[len] == 0x65 && CardOperate.ApduRecvDateBuff[len + 1] == 0x81)

@@ -89,8 +89,7 @@ namespace IxteLix.Reader
         public static bool ReadTagGen2(Class1Gen2Bank Gen2BankSelect, Int32 StartBlockAddr, Int32 NumBlocks, ref byte[] BlockData)
         {
             // BlockData must be sized by the caller to hold NumBlocks blocks from the chosen bank.
-            bool a = MyReadTagGen2(Gen2BankSelect, StartBlockAddr, NumBlocks, BlockData);
-            return a;
+            return MyReadTagGen2(Gen2BankSelect, StartBlockAddr, NumBlocks, BlockData);
         }        
 
         //Write Tag Gen2
