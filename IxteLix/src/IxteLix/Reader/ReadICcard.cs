@@ -321,7 +321,7 @@ namespace IxteLix.Reader
         {
             sLastErrorMsg = string.Empty;
             int len = 0;
-            UnicodeEncoding dcWab = new UnicodeEncoding();
+            UnicodeEncoding unicode = new UnicodeEncoding();
             Encoding Encod = Encoding.GetEncoding(936);
             try
             {
