@@ -17,7 +17,7 @@ namespace IxteLix.Controls
         private string caption = "按钮";
         private BButton.CaptionAlignmentEnum captionAlignment = BButton.CaptionAlignmentEnum.Center;
         private System.Drawing.Size captionDownShift = new System.Drawing.Size(1, 1);
-        protected System.Drawing.StringFormat CaptureFormat = new System.Drawing.StringFormat();
+        protected System.Drawing.StringFormat CaptionFormat = new System.Drawing.StringFormat();
         private System.ComponentModel.IContainer components;
         private System.Drawing.Bitmap disableImage;
         private System.Drawing.Bitmap mouseDownImage;
@@ -33,8 +33,8 @@ namespace IxteLix.Controls
         public BButton()
         {
             this.InitializeComponent();
-            this.CaptureFormat.LineAlignment = System.Drawing.StringAlignment.Center;
-            this.CaptureFormat.Alignment = System.Drawing.StringAlignment.Center;
+            this.CaptionFormat.LineAlignment = System.Drawing.StringAlignment.Center;
+            this.CaptionFormat.Alignment = System.Drawing.StringAlignment.Center;
             this.TransAttrib = new System.Drawing.Imaging.ImageAttributes();
         }
 
@@ -160,7 +160,7 @@ namespace IxteLix.Controls
                     // The pressed caption is offset by CaptionDownShift, which shifts it 1,1 by
                     // default to look pushed in.
                     using (SolidBrush brush = new SolidBrush(ForeColor))
-                        PaintGraphics.DrawString(Caption, Font, brush, new Rectangle(ClientRectangle.X + CaptionDownShift.Width, ClientRectangle.Y + CaptionDownShift.Height, ClientRectangle.Width, ClientRectangle.Height), CaptureFormat);
+                        PaintGraphics.DrawString(Caption, Font, brush, new Rectangle(ClientRectangle.X + CaptionDownShift.Width, ClientRectangle.Y + CaptionDownShift.Height, ClientRectangle.Width, ClientRectangle.Height), CaptionFormat);
                     break;
                 case ButtonStatusEnum.MouseUP:
                     if (mouseUpImage == null)
@@ -177,7 +177,7 @@ namespace IxteLix.Controls
                         DrawTopImage(mouseUpImage);
                     }
                     using (SolidBrush brush = new SolidBrush(ForeColor))
-                        PaintGraphics.DrawString(Caption, Font, brush, ClientRectangle, CaptureFormat);
+                        PaintGraphics.DrawString(Caption, Font, brush, ClientRectangle, CaptionFormat);
                     break;
                 case ButtonStatusEnum.Disable:
                     if (disableImage == null)
@@ -194,7 +194,7 @@ namespace IxteLix.Controls
                         DrawTopImage(disableImage);
                     }
                     using (SolidBrush brush = new SolidBrush(Color.Gray))
-                        PaintGraphics.DrawString(Caption, Font, brush, ClientRectangle, CaptureFormat);
+                        PaintGraphics.DrawString(Caption, Font, brush, ClientRectangle, CaptionFormat);
                     break;
             }
             // The whole buffer is copied at once; together with the empty OnPaintBackground this
@@ -292,13 +292,13 @@ namespace IxteLix.Controls
                 switch (captionAlignment)
                 {
                     case BButton.CaptionAlignmentEnum.Left:
-                        CaptureFormat.Alignment = System.Drawing.StringAlignment.Near;
+                        CaptionFormat.Alignment = System.Drawing.StringAlignment.Near;
                         break;
                     case BButton.CaptionAlignmentEnum.Right:
-                        CaptureFormat.Alignment = System.Drawing.StringAlignment.Far;
+                        CaptionFormat.Alignment = System.Drawing.StringAlignment.Far;
                         break;
                     case BButton.CaptionAlignmentEnum.Center:
-                        CaptureFormat.Alignment = System.Drawing.StringAlignment.Center;
+                        CaptionFormat.Alignment = System.Drawing.StringAlignment.Center;
                         break;
                 }
                 Invalidate();
