@@ -19,7 +19,7 @@ namespace IxteLix.DataAccess
 			this._ConnectionTimeOut=30;
 			
 			this._ConnStr=SystemFramework.SysConfig.GetConnStr();
-			this._ConnectionTimeOut=60;
+			this._ConnectionTimeOut=SystemFramework.SysConfig.CONNECTION_TIMEOUT;
 		}
 		
 		/// <summary>
@@ -34,7 +34,7 @@ namespace IxteLix.DataAccess
 				this._ConnStr=SystemFramework.SysConfig.GetConnStr();
 			else
 				this._ConnStr=connStr;
-			this._ConnectionTimeOut=60;
+			this._ConnectionTimeOut=SystemFramework.SysConfig.CONNECTION_TIMEOUT;
 		}
 		
 		/// <summary>

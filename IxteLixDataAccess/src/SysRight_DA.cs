@@ -24,7 +24,7 @@ namespace IxteLix.DataAccess
 			this._ConnectionTimeOut=30;
 			
 			this._ConnStr=SystemFramework.SysConfig.GetConnStr();
-			this._ConnectionTimeOut=60;
+			this._ConnectionTimeOut=SystemFramework.SysConfig.CONNECTION_TIMEOUT;
 		}
 		
 		/// <summary>
@@ -39,7 +39,7 @@ namespace IxteLix.DataAccess
 				this._ConnStr=SystemFramework.SysConfig.GetConnStr();
 			else
 				this._ConnStr=connStr;
-			this._ConnectionTimeOut=60;
+			this._ConnectionTimeOut=SystemFramework.SysConfig.CONNECTION_TIMEOUT;
 		}
 		
 		/// <summary>

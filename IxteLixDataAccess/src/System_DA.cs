@@ -23,7 +23,7 @@ namespace IxteLix.DataAccess
 			this._ConnectionTimeOut=30;
 			
 			this._ConnStr=SystemFramework.SysConfig.GetConnStr();
-			this._ConnectionTimeOut=60;
+			this._ConnectionTimeOut=SystemFramework.SysConfig.CONNECTION_TIMEOUT;
 		}
 		
 		/// <summary>
@@ -38,7 +38,7 @@ namespace IxteLix.DataAccess
 				this._ConnStr=SystemFramework.SysConfig.GetConnStr();
 			else
 				this._ConnStr=connStr;
-			this._ConnectionTimeOut=60;
+			this._ConnectionTimeOut=SystemFramework.SysConfig.CONNECTION_TIMEOUT;
 		}
 		
 		/// <summary>
