@@ -76,8 +76,7 @@ namespace IxteLix.BusinessFacade.Tree
         /// </summary>
         private string ParsNavigateParams(string paramStr, Node tNode)
         {
-            string strParaValues = paramStr;
-            string[] strArrayTemp = strParaValues.Split('&');
+            string[] strArrayTemp = paramStr.Split('&');
             string strTemp = "";
             for (int i = 0; i < strArrayTemp.Length; i++)
             {
@@ -108,8 +107,7 @@ namespace IxteLix.BusinessFacade.Tree
         /// </summary>
         private string ParsNavigateParams(string paramStr,DataRow dr)
         {
-            string strParaValues = paramStr;
-            string[] strArrayTemp = strParaValues.Split('&');
+            string[] strArrayTemp = paramStr.Split('&');
             string strTemp = "";
             for (int i = 0; i < strArrayTemp.Length; i++)
             {
