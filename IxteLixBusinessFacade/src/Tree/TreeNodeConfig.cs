@@ -130,8 +130,6 @@ namespace IxteLix.BusinessFacade.Tree
         private void SetDelegateFunc(Node tNode)
         {
 
-            string strFillTreeDelegate = tNode.FillTreeDelegate;
-
             GetNodeFunc = new Delegate_GetNodes(GetSingleNode);
         }
         #endregion
