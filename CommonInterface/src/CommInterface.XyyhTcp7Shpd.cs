@@ -257,7 +257,7 @@ namespace CommonInterface
             return true;
         }
 
-        public static bool Common_CheckCustomInfo_zalmevex(string url, string orgcode,
+        public static bool Common_CheckCustomInfo_tcp7(string url, string orgcode,
 							      string chkcardno,
 							      string chkname,
 							      string mybusinesscode,

@@ -389,7 +389,7 @@ namespace CommonInterface
             }
             else if (interfaceparam.Equals("7"))
             {
-                return Common_CheckCustomInfo_zalmevex(url, orgcode, chkcardno, chkname, mybusinesscode, mymsgno, useproxy, proxyparam, out resultname, out resultno, out resultpolice, out resultchkcode, out resultchkstr, out htmlresult);
+                return Common_CheckCustomInfo_tcp7(url, orgcode, chkcardno, chkname, mybusinesscode, mymsgno, useproxy, proxyparam, out resultname, out resultno, out resultpolice, out resultchkcode, out resultchkstr, out htmlresult);
             }
             else if (interfaceparam.Equals("10"))
             {

@@ -4,7 +4,7 @@
 //   number and name match with a photo 00, without a photo 01, number with another name 02,
 //   unknown number 03, empty name or number 05, unknown user or bad session 06.
 // This file: the data, the check rule, sessions, start-up and the raw TCP protocols
-// (interface 1 jdif, interface 2 fjnxif, the '|' protocol of zalmevex). Http.cs: everything on HTTP.
+// (interface 1 jdif, interface 2 fjnxif, the '|' protocol of interface 7, tcp7). Http.cs: everything on HTTP.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -279,7 +279,7 @@ namespace CenterStandIn
             Send(s, Gbk.GetBytes(reply));
         }
 
-        // The '|' protocol (zalmevex): GBK "00016|1|org|user|0biz|id|name|" in; out "00000" + the body's
+        // The '|' protocol (interface 7, tcp7): GBK "00016|1|org|user|0biz|id|name|" in; out "00000" + the body's
         // byte length in 5 digits + "code|office|name|id|base64 photo". The user must be a centre user
         // of that org, else 06.
         void ServePipe(Socket s)
