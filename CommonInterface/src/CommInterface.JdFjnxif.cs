@@ -28,8 +28,8 @@ namespace CommonInterface
 			    	StreamReader sr = new StreamReader(stream,GB2312Encoding);
 			    	result = sr.ReadToEnd();
 			    	stream.Close();
-				    int pCommEventMask = result.IndexOf("请重新登录");
-				    if( pCommEventMask > 0 )				    {
+				    int idx = result.IndexOf("请重新登录");
+				    if( idx > 0 )				    {
 				    	Cookie = "";
 				    	return false;
 				    }
@@ -52,8 +52,8 @@ namespace CommonInterface
 		//登出函数
         public static bool Common_Logout_jd(string url, string myusername, string mypassword, int useproxy, string proxyparam, out string result)
         {
-        	string conpassword = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Request sessionKey=\"D~3a~5cCICS~5cwebApp~5cjsp~5cmain~2exml\"><Command id=\"cmd_logout\" action=\"logout\"><Datasets></Datasets><Records></Records></Command></Request>";
-        	byte[] requestData = Encoding.ASCII.GetBytes(conpassword);
+        	string postxml = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Request sessionKey=\"D~3a~5cCICS~5cwebApp~5cjsp~5cmain~2exml\"><Command id=\"cmd_logout\" action=\"logout\"><Datasets></Datasets><Records></Records></Command></Request>";
+        	byte[] requestData = Encoding.ASCII.GetBytes(postxml);
             try
             {
                 result = "";
