@@ -310,7 +310,7 @@ namespace CommonInterface
 			// Only interface "13" is handled; any other value returns false with every output
 			// empty. It may read a saved card file, calls the SOAP service, and maps the returned
 			// check text to codes "00" to "07".
-			string myweburl = "";
+			string mysavepath = "";
 			IDCardProc.IDCardReader.IDCardInfo mycard = new IDCardProc.IDCardReader.IDCardInfo();
 			int mybufflen = 0;
 			byte[] mybuff = null;
@@ -388,7 +388,7 @@ namespace CommonInterface
                         }
 					}
 					//webservice代理类加载
-				    myweburl = gl_datasavepath;
+				    mysavepath = gl_datasavepath;
 					// The service address is built from the host in url with a fixed path,
 					// overriding the proxy's default Url.
 					string otherurl="http://" + url + "/CIDAuthWebService/Service.asmx";
@@ -411,7 +411,7 @@ namespace CommonInterface
                         string myxmlstr = xmlNode.InnerText;
                         // The reply node is written to "<card number>.txt" so that DataSet.ReadXml
                         // can load it into tables; the file is deleted on every exit path below.
-                        System.Xml.XmlTextWriter xmlwriter = new System.Xml.XmlTextWriter(myweburl + "\\" + chkcardno + ".txt", System.Text.Encoding.UTF8);
+                        System.Xml.XmlTextWriter xmlwriter = new System.Xml.XmlTextWriter(mysavepath + "\\" + chkcardno + ".txt", System.Text.Encoding.UTF8);
                         xmlNode.WriteTo(xmlwriter);
                         xmlwriter.Flush();
                         xmlwriter.Close();
@@ -425,7 +425,7 @@ namespace CommonInterface
                         try
                         {
                             System.Data.DataSet myxmldata = new System.Data.DataSet();
-                            myxmldata.ReadXml(myweburl + "\\" + chkcardno + ".txt");
+                            myxmldata.ReadXml(mysavepath + "\\" + chkcardno + ".txt");
                             // Only the first row of the first table is read, from columns hcjg,
                             // qfjg and pic.
                             resultchkstr = myxmldata.Tables[0].Rows[0]["hcjg"].ToString().Trim();
@@ -443,10 +443,10 @@ namespace CommonInterface
                         }
                         catch
                         {
-                            if (System.IO.File.Exists(myweburl + "\\" + chkcardno + ".txt"))
+                            if (System.IO.File.Exists(mysavepath + "\\" + chkcardno + ".txt"))
                             {
                                 #region //删除XML文件
-                                System.IO.File.Delete(myweburl + "\\" + chkcardno + ".txt");
+                                System.IO.File.Delete(mysavepath + "\\" + chkcardno + ".txt");
                                 #endregion
                             }
                         }
@@ -529,10 +529,10 @@ namespace CommonInterface
                         }
                         // The XML dump is removed before returning; resultname and resultno echo
                         // the name and number checked.
-                        if (System.IO.File.Exists(myweburl + "\\" + chkcardno + ".txt"))
+                        if (System.IO.File.Exists(mysavepath + "\\" + chkcardno + ".txt"))
                         {
                             #region //删除XML文件
-                            System.IO.File.Delete(myweburl + "\\" + chkcardno + ".txt");
+                            System.IO.File.Delete(mysavepath + "\\" + chkcardno + ".txt");
                             #endregion
                         }
                         return true;
@@ -572,11 +572,11 @@ namespace CommonInterface
 				resultchkcode = "";
 				resultchkstr = "";
 				htmlresult = "";
-				myweburl = gl_datasavepath;
-				if (System.IO.File.Exists(myweburl + "\\" + chkcardno + ".txt"))
+				mysavepath = gl_datasavepath;
+				if (System.IO.File.Exists(mysavepath + "\\" + chkcardno + ".txt"))
 				{
 					#region //删除XML文件
-					System.IO.File.Delete(myweburl + "\\" + chkcardno + ".txt");
+					System.IO.File.Delete(mysavepath + "\\" + chkcardno + ".txt");
 					#endregion
 				}
 				return false;

@@ -91,7 +91,7 @@ namespace CommonInterface {
 					webimagelen = 0;
 					string cb = "BusinessCode=0" + mybusinesscode + "&MsgNo=" + mymsgno +
 						"&ID1=" + myid + "&Name1=" + myname1;
-					Encoding utf8 = Encoding.GetEncoding("GB2312");
+					Encoding gb2312 = Encoding.GetEncoding("GB2312");
 					byte[] buf = Encoding.ASCII.GetBytes(cb);
 
 					HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create("http://" + url + "/id/servlet/SingleRequestQuery");
@@ -112,7 +112,7 @@ namespace CommonInterface {
 					{
 						using (Stream respStr = httpResp.GetResponseStream())
 						{
-							using (StreamReader respSR = new StreamReader(respStr, utf8))
+							using (StreamReader respSR = new StreamReader(respStr, gb2312))
 							{
 								mystr = respSR.ReadToEnd();
 								respStr.Close();
@@ -588,7 +588,7 @@ namespace CommonInterface {
 			int startpos;
 			int startendpos;
 			int endstartpos;
-			string resultpolice = "";
+			string picstring = "";
 
 			string htmlstr3 = htmlchkstr;
 			startpos = htmlstr3.IndexOf("picValue", 0);
@@ -599,7 +599,7 @@ namespace CommonInterface {
 				endstartpos = htmlstr3.IndexOf("\"", startendpos + 1);
 				if (endstartpos - startendpos - 1 > 0)
 				{
-					resultpolice = htmlstr3.Substring(startendpos + 1, endstartpos - startendpos - 1);
+					picstring = htmlstr3.Substring(startendpos + 1, endstartpos - startendpos - 1);
 
 					string picstring1 = "";
 					int startpos1;
@@ -607,20 +607,20 @@ namespace CommonInterface {
 					startpos1 = 0;
 					while (true)
 					{
-						startendpos1 = resultpolice.IndexOf("\r\n", startpos1);
+						startendpos1 = picstring.IndexOf("\r\n", startpos1);
 						if (startpos1 == 0 && startendpos1 > 0 && startendpos1 > startpos1)
 						{
-							picstring1 = picstring1 + resultpolice.Substring(startpos1, startendpos1 - startpos1);
+							picstring1 = picstring1 + picstring.Substring(startpos1, startendpos1 - startpos1);
 						}
 						else
 							if (startpos1 > 0 && startendpos1 > 0 && startendpos1 > startpos1)
 						{
-							picstring1 = picstring1 + resultpolice.Substring(startpos1, startendpos1 - startpos1);
+							picstring1 = picstring1 + picstring.Substring(startpos1, startendpos1 - startpos1);
 						}
 						else break;
 						startpos1 = startendpos1 + 7;
 					}
-					if (picstring1.Length > 0) resultpolice = picstring1;
+					if (picstring1.Length > 0) picstring = picstring1;
 
 					Encoding unicode = Encoding.Unicode;
 					Encoding cn = Encoding.GetEncoding(936);//获得GB2312.
@@ -630,7 +630,7 @@ namespace CommonInterface {
 	                char[] cc = null;
 					byte[] output = null;
 
-					unibytes = unicode.GetBytes(resultpolice);  //先获得要转换的数据所对应的byte[].
+					unibytes = unicode.GetBytes(picstring);  //先获得要转换的数据所对应的byte[].
 	                data = Encoding.Convert(unicode, cn, unibytes);									//转化为ANSI的码值.
 	                cc = new char[data.Length];
 
@@ -644,7 +644,7 @@ namespace CommonInterface {
 	                for (int i = 0; i < output.Length; i++) webimage[i] = output[i];
 				}
           }
-			return resultpolice;
+			return picstring;
 		}
 
 		private static bool Common_CheckCustomInfoPre_xyyh(string url, string orgcode, string chkcardno, string chkname, string mybusinesscode, string mymsgno, int useproxy, string proxyparam, out string resultname, out string resultno, out string resultpolice, out string resultchkcode, out string resultchkstr, out string htmlresult)
@@ -673,7 +673,7 @@ namespace CommonInterface {
 
 				myparamstr = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><Request sessionKey=\"D~3a~5cCICS~5cwebApp~5cjsp~5cbusiness~5csinglecheck~2exml\"><Command id=\"Command1\" action=\"ToSingleCheck\"><Datasets></Datasets><Records></Records><Input id=\"biztype\" value=\"^94f6^884c^8d26^6237^4e1a^52a1\" /><Input id=\"orid\" value=\"" + chkcardno + "\" /><Input id=\"oriname\" value=\"" + myname1 + "\" /><Input id=\"phraseno\" value=\"01\" /><Input id=\"phraseid\" value=\"1\" /><SubmitForm><Input id=\"biztype\" value=\"^94f6^884c^8d26^6237^4e1a^52a1\" /><Input id=\"orid\" value=\"" + chkcardno + "\" /><Input id=\"oriname\" value=\"" + myname1 + "\" /><Input id=\"phraseno\" value=\"01\" /><Input id=\"phraseid\" value=\"1\" /></SubmitForm></Command></Request>";
 
-				Encoding utf8 = Encoding.GetEncoding("GB2312");
+				Encoding gb2312 = Encoding.GetEncoding("GB2312");
 				byte[] buf = Encoding.ASCII.GetBytes(myparamstr);
 
 				HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create("http://" + url + "/webApp/servlet/dataengine");
@@ -694,7 +694,7 @@ namespace CommonInterface {
 				{
 					using (Stream respStr = httpResp.GetResponseStream())
 					{
-						using (StreamReader respSR = new StreamReader(respStr, utf8))
+						using (StreamReader respSR = new StreamReader(respStr, gb2312))
 						{
 							mystr = respSR.ReadToEnd();
 							respStr.Close();
