@@ -91,7 +91,7 @@ namespace CommonInterface
                 }
                 finally
                 {
-                    if (resp != null) ((IDisposable)resp).Dispose();
+                    if (resp != null) resp.Dispose();
                 }
             }
             catch(Exception ex)
@@ -689,7 +689,7 @@ namespace CommonInterface
                 }
                 finally
                 {
-                    if (resp != null) ((IDisposable)resp).Dispose();
+                    if (resp != null) resp.Dispose();
                 }
 
                 httpparam = "GUIYDH=" + postuser + "&JIOYMM=" + System.Web.HttpUtility.UrlEncode(postpwd, encode) + "&login=%C7%A9%B5%BD";
@@ -721,7 +721,7 @@ namespace CommonInterface
                 }
                 finally
                 {
-                    if (myRequestStream != null) ((IDisposable)myRequestStream).Dispose();
+                    if (myRequestStream != null) myRequestStream.Dispose();
                 }
 
                 
@@ -749,7 +749,7 @@ namespace CommonInterface
                  }
                  finally
                  {
-                     if (resp2 != null) ((IDisposable)resp2).Dispose();
+                     if (resp2 != null) resp2.Dispose();
                  }
 
             }
@@ -807,7 +807,7 @@ namespace CommonInterface
                 }
                 finally
                 {
-                    if (resp != null) ((IDisposable)resp).Dispose();
+                    if (resp != null) resp.Dispose();
                 }
 
 

@@ -465,7 +465,7 @@ namespace CommonInterface
                 }
                 finally
                 {
-                    if (Response != null) ((IDisposable)Response).Dispose();
+                    if (Response != null) Response.Dispose();
                 }
             }
             catch (Exception)
@@ -504,7 +504,7 @@ namespace CommonInterface
                 }
                 finally
                 {
-                    if (Response != null) ((IDisposable)Response).Dispose();
+                    if (Response != null) Response.Dispose();
                 }
             }
             catch (Exception)
@@ -543,7 +543,7 @@ namespace CommonInterface
                 }
                 finally
                 {
-                    if (webresponse != null) ((IDisposable)webresponse).Dispose();
+                    if (webresponse != null) webresponse.Dispose();
                 }
             }
             catch (Exception e)
@@ -741,7 +741,7 @@ namespace CommonInterface
                 }
                 finally
                 {
-                    if (webresponse != null) ((IDisposable)webresponse).Dispose();
+                    if (webresponse != null) webresponse.Dispose();
                 }
             }
             catch (Exception e)
