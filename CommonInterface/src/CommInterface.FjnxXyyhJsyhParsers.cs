@@ -14,8 +14,7 @@ namespace CommonInterface {
 			{
 				result = "";
 				Encoding cn = Encoding.GetEncoding("GB2312");
-				string aaa = "http://" + url + "/id/aas/auth.action?userCode=" + postuser + "&password=" + System.Web.HttpUtility.UrlEncode(postpwd, cn);
-				HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create(aaa);
+				HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create("http://" + url + "/id/aas/auth.action?userCode=" + postuser + "&password=" + System.Web.HttpUtility.UrlEncode(postpwd, cn));
 				httpRequest.Timeout = 68000;
 				if (useproxy > 0)
 				{

@@ -553,7 +553,6 @@ out string result)
                 int m = 0;
                 string param = "";
                 string param1 = "";
-                string sxt1 = "";
                 
                 // Cookie is cleared first, so a failed sign-in leaves no old session behind for
                 // later requests.
@@ -1101,7 +1100,6 @@ out string result)
             {
                 int m = 0;
                 string param = "";
-                string sxt1 = "";
                 Cookie = "";
                 result = "";
                 Encoding encoding = Encoding.GetEncoding("GB2312");
