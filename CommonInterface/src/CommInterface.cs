@@ -389,7 +389,7 @@ namespace CommonInterface
             }
             else if (interfaceparam.Equals("7"))
             {
-                return Common_CheckCustomInfo_zalmevex(url, orgcode, chkcardno, chkname, mybusinesscode, mymsgno, useproxy, proxyparam, out resultname, out resultno, out resultpolice, out resultchkcode, out resultchkstr, out htmlresult);
+                return Common_CheckCustomInfo_tcp7(url, orgcode, chkcardno, chkname, mybusinesscode, mymsgno, useproxy, proxyparam, out resultname, out resultno, out resultpolice, out resultchkcode, out resultchkstr, out htmlresult);
             }
             else if (interfaceparam.Equals("10"))
             {
@@ -465,7 +465,7 @@ namespace CommonInterface
                 }
                 finally
                 {
-                    if (Response != null) ((IDisposable)Response).Dispose();
+                    if (Response != null) Response.Dispose();
                 }
             }
             catch (Exception)
@@ -504,7 +504,7 @@ namespace CommonInterface
                 }
                 finally
                 {
-                    if (Response != null) ((IDisposable)Response).Dispose();
+                    if (Response != null) Response.Dispose();
                 }
             }
             catch (Exception)
@@ -543,7 +543,7 @@ namespace CommonInterface
                 }
                 finally
                 {
-                    if (webresponse != null) ((IDisposable)webresponse).Dispose();
+                    if (webresponse != null) webresponse.Dispose();
                 }
             }
             catch (Exception e)
@@ -741,7 +741,7 @@ namespace CommonInterface
                 }
                 finally
                 {
-                    if (webresponse != null) ((IDisposable)webresponse).Dispose();
+                    if (webresponse != null) webresponse.Dispose();
                 }
             }
             catch (Exception e)
