@@ -9,7 +9,7 @@ using System.IO;
 using System.Threading;
 using System.Net.Sockets;
 using System.Reflection;
-using InteroptDll = IxteLix.CommonUtils;
+using IxteLix.CommonUtils;
 
 
 namespace selrilio

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.IO.Ports;
-using InteroptDll = IxteLix.CommonUtils;
+using IxteLix.CommonUtils;
 using System.Data.SqlServerCe;
 using System.Net;
 using System.Net.Sockets;
@@ -426,7 +426,7 @@ namespace selrilio
             else
             {
                 // The input panel is hidden when leaving the first tab.
-                InteroptDll.CommonUtils.HideSip();
+                CommonUtils.HideSip();
 
                 if (Globals.gl_readerport != 255)
                 {

@@ -6,7 +6,7 @@ using System.IO;
 using System.Reflection;
 using System.Data;
 using System.Text;
-using InteroptDll = IxteLix.CommonUtils;
+using IxteLix.CommonUtils;
 using System.Data.SqlServerCe;
 using WinFormHelper;
 namespace selrilio
@@ -38,10 +38,10 @@ public partial class CardIIRead : System.Windows.Forms.Form
 					// exit path below turns it back on, including the catch block.
 					timer1.Enabled=false;
 					idcardinfobuff.datalen=2048;
-					if (readerled>0) InteroptDll.CommonUtils.ClearGpio(readerled);
+					if (readerled>0) CommonUtils.ClearGpio(readerled);
 					if (IDCardProc.IDCardReader.ReadCardInfoToBuffer("\\flash disk\\tmpimg.jpg",ref idcardinfo,ref idcardinfobuff))
 					{
-						if (readerled>0) InteroptDll.CommonUtils.SetGpio(readerled);
+						if (readerled>0) CommonUtils.SetGpio(readerled);
 						readtimeout=0;
 						lbl_state.Text="";
 						Globals.gl_chkresult="";
@@ -56,8 +56,8 @@ public partial class CardIIRead : System.Windows.Forms.Form
 								// GPIO 88 drives the beeper, and its polarity depends on the
 								// reader port. It is set here and set back the other way further
 								// down, so the beep lasts for the work done in between.
-								if (Globals.gl_readerport==1) InteroptDll.CommonUtils.ClearGpio(88);
-								else InteroptDll.CommonUtils.SetGpio(88);
+								if (Globals.gl_readerport==1) CommonUtils.ClearGpio(88);
+								else CommonUtils.SetGpio(88);
 							}
 							// Timer1 is off for this check and then on again. It is turned off
 							// once more around the modal address dialog so that no tick fires
@@ -248,8 +248,8 @@ public partial class CardIIRead : System.Windows.Forms.Form
 							}
 							if (Globals.gl_ReadCardBeep==1) 
 							{
-								if (Globals.gl_readerport==1) InteroptDll.CommonUtils.SetGpio(88);
-								else InteroptDll.CommonUtils.ClearGpio(88);
+								if (Globals.gl_readerport==1) CommonUtils.SetGpio(88);
+								else CommonUtils.ClearGpio(88);
 							}				
 							if (tmpbitmap1!=null)
 							{
@@ -621,7 +621,7 @@ public partial class CardIIRead : System.Windows.Forms.Form
 					}
 					else
 					{
-						if (readerled>0) InteroptDll.CommonUtils.SetGpio(readerled);
+						if (readerled>0) CommonUtils.SetGpio(readerled);
 						// Failed reads are counted. After localreadcardtimeout failures in a row,
 						// the display is cleared and the blank card image is shown. A value of 0
 						// turns the clearing off.
@@ -691,7 +691,7 @@ public partial class CardIIRead : System.Windows.Forms.Form
 				{	
 					// An exception re-enables the timer once the message box is closed, so
 					// polling continues and no tick stacks another box.
-					if (readerled>0) InteroptDll.CommonUtils.SetGpio(readerled);
+					if (readerled>0) CommonUtils.SetGpio(readerled);
 					timer1.Enabled=false;
 					MessageBox.Show(ex.Message);
 					if (timer1.Enabled==false) timer1.Enabled=true;

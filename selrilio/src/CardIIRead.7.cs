@@ -3,7 +3,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.IO;
 using IDCardProc;
-using InteroptDll = IxteLix.CommonUtils;
+using IxteLix.CommonUtils;
 using Microsoft.WindowsCE.Forms;
 using System.Security.Cryptography;
 using System.Xml.Serialization;
@@ -159,11 +159,11 @@ namespace selrilio
                                                 {
                                                     if (Globals.gl_readerport == 1)
                                                     {
-                                                        InteroptDll.CommonUtils.ClearGpio(88);
+                                                        CommonUtils.ClearGpio(88);
                                                     }
                                                     else
                                                     {
-                                                        InteroptDll.CommonUtils.SetGpio(88);
+                                                        CommonUtils.SetGpio(88);
                                                     }
                                                   
                                                 }
@@ -197,11 +197,11 @@ namespace selrilio
                                                 {
                                                     if (Globals.gl_readerport == 1)
                                                     {
-                                                        InteroptDll.CommonUtils.SetGpio(88);
+                                                        CommonUtils.SetGpio(88);
                                                     }
                                                     else
                                                     {
-                                                        InteroptDll.CommonUtils.ClearGpio(88);
+                                                        CommonUtils.ClearGpio(88);
                                                     }
                                                    
                                                     

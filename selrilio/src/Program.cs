@@ -6,7 +6,7 @@ using System.Security;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
 
-using InteroptDll = IxteLix.CommonUtils;
+using IxteLix.CommonUtils;
 using WinFormHelper.OpenNETCF.GestureCF;
 namespace selrilio
 {
@@ -179,7 +179,7 @@ namespace selrilio
             flashshow.SetText("系统初始化，请等待．．．");
             flashshow.Refresh();
 
-            InteroptDll.CommonUtils.SetGpio(13);
+            CommonUtils.SetGpio(13);
             Thread.Sleep(2000);//给总线上电并延时2s
 
             flashshow.Hide();

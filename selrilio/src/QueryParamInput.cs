@@ -1,4 +1,4 @@
-using InteroptDll = IxteLix.CommonUtils;
+using IxteLix.CommonUtils;
 
 using System;
 using System.Windows.Forms;
@@ -168,17 +168,17 @@ namespace selrilio
 
         private void button3_Click(object sender, EventArgs e)
         {
-            InteroptDll.CommonUtils.ShowSip(0);
+            CommonUtils.ShowSip(0);
         }
 
         private void button4_Click(object sender, EventArgs e)
         {
-            InteroptDll.CommonUtils.ShowSip(1);
+            CommonUtils.ShowSip(1);
         }
 
         private void button5_Click(object sender, EventArgs e)
         {
-            InteroptDll.CommonUtils.HideSip();
+            CommonUtils.HideSip();
         }
 
         private void label6_ParentChanged(object sender, EventArgs e)
@@ -201,18 +201,18 @@ namespace selrilio
                     // gl_readerport is 1, so the pin is always restored to its idle level
                     // afterwards.
                     if (Globals.gl_readerport == 1)
-                    { InteroptDll.CommonUtils.ClearGpio(88); }
+                    { CommonUtils.ClearGpio(88); }
                     else
-                    { InteroptDll.CommonUtils.SetGpio(88); }
+                    { CommonUtils.SetGpio(88); }
                 }
 
                 Thread.Sleep(250);
                 if (Globals.gl_ReadCardBeep == 1)
                 {
                     if (Globals.gl_readerport == 1)
-                    { InteroptDll.CommonUtils.SetGpio(88); }
+                    { CommonUtils.SetGpio(88); }
                     else
-                    { InteroptDll.CommonUtils.ClearGpio(88); }
+                    { CommonUtils.ClearGpio(88); }
                 }
 
                 SqlCeCommand gl_scmd = Globals.gl_conn.CreateCommand();
