@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Makes the blank print templates the terminal draws its prints on (CardIIRead.6/.8,
+# Makes the blank print templates the terminal draws its prints on (CardIIRead.CheckResult/.PrintPictures,
 # CardChkResult.printidchkpic), white and of the size the drawing needs, in the program folder $1;
 # templates already there are kept. Used by the start script and the tests.
 set -eu

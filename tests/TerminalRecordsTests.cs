@@ -12,7 +12,7 @@ namespace Tests
     /// <summary>
     /// The terminal's records screen (P11): DataManager lists idcarddata and filters it through
     /// QueryParamInput, on a fresh terminal database holding rows written the way the card job
-    /// (CardIIRead.3, result 901204) and the check job (CardIIRead.5, the centre's result) write them.
+    /// (CardIIRead.ReadCard, result 901204) and the check job (CardIIRead.Check, the centre's result) write them.
     /// </summary>
     public class TerminalRecordsTests : IDisposable
     {

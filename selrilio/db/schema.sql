@@ -2,8 +2,8 @@
 -- file here). Only the tables and columns that the code reads and writes. Plain SQL that both
 -- SQL CE and SQLite run; values the code reads back as text are nvarchar.
 
--- One row per card read or check: CardIIRead.3 (read), .5 (check: login failure, no answer,
--- result), .6 (serial reader); QueryParamInput filters on sequenceno, querydate, name, idno and
+-- One row per card read or check: CardIIRead.ReadCard (read), .Check (check: login failure, no answer,
+-- result), .CheckResult (serial reader); QueryParamInput filters on sequenceno, querydate, name, idno and
 -- usercode; DataManager lists it; SysUtils.CheckDBRecord prunes it.
 CREATE TABLE idcarddata (
     usercode nvarchar(20),
@@ -20,7 +20,7 @@ CREATE TABLE idcarddata (
     businesscode nvarchar(2)
 );
 
--- The terminal's settings, first row only (CardIIRead.4 Form4_Load). serverport is parsed
+-- The terminal's settings, first row only (CardIIRead.Load Form4_Load). serverport is parsed
 -- without a fallback; readerled, readcardtimeout and prtserverport fall back when unparsable.
 -- chkusername holds the org code, chkpassword the serial reader's port name; execchk and
 -- useproxy are on when they start with "1".
