@@ -582,7 +582,7 @@ namespace selrilio {
                                 pictureBox2.Width = 124 * bmp.Width / bmp.Height;
                                 pictureBox2.Height = 124;
                             }
-                            pictureBox2.Image = (Image)(bmp);
+                            pictureBox2.Image = bmp;
                             if (pictureBox2.Visible == false) {
                                 pictureBox2.Visible = true;
                             }

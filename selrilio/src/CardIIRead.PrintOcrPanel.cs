@@ -140,7 +140,7 @@ namespace selrilio
                try
                {
                  client.Connect(prtip, prtport);
-                 int len = (int)type1.Length;
+                 int len = type1.Length;
                  int offset = 0;
                  // The data goes out in 10240-byte slices. For example, 25000 bytes are sent as
                  // 10240 + 10240 + 4520. Empty content still makes one send call of 0 bytes.
@@ -153,7 +153,7 @@ namespace selrilio
                     }
                     else
                     {
-                       client.Client.Send(type1, offset, (int)len, System.Net.Sockets.SocketFlags.None);
+                       client.Client.Send(type1, offset, len, System.Net.Sockets.SocketFlags.None);
                        len = 0;
                     }
                     // The offset always advances by a full slice. This only matters while len is
@@ -297,7 +297,7 @@ namespace selrilio
                try
                {
                  client.Connect(prtip, prtport);
-                 int len = (int)type1.Length;
+                 int len = type1.Length;
                  int offset = 0;
                  do
                  {
@@ -308,7 +308,7 @@ namespace selrilio
                     }
                     else
                     {
-                       client.Client.Send(type1, offset, (int)len, System.Net.Sockets.SocketFlags.None);
+                       client.Client.Send(type1, offset, len, System.Net.Sockets.SocketFlags.None);
                        len = 0;
                     }
                     offset = offset + (1024*10);
@@ -437,7 +437,7 @@ namespace selrilio
                    try
                    {
                      client.Connect(prtip, prtport);
-                     int len = (int)type1.Length;
+                     int len = type1.Length;
                      int offset = 0;
                      do
                      {
@@ -448,7 +448,7 @@ namespace selrilio
                         }
                        else
                        {
-                         client.Client.Send(type1, offset, (int)len, System.Net.Sockets.SocketFlags.None);
+                         client.Client.Send(type1, offset, len, System.Net.Sockets.SocketFlags.None);
 			             len = 0;
                        }
                        offset = offset + (1024*10);

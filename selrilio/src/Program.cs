@@ -62,17 +62,17 @@ namespace selrilio
                 Microsoft.Win32.RegistryKey rk = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("Drivers\\BuiltIn\\Touch", true);
                 if (rk != null)
                 {
-                    Globals.gl_chksave = (System.Int32)rk.GetValue("CheckSave", (System.Int32)(-1));
-                    Globals.gl_savecount = (System.Int32)rk.GetValue("SaveCount", (System.Int32)(-1));
-                    Globals.gl_ReadCardBeep = (System.Int32)rk.GetValue("ReadCardBeep", (System.Int32)0);
-                    Globals.gl_InputNewAddr = (System.Int32)rk.GetValue("InputNewAddr", (System.Int32)0);
-                    Globals.gl_InputIDInfo = (System.Int32)rk.GetValue("InputIDInfo", (System.Int32)0);
-                    Globals.gl_SelectBusiness = (System.Int32)rk.GetValue("SelectBusiness", (System.Int32)(-1));
-                    Globals.gl_PoliceCut = (System.Int32)rk.GetValue("PoliceCut", (System.Int32)(-1));
-                    Globals.gl_PoliceCount = (System.Int32)rk.GetValue("PoliceCount", (System.Int32)(-1));
+                    Globals.gl_chksave = (System.Int32)rk.GetValue("CheckSave", -1);
+                    Globals.gl_savecount = (System.Int32)rk.GetValue("SaveCount", -1);
+                    Globals.gl_ReadCardBeep = (System.Int32)rk.GetValue("ReadCardBeep", 0);
+                    Globals.gl_InputNewAddr = (System.Int32)rk.GetValue("InputNewAddr", 0);
+                    Globals.gl_InputIDInfo = (System.Int32)rk.GetValue("InputIDInfo", 0);
+                    Globals.gl_SelectBusiness = (System.Int32)rk.GetValue("SelectBusiness", -1);
+                    Globals.gl_PoliceCut = (System.Int32)rk.GetValue("PoliceCut", -1);
+                    Globals.gl_PoliceCount = (System.Int32)rk.GetValue("PoliceCount", -1);
                     Globals.gl_NodeSvrAddr = (System.String)rk.GetValue("NodeSvrAddr", "");
-                    Globals.gl_AutoChkPrint = (System.Int32)rk.GetValue("AutoChkPrint", (System.Int32)(-1));
-                    Globals.gl_autologouttotaltimeout = (System.Int32)rk.GetValue("AutoLogoutTimeout", (System.Int32)0);
+                    Globals.gl_AutoChkPrint = (System.Int32)rk.GetValue("AutoChkPrint", -1);
+                    Globals.gl_autologouttotaltimeout = (System.Int32)rk.GetValue("AutoLogoutTimeout", 0);
                     Globals.gl_updatehttpaddr = (System.String)rk.GetValue("UpdateHttpAddr", "");
                     Globals.gl_autoupdatetime = (System.String)rk.GetValue("AutoUpdateTime", "18:00:01");
                     Globals.gl_UpdateDate = (System.String)rk.GetValue("UpdateDate", System.DateTime.Parse("2008-09-14").ToLongDateString());
