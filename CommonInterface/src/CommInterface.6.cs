@@ -328,7 +328,7 @@ namespace CommonInterface
 							System.IO.FileStream mycardfile = new System.IO.FileStream(gl_datasavepath + "\\data\\" + chkcardno + ".bin", System.IO.FileMode.Open);
 							// The card file is loaded only if it is 1294 to 2048 bytes long;
 							// otherwise mybuff stays null with length 0, and that is what gets
-							// passed to ExtrcaToPic.
+							// passed to ExtractToPic.
 							if(mycardfile.Length>=1294&&mycardfile.Length<=2048)
 							{
 								mybuff = new byte[mycardfile.Length];
@@ -342,7 +342,7 @@ namespace CommonInterface
 								System.IO.File.Delete(gl_datasavepath + "\\decodepic.bmp");
 							if (System.IO.File.Exists(gl_datasavepath + "\\upload.jpg"))
 								System.IO.File.Delete(gl_datasavepath + "\\upload.jpg");
-							if (IDCardProc.IDCardReader.ExtrcaToPic(gl_datasavepath + "\\decodepic.bmp", ref mycard, mybuff, mybufflen))
+							if (IDCardProc.IDCardReader.ExtractToPic(gl_datasavepath + "\\decodepic.bmp", ref mycard, mybuff, mybufflen))
 							{
 								if (System.IO.File.Exists(gl_datasavepath + "\\decodepic.bmp"))
 								{

@@ -177,7 +177,7 @@ namespace selrilio
                                               
                                                 // The decoder gets the whole frame including the 7
                                                 // header bytes, so the count passed is len + 7.
-                                                if (IDCardProc.IDCardReader.ExtrcaToPic(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\decodepic.bmp", ref idcardinfo, bytebuffer, len + 7) == true)
+                                                if (IDCardProc.IDCardReader.ExtractToPic(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\decodepic.bmp", ref idcardinfo, bytebuffer, len + 7) == true)
                                                 {
                                                     // idcardlen[0] and idcardbuff keep the complete raw
                                                     // frame, header included, and are only updated when

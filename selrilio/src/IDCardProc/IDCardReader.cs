@@ -283,7 +283,7 @@ namespace IDCardProc
             return true;
         }
 
-        public static bool ExtrcaToPic(string imageFileName, ref IDCardInfo cardInfo, byte[] bufferPtr, int bufferLen)
+        public static bool ExtractToPic(string imageFileName, ref IDCardInfo cardInfo, byte[] bufferPtr, int bufferLen)
         {
             try
             {
