@@ -41,11 +41,11 @@ namespace selrilio {
                     {
                         byte[] bytepic = new byte[fs.Length];
                         fs.Read(bytepic, 0, (int)fs.Length);
-                        int picwidth = (int)fs.Length;
+                        int piclength = (int)fs.Length;
                         // The file bytes are copied into a memory stream before decoding, so the
                         // Bitmap does not depend on the file stream after fs is closed.
                         Stream pstream = new MemoryStream();
-                        pstream.Write(bytepic, 0, picwidth);
+                        pstream.Write(bytepic, 0, piclength);
                         pstream.Position = 0;
                         tmppicture = new Bitmap(pstream);
                         pstream.Close();
@@ -131,11 +131,11 @@ namespace selrilio {
 
 
             int tmplen1 = 11;
-            int tmpcstrheight = 0;
+            int tmpcstrwidth = 0;
             SizeF customsize;
             customsize = new SizeF();
             customsize = bmpphoto.MeasureString(tmpstr2, new System.Drawing.Font("宋体", 10, FontStyle.Regular));
-            tmpcstrheight = (int)(customsize.Width);
+            tmpcstrwidth = (int)(customsize.Width);
             // The address is wrapped into lines whose rendered width matches that of a fixed
             // 11-character reference string at 10 pt, so each printed line fills the same width on
             // the card face whatever mix of wide and narrow characters it holds.
@@ -153,11 +153,11 @@ namespace selrilio {
                     {
                         tmpstr1 = tmpstr.Substring(tmppos0, tmplen1);
                         customsize = bmpphoto.MeasureString(tmpstr1, new System.Drawing.Font("宋体", 10, FontStyle.Regular));
-                        if (customsize.Width >= tmpcstrheight - 2 && customsize.Width <= tmpcstrheight + 2)
+                        if (customsize.Width >= tmpcstrwidth - 2 && customsize.Width <= tmpcstrwidth + 2)
                         {
                             break;
                         }
-                        if (customsize.Width < tmpcstrheight)
+                        if (customsize.Width < tmpcstrwidth)
                         {
                             if (tmplen0 > 11)
                             {
@@ -178,7 +178,7 @@ namespace selrilio {
                     }
                     // If the last candidate overshot the reference width by more than 2 pixels,
                     // one character is given back so the line stays inside the card field.
-                    if (customsize.Width > tmpcstrheight + 2)
+                    if (customsize.Width > tmpcstrwidth + 2)
                     {
                         tmplen1--;
                     }
@@ -327,8 +327,8 @@ namespace selrilio {
             }
             else if (prttype == 2)
             {
-                string tmpprinttype = null;
-                int tmpprintport = 0;
+                string tmpcomname = null;
+                int tmpbaudrate = 0;
                 // For serial printing tmpsvrip is read as a prefix of seven characters, then the
                 // COM number up to the first comma, then a numeric field up to the second comma,
                 // then text naming the printer type; e.g. a value with "3,9600,esc/p" after the
@@ -336,25 +336,25 @@ namespace selrilio {
                 if (tmpsvrip.IndexOf(",", 0) > 7)
                 {
                     int n1 = tmpsvrip.IndexOf(",", 0);
-                    tmpprinttype = "COM" + tmpsvrip.Substring(7, n1 - 7);
+                    tmpcomname = "COM" + tmpsvrip.Substring(7, n1 - 7);
                     if (tmpsvrip.IndexOf(",", n1 + 1) > 7)
                     {
                         int n2 = tmpsvrip.IndexOf(",", n1 + 1);
                         // int.Parse throws on a non-numeric field and nothing in this branch
                         // catches it, so a malformed setting ends the method before newimagepic is
                         // disposed.
-                        tmpprintport = int.Parse(tmpsvrip.Substring(n1 + 1, n2 - n1 - 1));
+                        tmpbaudrate = int.Parse(tmpsvrip.Substring(n1 + 1, n2 - n1 - 1));
                         // The printer type is chosen by substring search, esc/p taking priority
                         // over oki; if neither appears nothing is printed and no message is shown.
                         if (tmpsvrip.IndexOf("esc/p", 0) > 0)
                         {
-                            SysUtils.esc_p_begin(tmpprinttype, tmpprintport);
+                            SysUtils.esc_p_begin(tmpcomname, tmpbaudrate);
                             SysUtils.esc_p_body(newimagepic);
                             SysUtils.esc_p_end();
                         }
                         else if (tmpsvrip.IndexOf("oki", 0) > 0)
                         {
-                            SysUtils.oki_begin(tmpprinttype, tmpprintport);
+                            SysUtils.oki_begin(tmpcomname, tmpbaudrate);
                             SysUtils.oki_body(newimagepic);
                             SysUtils.oki_end();
                         }
@@ -385,9 +385,9 @@ namespace selrilio {
                     {
                         byte[] bytepic = new byte[fs.Length];
                         fs.Read(bytepic, 0, (int)fs.Length);
-                        int picwidth = (int)fs.Length;
+                        int piclength = (int)fs.Length;
                         Stream pstream = new MemoryStream();
-                        pstream.Write(bytepic, 0, picwidth);
+                        pstream.Write(bytepic, 0, piclength);
                         pstream.Position = 0;
                         tmppicture = new Bitmap(pstream);
                         pstream.Close();
@@ -495,25 +495,25 @@ namespace selrilio {
             }
             else if (prttype == 2)
             {
-                string tmpprinttype = null;
-                int tmpprintport = 0;
+                string tmpcomname = null;
+                int tmpbaudrate = 0;
                 if (tmpsvrip.IndexOf(",", 0) > 7)
                 {
                     int n1 = tmpsvrip.IndexOf(",", 0);
-                    tmpprinttype = "COM" + tmpsvrip.Substring(7, n1 - 7);
+                    tmpcomname = "COM" + tmpsvrip.Substring(7, n1 - 7);
                     if (tmpsvrip.IndexOf(",", n1 + 1) > 7)
                     {
                         int n2 = tmpsvrip.IndexOf(",", n1 + 1);
-                        tmpprintport = int.Parse(tmpsvrip.Substring(n1 + 1, n2 - n1 - 1));
+                        tmpbaudrate = int.Parse(tmpsvrip.Substring(n1 + 1, n2 - n1 - 1));
                         if (tmpsvrip.IndexOf("esc/p", 0) > 0)
                         {
-                            SysUtils.esc_p_begin(tmpprinttype, tmpprintport);
+                            SysUtils.esc_p_begin(tmpcomname, tmpbaudrate);
                             SysUtils.esc_p_body(newimagepic);
                             SysUtils.esc_p_end();
                         }
                         else if (tmpsvrip.IndexOf("oki", 0) > 0)
                         {
-                            SysUtils.oki_begin(tmpprinttype, tmpprintport);
+                            SysUtils.oki_begin(tmpcomname, tmpbaudrate);
                             SysUtils.oki_body(newimagepic);
                             SysUtils.oki_end();
                         }
@@ -725,25 +725,25 @@ namespace selrilio {
             }
             else if (prttype == 2)
             {
-                string tmpprinttype = null;
-                int tmpprintport = 0;
+                string tmpcomname = null;
+                int tmpbaudrate = 0;
                 if (tmpsvrip.IndexOf(",", 0) > 7)
                 {
                     int n1 = tmpsvrip.IndexOf(",", 0);
-                    tmpprinttype = "COM" + tmpsvrip.Substring(7, n1 - 7);
+                    tmpcomname = "COM" + tmpsvrip.Substring(7, n1 - 7);
                     if (tmpsvrip.IndexOf(",", n1 + 1) > 7)
                     {
                         int n2 = tmpsvrip.IndexOf(",", n1 + 1);
-                        tmpprintport = int.Parse(tmpsvrip.Substring(n1 + 1, n2 - n1 - 1));
+                        tmpbaudrate = int.Parse(tmpsvrip.Substring(n1 + 1, n2 - n1 - 1));
                         if (tmpsvrip.IndexOf("esc/p", 0) > 0)
                         {
-                            SysUtils.esc_p_begin(tmpprinttype, tmpprintport);
+                            SysUtils.esc_p_begin(tmpcomname, tmpbaudrate);
                             SysUtils.esc_p_body(newimagepic);
                             SysUtils.esc_p_end();
                         }
                         else if (tmpsvrip.IndexOf("oki", 0) > 0)
                         {
-                            SysUtils.oki_begin(tmpprinttype, tmpprintport);
+                            SysUtils.oki_begin(tmpcomname, tmpbaudrate);
                             SysUtils.oki_body(newimagepic);
                             SysUtils.oki_end();
                         }
@@ -848,25 +848,25 @@ namespace selrilio {
             }
             else if (prttype == 2)
             {
-                string tmpprinttype = null;
-                int tmpprintport = 0;
+                string tmpcomname = null;
+                int tmpbaudrate = 0;
                 if (tmpsvrip.IndexOf(",", 0) > 7)
                 {
                     int n1 = tmpsvrip.IndexOf(",", 0);
-                    tmpprinttype = "COM" + tmpsvrip.Substring(7, n1 - 7);
+                    tmpcomname = "COM" + tmpsvrip.Substring(7, n1 - 7);
                     if (tmpsvrip.IndexOf(",", n1 + 1) > 7)
                     {
                         int n2 = tmpsvrip.IndexOf(",", n1 + 1);
-                        tmpprintport = int.Parse(tmpsvrip.Substring(n1 + 1, n2 - n1 - 1));
+                        tmpbaudrate = int.Parse(tmpsvrip.Substring(n1 + 1, n2 - n1 - 1));
                         if (tmpsvrip.IndexOf("esc/p", 0) > 0)
                         {
-                            SysUtils.esc_p_begin(tmpprinttype, tmpprintport);
+                            SysUtils.esc_p_begin(tmpcomname, tmpbaudrate);
                             SysUtils.esc_p_body(tmpimage);
                             SysUtils.esc_p_end();
                         }
                         else if (tmpsvrip.IndexOf("oki", 0) > 0)
                         {
-                            SysUtils.oki_begin(tmpprinttype, tmpprintport);
+                            SysUtils.oki_begin(tmpcomname, tmpbaudrate);
                             SysUtils.oki_body(tmpimage);
                             SysUtils.oki_end();
                         }
