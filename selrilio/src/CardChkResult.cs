@@ -958,7 +958,7 @@ namespace selrilio
                 }
                 string tmpaadress = myform4.getaddress();
                 string drawaddress = "";
-                string tmpT51="某某市某某区某某街道某";
+                string tmpstdstr="某某市某某区某某街道某";
                 int intlen = tmpaadress.Length;
                 int tmphpos = 0;
                 int tmpvpos = 150;
@@ -969,10 +969,10 @@ namespace selrilio
                     tmpvpos=146;
                 }
                
-                int tmpjwd = 0;
+                int tmpstdwidth = 0;
                 SizeF tmpszf = new SizeF();
-                tmpszf = g.MeasureString(tmpT51, new Font("黑体", 9, FontStyle.Regular));
-                tmpjwd = (int)tmpszf.Width;
+                tmpszf = g.MeasureString(tmpstdstr, new Font("黑体", 9, FontStyle.Regular));
+                tmpstdwidth = (int)tmpszf.Width;
                 // Wraps the address into lines roughly as wide as the 11-character template
                 // string. Each line starts at 11 characters and grows one character at a time
                 // until its measured width is within 2 pixels of the template width or the text
@@ -989,11 +989,11 @@ namespace selrilio
                             drawaddress = tmpaadress.Substring(tmphpos, tmpJumpcount);
                             tmpszf = g.MeasureString(drawaddress, new Font("黑体", 9, FontStyle.Regular));
 
-                            if (tmpszf.Width >= (tmpjwd-2) && tmpszf.Width <= (tmpjwd+2))
+                            if (tmpszf.Width >= (tmpstdwidth-2) && tmpszf.Width <= (tmpstdwidth+2))
                             {
                                 break;
                             }
-                            else if (tmpszf.Width < tmpjwd)
+                            else if (tmpszf.Width < tmpstdwidth)
                             {
                                 if (intlen > 11 && (tmpJumpcount + 1) <= intlen)
                                 {
@@ -1013,7 +1013,7 @@ namespace selrilio
                         }
                         // If the last character added pushed the line past the template width plus
                         // 2, that character is moved to the next line.
-                        if (tmpszf.Width > (tmpjwd+2))
+                        if (tmpszf.Width > (tmpstdwidth+2))
                         {
                             tmpJumpcount--;
                         }
@@ -1281,15 +1281,15 @@ namespace selrilio
                             new SolidBrush(Color.Black), 376, 226);
                     string tmpaadress = myform4.getaddress();
                     string drawaddress = "";
-                    string tmpT51="某某市某某区某某街道某";
+                    string tmpstdstr="某某市某某区某某街道某";
                     int intlen = tmpaadress.Length;
                     int tmphpos = 0;
                     int tmpvpos = 114;
                     int tmpJumpcount = 11;
-                    int tmpjwd = 0;
+                    int tmpstdwidth = 0;
                     SizeF tmpszf = new SizeF();
-                    tmpszf = g.MeasureString(tmpT51, new Font("宋体", 10, FontStyle.Regular));
-                    tmpjwd = (int)tmpszf.Width;
+                    tmpszf = g.MeasureString(tmpstdstr, new Font("宋体", 10, FontStyle.Regular));
+                    tmpstdwidth = (int)tmpszf.Width;
 
                     while (intlen > 0)
                     {
@@ -1302,11 +1302,11 @@ namespace selrilio
                                 drawaddress = tmpaadress.Substring(tmphpos, tmpJumpcount);
                                 tmpszf = g.MeasureString(drawaddress, new Font("宋体", 10, FontStyle.Regular));
 
-                                if (tmpszf.Width >= (tmpjwd - 2) && tmpszf.Width <= (tmpjwd + 2))
+                                if (tmpszf.Width >= (tmpstdwidth - 2) && tmpszf.Width <= (tmpstdwidth + 2))
                                 {
                                     break;
                                 }
-                                else if (tmpszf.Width < tmpjwd )
+                                else if (tmpszf.Width < tmpstdwidth )
                                 {
                                     if (intlen > 11 && (tmpJumpcount + 1) <=intlen)
                                     {
@@ -1324,7 +1324,7 @@ namespace selrilio
                                 }
 
                             }
-                            if (tmpszf.Width > (tmpjwd + 2))
+                            if (tmpszf.Width > (tmpstdwidth + 2))
                             {
                                 tmpJumpcount--;
                             }

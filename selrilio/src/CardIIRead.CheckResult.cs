@@ -348,7 +348,7 @@ namespace selrilio
 				{
 				}
 
-				string chkzjlb="";
+				string chksex="";
 				string chkjhdate="";
 				
 				// A 15-digit number holds the sex digit at index 14 and the birth date as YYMMDD
@@ -361,11 +361,11 @@ namespace selrilio
 					// which is even. An even digit prints 女 and an odd one 男.
 					if(this.prt_2idno [14] %2 ==0)
 					{
-						chkzjlb="女";
+						chksex="女";
 					}
 					else
 					{
-						chkzjlb="男";
+						chksex="男";
 					}
 					chkjhdate=this.prt_2idno.Substring (6,6);
 
@@ -375,11 +375,11 @@ namespace selrilio
 				{
 					if(Convert.ToInt32 (this.prt_2idno [16]) %2 ==0)
 					{
-						chkzjlb="女";
+						chksex="女";
 					}
 					else
 					{
-						chkzjlb="男";
+						chksex="男";
 					}
 
 					chkjhdate=this.prt_2idno .Substring (6,8);
@@ -394,7 +394,7 @@ namespace selrilio
 
 				if(mycorpaddr.IndexOf ("内蒙")==0 || mycorpaddr.IndexOf ("呼和浩特")==0)
 				{
-					chk1Graph.DrawString (chkzjlb  ,new Font("宋体",9,FontStyle.Regular),new SolidBrush(Color.Black),125,
+					chk1Graph.DrawString (chksex  ,new Font("宋体",9,FontStyle.Regular),new SolidBrush(Color.Black),125,
 						96);
 
 					// The trailing 族 is dropped only when text comes before it. For example, 汉族
@@ -414,7 +414,7 @@ namespace selrilio
 				}
 				else
 				{
-					chk1Graph.DrawString (chkzjlb,new Font("宋体",9,FontStyle.Regular),new SolidBrush(Color.Black),125,
+					chk1Graph.DrawString (chksex,new Font("宋体",9,FontStyle.Regular),new SolidBrush(Color.Black),125,
 						99);
 
 					if(parchknation.IndexOf ("族")>0)
@@ -671,15 +671,15 @@ namespace selrilio
 				chk1Graph.DrawString (chkresult_idno,new Font("宋体",9,FontStyle.Regular),new SolidBrush(Color.Black),240,
 					284+32);
 
-				string chkppkkbb;
-				chkppkkbb=this.chkresult_chkstr;
+				string chkresulttext;
+				chkresulttext=this.chkresult_chkstr;
 				// Only the text before the first ';' is printed. A ';' at index 0 keeps the whole
 				// string.
-				if(chkppkkbb.IndexOf (";")>0)
+				if(chkresulttext.IndexOf (";")>0)
 				{
-					int gg=chkppkkbb.IndexOf (";");
-					chkppkkbb=chkppkkbb.Substring (0,gg);
-					chk1Graph.DrawString (chkppkkbb,new Font("宋体",9,FontStyle.Regular),new SolidBrush(Color.Black),240,
+					int gg=chkresulttext.IndexOf (";");
+					chkresulttext=chkresulttext.Substring (0,gg);
+					chk1Graph.DrawString (chkresulttext,new Font("宋体",9,FontStyle.Regular),new SolidBrush(Color.Black),240,
 						284+32+31);
 				}
 				else

@@ -138,17 +138,17 @@ namespace selrilio
                                             // scratch buffer and dropped.
                                             if (len > 1024)
                                             {
-                                                int has1 = len;
-                                                int hasb = 0;
+                                                int toread = len;
+                                                int haveread = 0;
                                                 // Serial reads may return fewer bytes than asked, so
                                                 // this keeps reading until the whole body has
                                                 // arrived after the 7-byte header.
-                                                while (has1 > 0)
+                                                while (toread > 0)
                                                 {
-                                                    readlength = serialPort2.Read(bytebuffer, 7 + hasb, has1);
-                                                    hasb += readlength;
-                                                    has1 -= readlength;
-                                                    if (has1 <= 0)
+                                                    readlength = serialPort2.Read(bytebuffer, 7 + haveread, toread);
+                                                    haveread += readlength;
+                                                    toread -= readlength;
+                                                    if (toread <= 0)
                                                         break;
                                                 }
                                                 // GPIO 88 drives the beeper; its active level
