@@ -107,14 +107,14 @@ namespace selrilio
                 return str;
             }
             // For other card types the photo is taken from idcardbuff: bytes 10-11 and 12-13 hold
-            // two big-endian 16-bit values, so bytes 0x01,0x00 give 256. The photo is the wpos
-            // bytes starting at offset 14 + wlen.
-            int wlen;
-            int wpos;
-            wlen = idcardbuff[10];
-            wlen = (wlen << 8) | idcardbuff[11];
-            wpos = idcardbuff[12];
-            wpos = (wpos << 8) | idcardbuff[13];
+            // two big-endian 16-bit values, so bytes 0x01,0x00 give 256. The photo is the photolen
+            // bytes starting at offset 14 + textlen.
+            int textlen;
+            int photolen;
+            textlen = idcardbuff[10];
+            textlen = (textlen << 8) | idcardbuff[11];
+            photolen = idcardbuff[12];
+            photolen = (photolen << 8) | idcardbuff[13];
             str = "<TransData><TransType>1</TransType><IDType>2</IDType><Name>" + tb_2name.Text +
                   "</Name><Sex>" + tb_2sex.Text +
                   "</Sex><Nation>" + tb_2nation.Text +
@@ -123,7 +123,7 @@ namespace selrilio
                   "</Address><IDno>" + tb_2idno.Text +
                   "</IDno><IssueOffice>" + tb_2police.Text +
                   "</IssueOffice><ValidDate>" + tb_2validate.Text +
-                  "</ValidDate><AppendAddres></AppendAddres><Photo>" + Convert.ToBase64String(idcardbuff, 14 + wlen, wpos) +
+                  "</ValidDate><AppendAddres></AppendAddres><Photo>" + Convert.ToBase64String(idcardbuff, 14 + textlen, photolen) +
                   "</Photo></TransData>";
             return str;
         }

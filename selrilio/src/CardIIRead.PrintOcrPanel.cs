@@ -65,10 +65,10 @@ namespace selrilio
            }
 		   // The dialog sets prtchktype. Values 1, 2 and 3 choose a print path, and any other
 		   // value prints nothing.
-		   selrilio.selectprtchkresult idcardreadform2 = new selectprtchkresult(); 
-		   idcardreadform2.ShowDialog();
-		   prtchktype = idcardreadform2.prtchktype; 
-		   idcardreadform2.Dispose(); 
+		   selrilio.selectprtchkresult prtselectdlg = new selectprtchkresult(); 
+		   prtselectdlg.ShowDialog();
+		   prtchktype = prtselectdlg.prtchktype; 
+		   prtselectdlg.Dispose(); 
            if(tabControl1.SelectedIndex == 1)
            {
     	       this.timer1.Enabled = true;
@@ -109,7 +109,7 @@ namespace selrilio
                string prtcontent;
                int prtport;
                byte[] buff=new byte[1024*100];
-               byte[] type4=new byte[1024*10];
+               byte[] tmprecvbuf=new byte[1024*10];
                System.Text.Encoding encodingu = System.Text.Encoding.Unicode;
                System.Text.Encoding encodingg = System.Text.Encoding.GetEncoding(936);
                prtip = getprt_serverip();
@@ -132,15 +132,15 @@ namespace selrilio
                prtport = getprt_serverport();
                prtcontent = getprtstr(3);
                lbl_state.Text = "";
-               byte[] type0 = encodingu.GetBytes(prtcontent);
+               byte[] ubytes = encodingu.GetBytes(prtcontent);
                // The text is sent in code page 936, so the server must read that encoding. The
                // reply is decoded the same way further down.
-               byte[] type1 = System.Text.Encoding.Convert(encodingu , encodingg , type0); 
+               byte[] gbbyte = System.Text.Encoding.Convert(encodingu , encodingg , ubytes); 
                client=new System.Net.Sockets.TcpClient(); 
                try
                {
                  client.Connect(prtip, prtport);
-                 int len = type1.Length;
+                 int len = gbbyte.Length;
                  int offset = 0;
                  // The data goes out in 10240-byte slices. For example, 25000 bytes are sent as
                  // 10240 + 10240 + 4520. Empty content still makes one send call of 0 bytes.
@@ -148,12 +148,12 @@ namespace selrilio
                  {
                     if(len > 1024*10)
                     {
-                       client.Client.Send(type1, offset, 1024*10, System.Net.Sockets.SocketFlags.None);
+                       client.Client.Send(gbbyte, offset, 1024*10, System.Net.Sockets.SocketFlags.None);
                        len -= 1024*10;
                     }
                     else
                     {
-                       client.Client.Send(type1, offset, len, System.Net.Sockets.SocketFlags.None);
+                       client.Client.Send(gbbyte, offset, len, System.Net.Sockets.SocketFlags.None);
                        len = 0;
                     }
                     // The offset always advances by a full slice. This only matters while len is
@@ -180,13 +180,13 @@ namespace selrilio
                      try
                      {
  	                   // Each read asks for exactly what is pending and copies it onto the end of
- 	                   // buff. buff holds 100 KB, and type4 holds 10 KB per read.
- 	                   prtlen = client.Client.Receive(type4, client.Client.Available, System.Net.Sockets.SocketFlags.None); 
+ 	                   // buff. buff holds 100 KB, and tmprecvbuf holds 10 KB per read.
+ 	                   prtlen = client.Client.Receive(tmprecvbuf, client.Client.Available, System.Net.Sockets.SocketFlags.None); 
                        if(prtlen > 0)
                        {
                            for(int i = 0; i < prtlen; i++)
                            {
-                              buff[prtlenlen + i] = type4[i];
+                              buff[prtlenlen + i] = tmprecvbuf[i];
                            }
                            prtlenlen = prtlenlen + prtlen;
                            // This pause gives the rest of the reply time to arrive before
@@ -270,7 +270,7 @@ namespace selrilio
                int prtport;
 
                byte[] buff=new byte[1024*100];
-               byte[] type4=new byte[1024*10];
+               byte[] tmprecvbuf=new byte[1024*10];
                System.Text.Encoding encodingu = System.Text.Encoding.Unicode;
                System.Text.Encoding encodingg = System.Text.Encoding.GetEncoding(936);
                prtip = getprt_serverip();
@@ -291,24 +291,24 @@ namespace selrilio
                // same as type 1.
                prtcontent = getprtstr(4);
                lbl_state.Text = "";
-               byte[] type0 = encodingu.GetBytes(prtcontent);
-               byte[] type1 = System.Text.Encoding.Convert(encodingu , encodingg , type0); 
+               byte[] ubytes = encodingu.GetBytes(prtcontent);
+               byte[] gbbyte = System.Text.Encoding.Convert(encodingu , encodingg , ubytes); 
                client=new System.Net.Sockets.TcpClient(); 
                try
                {
                  client.Connect(prtip, prtport);
-                 int len = type1.Length;
+                 int len = gbbyte.Length;
                  int offset = 0;
                  do
                  {
                     if(len > 1024*10)
                     {
-                       client.Client.Send(type1, offset, 1024*10, System.Net.Sockets.SocketFlags.None);
+                       client.Client.Send(gbbyte, offset, 1024*10, System.Net.Sockets.SocketFlags.None);
                        len -= 1024*10;
                     }
                     else
                     {
-                       client.Client.Send(type1, offset, len, System.Net.Sockets.SocketFlags.None);
+                       client.Client.Send(gbbyte, offset, len, System.Net.Sockets.SocketFlags.None);
                        len = 0;
                     }
                     offset = offset + (1024*10);
@@ -328,12 +328,12 @@ namespace selrilio
                    {
                      try
                      {
- 	                   prtlen = client.Client.Receive(type4, client.Client.Available, System.Net.Sockets.SocketFlags.None); 
+ 	                   prtlen = client.Client.Receive(tmprecvbuf, client.Client.Available, System.Net.Sockets.SocketFlags.None); 
                        if(prtlen > 0)
                        {
                            for(int i = 0; i < prtlen; i++)
                            {
-                              buff[prtlenlen + i] = type4[i];
+                              buff[prtlenlen + i] = tmprecvbuf[i];
                            }
                            prtlenlen = prtlenlen + prtlen;
                            System.Threading.Thread.Sleep(100);
@@ -412,7 +412,7 @@ namespace selrilio
                    int prtport;
 
                    byte[] buff=new byte[1024*100];
-                   byte[] type4=new byte[1024*10];
+                   byte[] tmprecvbuf=new byte[1024*10];
                    System.Text.Encoding encodingu = System.Text.Encoding.Unicode;
                    System.Text.Encoding encodingg = System.Text.Encoding.GetEncoding(936);
                    prtip = getprt_serverip();
@@ -431,24 +431,24 @@ namespace selrilio
                    prtport = getprt_serverport();
                    prtcontent = getprtstr(1);
                    lbl_state.Text = "";
-                   byte[] type0 = encodingu.GetBytes(prtcontent);
-                   byte[] type1 = System.Text.Encoding.Convert(encodingu , encodingg , type0); 
+                   byte[] ubytes = encodingu.GetBytes(prtcontent);
+                   byte[] gbbyte = System.Text.Encoding.Convert(encodingu , encodingg , ubytes); 
                    client=new System.Net.Sockets.TcpClient(); 
                    try
                    {
                      client.Connect(prtip, prtport);
-                     int len = type1.Length;
+                     int len = gbbyte.Length;
                      int offset = 0;
                      do
                      {
                         if(len > 1024*10)
                         {
-                           client.Client.Send(type1, offset, 1024*10, System.Net.Sockets.SocketFlags.None);
+                           client.Client.Send(gbbyte, offset, 1024*10, System.Net.Sockets.SocketFlags.None);
                            len -= 1024*10;
                         }
                        else
                        {
-                         client.Client.Send(type1, offset, len, System.Net.Sockets.SocketFlags.None);
+                         client.Client.Send(gbbyte, offset, len, System.Net.Sockets.SocketFlags.None);
 			             len = 0;
                        }
                        offset = offset + (1024*10);
@@ -468,12 +468,12 @@ namespace selrilio
                         {
                           try
                           {
- 	                        prtlen = client.Client.Receive(type4, client.Client.Available, System.Net.Sockets.SocketFlags.None); 
+ 	                        prtlen = client.Client.Receive(tmprecvbuf, client.Client.Available, System.Net.Sockets.SocketFlags.None); 
                             if(prtlen > 0)
                             {
                                for(int i = 0; i < prtlen; i++)
                                {
-                                 buff[prtlenlen + i] = type4[i];
+                                 buff[prtlenlen + i] = tmprecvbuf[i];
                                }
                                prtlenlen = prtlenlen + prtlen;
                                System.Threading.Thread.Sleep(100);
