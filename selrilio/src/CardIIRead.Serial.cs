@@ -3,7 +3,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.IO;
 using IDCardProc;
-using InteroptDll = IxteLix.CommonUtils;
+using IxteLix.CommonUtils;
 using Microsoft.WindowsCE.Forms;
 using System.Security.Cryptography;
 using System.Xml.Serialization;
@@ -138,17 +138,17 @@ namespace selrilio
                                             // scratch buffer and dropped.
                                             if (len > 1024)
                                             {
-                                                int has1 = len;
-                                                int hasb = 0;
+                                                int toread = len;
+                                                int haveread = 0;
                                                 // Serial reads may return fewer bytes than asked, so
                                                 // this keeps reading until the whole body has
                                                 // arrived after the 7-byte header.
-                                                while (has1 > 0)
+                                                while (toread > 0)
                                                 {
-                                                    readlength = serialPort2.Read(bytebuffer, 7 + hasb, has1);
-                                                    hasb += readlength;
-                                                    has1 -= readlength;
-                                                    if (has1 <= 0)
+                                                    readlength = serialPort2.Read(bytebuffer, 7 + haveread, toread);
+                                                    haveread += readlength;
+                                                    toread -= readlength;
+                                                    if (toread <= 0)
                                                         break;
                                                 }
                                                 // GPIO 88 drives the beeper; its active level
@@ -159,11 +159,11 @@ namespace selrilio
                                                 {
                                                     if (Globals.gl_readerport == 1)
                                                     {
-                                                        InteroptDll.CommonUtils.ClearGpio(88);
+                                                        CommonUtils.ClearGpio(88);
                                                     }
                                                     else
                                                     {
-                                                        InteroptDll.CommonUtils.SetGpio(88);
+                                                        CommonUtils.SetGpio(88);
                                                     }
                                                   
                                                 }
@@ -177,7 +177,7 @@ namespace selrilio
                                               
                                                 // The decoder gets the whole frame including the 7
                                                 // header bytes, so the count passed is len + 7.
-                                                if (IDCardProc.IDCardReader.ExtrcaToPic(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\decodepic.bmp", ref idcardinfo, bytebuffer, len + 7) == true)
+                                                if (IDCardProc.IDCardReader.ExtractToPic(System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetExecutingAssembly().Location) + "\\decodepic.bmp", ref idcardinfo, bytebuffer, len + 7) == true)
                                                 {
                                                     // idcardlen[0] and idcardbuff keep the complete raw
                                                     // frame, header included, and are only updated when
@@ -197,11 +197,11 @@ namespace selrilio
                                                 {
                                                     if (Globals.gl_readerport == 1)
                                                     {
-                                                        InteroptDll.CommonUtils.SetGpio(88);
+                                                        CommonUtils.SetGpio(88);
                                                     }
                                                     else
                                                     {
-                                                        InteroptDll.CommonUtils.ClearGpio(88);
+                                                        CommonUtils.ClearGpio(88);
                                                     }
                                                    
                                                     
