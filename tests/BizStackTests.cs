@@ -10,8 +10,9 @@ using Xunit;
 namespace Tests
 {
     /// <summary>
-    /// The business stack (IxteLixBusinessFacade, IxteLixDataAccess, IxteLixSystemFramework) on CIDAuthDB in PostgreSQL, as tests/run.sh sets it up
-    /// from IxteLixDataAccess/db/cidauthdb.sql (user cidauth/cidauth).
+    /// The business stack (IxteLixBusinessFacade, IxteLixDataAccess, IxteLixSystemFramework) on
+    /// CIDAuthDB in PostgreSQL, as tests/run.sh sets it up from IxteLixDataAccess/db/cidauthdb.sql
+    /// (user cidauth/cidauth).
     /// </summary>
     public class BizStackTests : IDisposable
     {

@@ -1,5 +1,5 @@
 // Stands in for Oracle's ADO.NET client (System.Data.OracleClient), which needs Oracle's native
-// client and server: only the members CIDAuthWebService's DataControl calls, handing on to SQLite through
+// client and server: only the members the web service's DataControl calls, handing on to SQLite through
 // Mono.Data.Sqlite. The connection string's Data Source "host:port/service" names the database
 // file <service>.db in the folder set by the appSetting OracleDataDir (relative to the
 // application, default App_Data). Binds are ":name" in the SQL, parameters named without ":".

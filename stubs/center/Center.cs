@@ -1,10 +1,10 @@
 // Stand-in for the identity check centres that CommonInterface talks to and for the upstream
-// /idquery/ site of CIDAuthWebService's Service. It answers every protocol those callers speak, computing each
+// /idquery/ site of the web service's Service. It answers every protocol those callers speak, computing each
 // answer from the request and the people and users in center-data/center.txt:
 //   number and name match with a photo 00, without a photo 01, number with another name 02,
 //   unknown number 03, empty name or number 05, unknown user or bad session 06.
 // This file: the data, the check rule, sessions, start-up and the raw TCP protocols
-// (interface 1 jdif, interface 2 fjnxif, the '|' protocol of interface 7, tcp7). Http.cs: everything on HTTP.
+// (interface 1 jdif, interface 2 fjnxif, the '|' protocol of interface 7). Http.cs: everything on HTTP.
 using System;
 using System.Collections.Generic;
 using System.IO;

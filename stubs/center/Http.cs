@@ -1,7 +1,7 @@
 // Stand-in for the identity check centres (see Center.cs): the HTTP side. One listener serves, by
 // path, every HTTP family of CommonInterface (/picp, /picpBase, /id, /webApp, /icp + /xlib, /PBCHK,
 // /PIVS, /cicsweb, /IDCheck), the SOAP service /CIDAuthWebService/Service.asmx (http://tempuri.org/) and the
-// upstream /idquery/ site of CIDAuthWebService's Service. Pages are GB2312 (GBK) as their callers read them; the
+// upstream /idquery/ site of the web service's Service. Pages are GB2312 (GBK) as their callers read them; the
 // session is the cookie JSESSIONID that a login sets with one Set-Cookie header.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-/* Stand-in for Iphlpapi.dll (Windows IP helper): SendARP, called by CIDAuthWebService's ServiceBase. Answers
+/* Stand-in for Iphlpapi.dll (Windows IP helper): SendARP, called by the web service's ServiceBase. Answers
  * from this machine's ARP table (/proc/net/arp): 0 and the 6-byte MAC for a complete entry,
  * ERROR_BAD_NET_NAME (67) for an address with no entry. */
 #include <stdio.h>

@@ -1,4 +1,4 @@
-/* Stand-in for Ws2_32.dll (Windows sockets): inet_addr, called by CIDAuthWebService's ServiceBase. Returns the
+/* Stand-in for Ws2_32.dll (Windows sockets): inet_addr, called by the web service's ServiceBase. Returns the
  * dotted IPv4 address in network byte order, or INADDR_NONE (-1) for text that is not one. */
 #include <stdio.h>
 #include <stdint.h>
